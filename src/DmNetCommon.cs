@@ -1,0 +1,7 @@
+using UnityEngine;
+using Thrift.Transport;
+using Thrift.Protocol;
+
+public class DmNetCommon : MonoBehaviour
+{
+}

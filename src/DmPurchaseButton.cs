@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DmPurchaseButton : MonoBehaviour {
+	public int avatarType;
+	public int costumeType;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to JSlotWins.
+/// </summary>
+public class JSlotWinsDefault : JSlotWins
+{
+
+}

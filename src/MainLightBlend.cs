@@ -1,0 +1,154 @@
+using UnityEngine;
+using System.Collections;
+using System;
+
+/// <summary>
+/// Fades the directional light's intensity between 1.0 by day and 0.5 by night. The colour is set
+/// once when the blend starts.
+/// </summary>
+public class MainLightBlend : Singleton<MainLightBlend>
+{
+    public enum E_SKY
+    {
+        E_DAY = 0,
+        E_NIGHT
+    };
+
+    public float MAX_BLEND_TIME = 2.0f;
+
+    public GameObject DirectionalLight;
+    bool m_Blending;
+    Light LightObj;
+    public static bool Blending { get { return Singleton<MainLightBlend>.Instance.m_Blending; } }
+
+    E_SKY m_eSkyType;
+    E_SKY m_eTargetSkyType;
+
+    /// <summary>
+    /// Each frame moves intensity by deltaTime * BlendSpeed toward the target and stops at the
+    /// limit. Example: with BlendSpeed 0.25, going from 1.0 to 0.5 takes 0.5 / 0.25 = 2 seconds,
+    /// whatever the frame rate.
+    /// </summary>
+    private IEnumerator Blend(E_SKY eTargetSkyType, float BlendSpeed)
+    {
+        m_eTargetSkyType = eTargetSkyType;
+
+        while (true)
+        {
+            // When the current type already matches the target, the else branch snaps intensity to
+            // the limit and ends in the same frame.
+            if (m_eTargetSkyType != m_eSkyType)
+            {
+                f = LightObj.intensity;
+
+                if (m_eTargetSkyType == E_SKY.E_NIGHT) // sunset
+                {
+                    f -= Time.deltaTime * BlendSpeed;
+                    if (f < 0.5f)
+                    {
+                        f = 0.5f;
+                        LightObj.intensity = f;
+
+                        m_eSkyType = E_SKY.E_NIGHT;
+                        m_Blending = false;
+                        yield break;
+                    }
+                    LightObj.intensity = f;
+                }
+                else if (m_eTargetSkyType == E_SKY.E_DAY) //sunrise
+                {
+                    f += Time.deltaTime * BlendSpeed;
+                    if (f > 1.0f)
+                    {
+                        f = 1.0f;
+                        LightObj.intensity = f;
+
+                        m_eSkyType = E_SKY.E_DAY;
+                        m_Blending = false;
+                        yield break;
+                    }
+                    LightObj.intensity = f;
+                }
+                yield return null;
+            }
+            else
+            {
+                if (m_eTargetSkyType == E_SKY.E_NIGHT)
+                {
+                    f = LightObj.intensity;
+                    if (f != 0.5f)
+                    {
+                        f = 0.5f;
+                        LightObj.intensity = f;
+                    }
+                }
+                else if (m_eTargetSkyType == E_SKY.E_DAY)
+                {
+                    f = LightObj.intensity;
+                    if (f != 1.0f)
+                    {
+                        f = 1.0f;
+                        LightObj.intensity = f;
+                    }
+                }
+                m_Blending = false;
+                yield break;
+            }
+        }
+    }
+
+    float f;
+
+    /// <summary>
+    /// While a blend runs, the target is reported, so callers see the coming sky rather than the
+    /// current one.
+    /// </summary>
+    public static E_SKY GetSkyType()
+    {
+        if (true == Singleton<MainLightBlend>.Instance.m_Blending)
+        {
+            return Singleton<MainLightBlend>.Instance.m_eTargetSkyType;
+        }
+        return Singleton<MainLightBlend>.Instance.m_eSkyType;
+    }
+
+    public static void StartBlend(E_SKY eTargetSkyType, float BlendSpeed)
+    {
+        try
+        {
+            // If the object is not found, Find returns null and .gameObject throws. The exception
+            // is logged, and the DirectionalLight set by an earlier call is kept.
+            Singleton<MainLightBlend>.Instance.DirectionalLight = GameObject.Find("Update/Light/Directional Light").gameObject;
+            if (null == Singleton<MainLightBlend>.Instance.DirectionalLight)
+            {
+                throw (new System.Exception());
+            }
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogError("Exception: " + e.ToString());
+        }
+
+        if (Singleton<MainLightBlend>.Instance.DirectionalLight)
+            Singleton<MainLightBlend>.Instance.LightObj = Singleton<MainLightBlend>.Instance.DirectionalLight.GetComponent<Light>();
+
+        // Without a Light, no blend starts and m_Blending is left as it was.
+        if (Singleton<MainLightBlend>.Instance.LightObj != null)
+            Singleton<MainLightBlend>.Instance.m_Blending = true;
+        else
+            return;
+
+
+        // The colour switches at once; only the intensity fades.
+        if (eTargetSkyType == E_SKY.E_DAY)
+        {
+            Singleton<MainLightBlend>.Instance.LightObj.color = new Color(1.0f, 0.9764706f, 0.88235295f, 1.0f);
+        }
+        else if (eTargetSkyType == E_SKY.E_NIGHT)
+        {
+            Singleton<MainLightBlend>.Instance.LightObj.color = new Color(0.38431373f, 0.32941177f, 0.1254902f, 1.0f);
+        }
+
+        Singleton<MainLightBlend>.Instance.StartCoroutine(Singleton<MainLightBlend>.Instance.Blend(eTargetSkyType, BlendSpeed));
+    }
+}
