@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Aurora;
 using LitJson;
 using System;
 using Facebook.Unity;

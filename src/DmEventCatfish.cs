@@ -81,7 +81,7 @@ public class DmEventCatfish : MonoBehaviour
         // Waits up to 10 extra seconds for the current spin to leave PLAY, then hammers anyway.
         for (int i = 0; i < 10; i++)
         {
-            if (slot.State == JSlot.ST.PLAY)
+            if (slot.State == JSlotState.kSpinning)
             {
                 yield return new WaitForSeconds(1);
             }

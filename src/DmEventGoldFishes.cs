@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DarkTonic.MasterAudio;
 using DG.Tweening;
-using AssemblyCSharp;
 
 /// <summary>
 /// Plays the fish-swarm event: three waves of fish, then a hit fish whose arrival respins the

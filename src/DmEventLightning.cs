@@ -1,6 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
-using AssemblyCSharp;
 
 public class DmEventLightning : MonoBehaviour
 {

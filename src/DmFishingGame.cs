@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DarkTonic.MasterAudio;
 using DG.Tweening;
-using AssemblyCSharp;
 
 public class DmFishingGame : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Random = UnityEngine.Random;
 using DG.Tweening;
-using AssemblyCSharp;
 
 public partial class DmFishingGame2 : MonoBehaviour
 {

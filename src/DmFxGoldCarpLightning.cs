@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using AssemblyCSharp;
 
 public class DmFxGoldCarpLightning : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ThriftData;
 using System.Linq;
 using System;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Thrift.Transport;
 using Thrift.Protocol;
-using ThriftData;
 
 public class NtfAddUser
 {

@@ -13,7 +13,7 @@ class MyAES128
     /// Encrypts UTF-8 text with AES in ECB mode with PKCS7 padding and returns lowercase hex. A
     /// 5-byte input pads to one 16-byte block, giving 32 hex characters.
     /// </summary>
-    static string Encrypt(string s, string key)
+    public static string Encrypt(string s, string key)
     {
         StringBuilder stringBuilder = new StringBuilder();
         // The key's UTF-8 byte count must be 16, 24 or 32, or the Key setter throws.
@@ -38,7 +38,7 @@ class MyAES128
     /// <summary>
     /// Reverses Encrypt: it expects Encrypt's hex output and the same key.
     /// </summary>
-    static string Decrypt(string s, string key)
+    public static string Decrypt(string s, string key)
     {
         byte[] Key = Encoding.UTF8.GetBytes(key);
         byte[] toEncryptArray = HexToByte(s);

@@ -1,0 +1,9 @@
+public enum JActivityDirection
+{
+	kCenter,
+	kLeft,
+	kRight,
+	kUp,
+	kDown,
+	kNone,
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Posts the game's server requests. The handler added for an id goes with the next post of that id,
+/// so two requests of one id under way at once each reach their own handler.
+/// </summary>
+public class WWWHelper : Singleton<WWWHelper>
+{
+	public delegate void HttpRequestDelegate(int id, WWW www);
+
+	Dictionary<int, HttpRequestDelegate> m_Handlers = new Dictionary<int, HttpRequestDelegate>();
+	Dictionary<int, int> m_Pending = new Dictionary<int, int>();
+
+	public void AddRequest(int id, HttpRequestDelegate func)
+	{
+		m_Handlers[id] = func;
+	}
+
+	public void post(int id, string url, Dictionary<string, string> data)
+	{
+		HttpRequestDelegate func;
+		m_Handlers.TryGetValue(id, out func);
+		m_Handlers.Remove(id);
+		int count;
+		m_Pending.TryGetValue(id, out count);
+		m_Pending[id] = count + 1;
+		StartCoroutine(Post(id, url, data, func));
+	}
+
+	IEnumerator Post(int id, string url, Dictionary<string, string> data, HttpRequestDelegate func)
+	{
+		WWW www;
+		if (data == null)
+			www = new WWW(url);
+		else
+		{
+			WWWForm form = new WWWForm();
+			foreach (KeyValuePair<string, string> field in data)
+				form.AddField(field.Key, field.Value);
+			www = new WWW(url, form);
+		}
+		yield return www;
+
+		if (func != null)
+			func(id, www);
+	}
+
+	/// <summary>
+	/// Every reply handler releases its request here once.
+	/// </summary>
+	public void SubRequest(int id)
+	{
+		int count;
+		if (m_Pending.TryGetValue(id, out count) && count > 0)
+			m_Pending[id] = count - 1;
+	}
+}
