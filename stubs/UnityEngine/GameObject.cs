@@ -101,6 +101,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type == typeof(Transform)) return m_Transform;
+            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);

@@ -47,12 +47,12 @@ namespace UnityEngine
         string m_Error;
         Texture2D m_Texture;
 
-        readonly string url;
+        readonly string m_Url;
 
         public WWW(string url) : this(url, null) { }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
+            m_Url = url;
             HttpContent content = form?.ToContent();
             Task.Run(() => Fetch(content));
         }
@@ -63,7 +63,7 @@ namespace UnityEngine
             byte[] bytes = new byte[0];
             try
             {
-                var uri = new Uri(url);
+                var uri = new Uri(m_Url);
                 if (uri.IsFile)
                     bytes = await File.ReadAllBytesAsync(uri.LocalPath, m_Cancel.Token);
                 else
@@ -76,7 +76,7 @@ namespace UnityEngine
             }
             catch (HttpRequestException e) when (e.InnerException is SocketException s)
             {
-                var uri = new Uri(url);
+                var uri = new Uri(m_Url);
                 error = s.SocketErrorCode == SocketError.HostNotFound || s.SocketErrorCode == SocketError.NoData || s.SocketErrorCode == SocketError.TryAgain
                     ? "Could not resolve host: " + uri.Host
                     : "Failed to connect to " + uri.Host + " port " + uri.Port + ": " + s.Message;
