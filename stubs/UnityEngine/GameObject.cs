@@ -103,6 +103,10 @@ namespace UnityEngine
             if (type == typeof(Transform)) return m_Transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+            return AddComponentOnly(type);
+        }
+        internal Component AddComponentOnly(Type type)
+        {
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);

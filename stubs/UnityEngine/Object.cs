@@ -112,7 +112,7 @@ namespace UnityEngine
             foreach (var c in src.m_Components)
             {
                 if (c is Transform || c.m_Destroyed) continue;
-                map[c] = go.AddComponent(c.GetType());
+                map[c] = go.AddComponentOnly(c.GetType());
             }
             foreach (Transform child in src.transform.m_Children.ToArray()) CopyTree(child.gameObject, go.transform, map);
             return go;
