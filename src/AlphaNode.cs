@@ -525,7 +525,7 @@ public class AlphaNode : MonoBehaviour {
     {
         int index = MyRandom.Range(0, 9);
 
-        currentGiftFishInfo.pay = 0;
+        currentGiftFishInfo.pay = giftFishPayTable[index];
         currentGiftFishInfo.length = giftFishLengths[giftFishPayTable[index]];
     }
   

@@ -58,7 +58,7 @@ public class DmActivityStore : JActivity
 
 		// The same popup opens on tab 0 for chips and tab 1 for coupons; initialTab must be set
 		// before pushing it.
-		DmRefs.ins_.iapPopup.initialTab = 0;
+		DmRefs.ins_.iapAllPopup.initialTab = 0;
 		JActivityMgr.ins_.PushActivity(DmRefs.ins_.iapAllPopup, JActivityDirection.kCenter);
 	}
 
@@ -70,7 +70,7 @@ public class DmActivityStore : JActivity
 		if(!WebProc.Instance.m_Connected)
 			return;
 
-		DmRefs.ins_.iapPopup.initialTab = 1;
+		DmRefs.ins_.iapAllPopup.initialTab = 1;
 		JActivityMgr.ins_.PushActivity(DmRefs.ins_.iapAllPopup, JActivityDirection.kCenter);
 	}
 

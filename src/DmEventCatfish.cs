@@ -78,7 +78,7 @@ public class DmEventCatfish : MonoBehaviour
     private IEnumerator DoHammering()
     {
         yield return new WaitForSeconds(2);
-        // Waits up to 10 extra seconds for the current spin to leave PLAY, then hammers anyway.
+        // Waits up to 10 extra seconds for the current spin to stop spinning, then hammers anyway.
         for (int i = 0; i < 10; i++)
         {
             if (slot.State == JSlotState.kSpinning)

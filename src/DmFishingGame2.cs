@@ -81,7 +81,7 @@ public partial class DmFishingGame2 : MonoBehaviour
 		if (this.backgroundMoveDirection == -1) {
 			// The 0.01 tolerance accepts a tween that ends near rightXBackground rather than
 			// exactly on it.
-			if (this.background.transform.position.x <= this.rightXBackground + 0.01f) {
+			if (this.background.localPosition.x <= this.rightXBackground + 0.01f) {
 				this.backgroundMoveDirection = -2;
 				this.backgroundWaitTime = 0f;
 				// The wait is backgroundTweenWaitTime + 1 + 1..5s; with the default of 5 that is 7
@@ -97,7 +97,7 @@ public partial class DmFishingGame2 : MonoBehaviour
 			}
 		}
 		else if (this.backgroundMoveDirection == 1) {
-			if (this.background.transform.position.x >= this.leftXBackground - 0.01f) {
+			if (this.background.localPosition.x >= this.leftXBackground - 0.01f) {
 				this.backgroundMoveDirection = 2;
 				this.backgroundWaitTime = 0f;
 				this.backgroundWaitTimeMax = this.backgroundTweenWaitTime + 1.0f + Random.Range(1.0f, 5.0f);

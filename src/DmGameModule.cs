@@ -109,16 +109,15 @@ public class DmGameModule : MonoBehaviour {
                     GameStatus.futureEventCountMax = Random.Range(15, 30);
                     int rand = Random.Range(55, 100);
                     if (rand > 90) {
-                        // The symptom goes to the module DmGameMgr reports as current.
-                        DmGameMgr.ins_.GetCurrentGameModule().slotGame.EnableSymptom(DmSymptomType.kBubble);
+                        this.slotGame.EnableSymptom(DmSymptomType.kBubble);
                     }else if (rand > 80) {
-                        DmGameMgr.ins_.GetCurrentGameModule().slotGame.EnableSymptom(DmSymptomType.kGoldfishes);
+                        this.slotGame.EnableSymptom(DmSymptomType.kGoldfishes);
                     } else if (rand > 70) {
-                        DmGameMgr.ins_.GetCurrentGameModule().slotGame.EnableSymptom(DmSymptomType.kCrabs);
+                        this.slotGame.EnableSymptom(DmSymptomType.kCrabs);
                     } else if (rand > 60) {
-                        DmGameMgr.ins_.GetCurrentGameModule().slotGame.EnableSymptom(DmSymptomType.kMinnows);
+                        this.slotGame.EnableSymptom(DmSymptomType.kMinnows);
                     } else if (rand > 55) {
-                        DmGameMgr.ins_.GetCurrentGameModule().slotGame.EnableSymptom(DmSymptomType.kGoldCarps);
+                        this.slotGame.EnableSymptom(DmSymptomType.kGoldCarps);
                     }
                 }
             }

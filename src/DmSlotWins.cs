@@ -138,6 +138,10 @@ public class DmSlotWins : JSlotWins
         {
             fx.SetActive(false);
         }
+        foreach (GameObject fx in fx02WatermelonFireworks)
+        {
+            fx.SetActive(false);
+        }
 
         currentWinAmount = 0;
         currentLines = null;

@@ -53,7 +53,7 @@ public class DmUserInfo : MonoBehaviour
 
 	public void LoadPrefs()
 	{
-		if(PlayerPrefs.HasKey(KEY_UseName))
+		if(PlayerPrefs.HasKey(KEY_SoundEnabled))
 		{
 			soundEnabled = PlayerPrefs.GetInt(KEY_SoundEnabled);
 			GD.SLog("LoadPrefs soundEnabled " + soundEnabled.ToString() );

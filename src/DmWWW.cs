@@ -162,7 +162,7 @@ public class www_MachineInfo : MonoBehaviour {
 				}
 				
 				// DmMachineStatus 대입 (MachineIndex==1 의 머신상태[0] )
-				if (0 < machineindex && machineindex < DmAppMgr.ins_.machineStats.Length) {
+				if (0 < machineindex && machineindex <= DmAppMgr.ins_.machineStats.Length) {
 					DmMachineStatus ms = DmAppMgr.ins_.machineStats[machineindex-1];
 					ms.UserID = m.UserID;
 					ms.todayBet = m.todayBet;

@@ -53,7 +53,7 @@ public class MyLoader : Singleton<MyLoader>
                 Image img = target.GetComponent<Image>();
                 if (null == img)
                 {
-                    img = gameObject.AddComponent<Image>();
+                    img = target.AddComponent<Image>();
                 }
 
                 // LoadImageIntoTexture resizes the 1x1 texture to the downloaded image, so the

@@ -37,7 +37,7 @@ public class www_AutoLogin : MonoBehaviour {
             SendMsg(msg, UserName, Pwd, DeviceID, (int)DmAppMgr.ins_.userInfo.AccountType);
         } else {
             #if UNITY_IPHONE
-            DmActivityLogin act_login = gameObject.GetComponent<DmActivityLogin>();
+            DmActivityLogin act_login = DmRefs.ins_.loginActivity;
             if(act_login != null) {
                 act_login.SetLoginState(DmLoginState.kConnect);
             }
@@ -199,7 +199,7 @@ public class www_AutoLogin : MonoBehaviour {
             case 4:
                 GD.DLog("자동 로그인 실패");
                 GD.SLog("자동 로그인 실패");
-                DmActivityLogin act_login_ = gameObject.GetComponent<DmActivityLogin>();
+                DmActivityLogin act_login_ = DmRefs.ins_.loginActivity;
                 if (act_login_ != null) {
                     act_login_.SetLoginState(DmLoginState.kConnect);
                 }
@@ -207,7 +207,7 @@ public class www_AutoLogin : MonoBehaviour {
             default:
                 GD.DLog("자동 로그인 실패 " + result);
                 GD.SLog("자동 로그인 실패 " + result);
-                DmActivityLogin act_login__ = gameObject.GetComponent<DmActivityLogin>();
+                DmActivityLogin act_login__ = DmRefs.ins_.loginActivity;
                 if (act_login__ != null) {
                     act_login__.SetLoginState(DmLoginState.kConnect);
                 }

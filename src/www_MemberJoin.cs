@@ -38,13 +38,13 @@ public class www_MemberJoin : MonoBehaviour {
         
         switch (result) {
             case 0:
-                DmActivityLogin act_login = gameObject.GetComponent<DmActivityLogin>();
+                DmActivityLogin act_login = DmRefs.ins_.loginActivity;
                 act_login.SetLoginState(DmLoginState.kAutoLogin);
                 if (MonoSingleton<WebProc>.Instance.m_Log) 
                     GD.DLog("회원가입");
                 break;
             case 1:
-                DmActivityLogin act_login_ = gameObject.GetComponent<DmActivityLogin>();
+                DmActivityLogin act_login_ = DmRefs.ins_.loginActivity;
                 act_login_.SetLoginState(DmLoginState.kAutoLogin);
                 if (MonoSingleton<WebProc>.Instance.m_Log) 
                     GD.DLog("같은 아이디가 있다.");

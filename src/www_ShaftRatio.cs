@@ -106,7 +106,7 @@ public class www_ShaftRatio : MonoBehaviour {
                     m_AddTime = 0;
 
                     request_time = Time.time;
-                    SendMsg(WebProc.E_URL_TYPE.JACKPOT_INFO);
+                    SendMsg(WebProc.E_URL_TYPE.SHAFTRATIO);
                 }
             }
         }
