@@ -267,8 +267,8 @@ public class DmActivityStore : JActivity
 	}
 
 	/// <summary>
-	/// Sprite i goes to slot i - 1 and its price is priceClothes[i - 1]; with 4 clothes, slots 0 to
-	/// 2 are filled.
+	/// Sprite i and its price priceClothes[i] go to slot i - 1; with 4 clothes, slots 0 to 2 are
+	/// filled.
 	/// </summary>
 	void UpdateClothes(int avatarIndex)
 	{
@@ -287,7 +287,7 @@ public class DmActivityStore : JActivity
 		for (int i = 1; i < clothes.Count; ++i) 
 		{
 			clothSprites[i - 1].sprite2D = clothes[i];
-			int priceClothes = DmAppMgr.ins_.femaleAvatars[avatarIndex].priceClothes[i - 1];
+			int priceClothes = DmAppMgr.ins_.femaleAvatars[avatarIndex].priceClothes[i];
 			priceLabels[i - 1].gameObject.SetActive(true);
 			priceLabels[i - 1].text = string.Format("{0} CHIPS", JStringUtils.ConvertWithComma(priceClothes));
 		}
