@@ -94,9 +94,12 @@ namespace Play
             var chars = refs.selectCharsActivity = Activity<DmActivitySelectChars>(ui, "SelectChars");
             chars.preview = Child<DmAvatarPreview>(chars.transform, "Preview");
             chars.femaleInfo = Range(8, i => new DmCharInfo { age = 20 + i, job = "Job " + i, bodySize = "M", height = 160 + i, weight = 48 + i });
+            chars.scrollDelta = 200;
             refs.selectSpotActivity = Activity<DmActivitySelectSpot>(ui, "SelectSpot");
 
             var lobby = refs.lobbyActivity = Activity<DmActivityLobby>(ui, "Lobby");
+            // The lobby answers Escape itself (log out and quit); the stack does not pop it.
+            lobby.backButtonEnabled = false;
             lobby.preview = Child<DmAvatarPreview>(lobby.transform, "Preview");
             lobby.jackpotDisplay = Child<DmJackpotDisplay>(lobby.transform, "Jackpot");
             lobby.scrollView = Child<UIScrollView>(lobby.transform, "ScrollView");

@@ -269,7 +269,7 @@ public class DmActivityLobby : JActivity
 	void Update()
 	{
 		//Escape Btn 
-		if (Input.GetKey (KeyCode.Escape))
+		if (Input.GetKeyDown (KeyCode.Escape))
 		{
 			if (!isCurrentActive)
 			{

@@ -131,8 +131,7 @@ public class DmAppMgr : MonoBehaviour
         }
         else
         {
-            // This path leaves facebookLoginDelegate unchanged, so AuthCallback calls whichever
-            // callback was stored earlier.
+            facebookLoginDelegate = callback;
             FBLogin();
         }
 

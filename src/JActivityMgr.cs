@@ -35,7 +35,9 @@ public class JActivityMgr : MonoBehaviour
 		ins_ = this;
 	}
 
-	void Update()
+	// After every window's own Update, so the Escape that pops a popup is not seen again by the
+	// window below in the same frame.
+	void LateUpdate()
 	{
 		// Escape is polled at most every BackButtonFrequency seconds, so holding it pops one
 		// window every 0.1 s.

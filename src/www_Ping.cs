@@ -32,13 +32,13 @@ public class www_Ping : MonoBehaviour {
     void OnHttpRequest(int id, WWW www) {
         string time = (Time.time - request_time).ToString();
 
-        m_AddTime = 0;
-        m_ConnectCount ++;
-
 	    if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
             Singleton<WWWHelper>.Instance.SubRequest(id);
             return;
         }
+
+        m_AddTime = 0;
+        m_ConnectCount ++;
 
         try {
             string text = www.text;
