@@ -238,7 +238,7 @@ namespace Play
                 path.onStepComplete.Add(new EventDelegate(fish, "OnPathStepComplete"));
                 var box = fish.gameObject.AddComponent<BoxCollider>();
                 box.isTrigger = true;
-                box.size = new Vector3(2.2f, 0.6f, 1);
+                box.size = new Vector3(0.6f, 0.4f, 1);
                 return fish.gameObject;
             }) });
         }
