@@ -33,7 +33,7 @@ namespace Play
             "DmSlotWins.symbolFXContainers 10,DmSlotWins.fullWins 10,DmSlotWins.symbolx3Audio 10,DmSlotWins.symbolx4Audio 10," +
             "DmSlotDeligate.winBarrels 5,DmEventLightning.lightingsByReel 4,DmEventGoldfishes.hitFishes 4,DmEventGoldfishes.explosions 4," +
             "DmEventCopter.copterAFires 2,DmEventCopter.copterBFires 2,DmEventCopter.secondFires 2,DmSymptomCrab.randomXPos 4," +
-            "DmSymptomGoldCarp.randomXPos 4,DmFishingBonus.numberSprites 5,DmFishingBonus.numberSources 10"
+            "DmSymptomGoldCarp.randomXPos 4,DmFishingBonus.numberSprites 5,DmFishingBonus.numberSources 10,DmSlotGame.reelBacks 4"
         ).Split(',').Select(s => s.Split(' ')).ToDictionary(p => p[0], p => int.Parse(p[1]));
 
         // Left as they are: the code creates or looks these up itself, or a placeholder would mislead it.
@@ -65,6 +65,8 @@ namespace Play
             // DmGameMgr before DmAppMgr: its Start activates the modules, DmAppMgr's hides them again.
             var managers = Obj("Managers");
             var gameMgr = managers.AddComponent<DmGameMgr>();
+            // No module on screen yet (NONE_MODULE_INDEX).
+            typeof(DmGameMgr).GetField("currentModuleIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(gameMgr, -1);
             var appMgr = managers.AddComponent<DmAppMgr>();
             var refs = managers.AddComponent<DmRefs>();
             var activityMgr = managers.AddComponent<JActivityMgr>();
@@ -223,6 +225,7 @@ namespace Play
         }
 
         // Pools 0..2 spin fish, 3 gift fish, 4..5 lost fish; three spin fish each, so a spin pick always finds a free one.
+        // A fish is narrower than the 2-unit spacing of its lane, so a bait may fall between them to the sea bottom.
         static List<FishPool> Lane(Transform container, string lane, Vector3 from, Vector3 to)
         {
             return Range(6, pool => new FishPool { fishInstances = Range(pool < 3 ? 3 : 2, k =>

@@ -44,8 +44,7 @@ public class DmAlphaManager : MonoSingleton<DmAlphaManager>
     List<AlphaNode> m_AlphaList = new List<AlphaNode>();
 
     /// <summary>
-    /// Indexed by the E_AI_STATE value, so all six labels must be assigned. A missing one throws
-    /// inside the per-node try and is logged.
+    /// Indexed by the E_AI_STATE value, so all six labels must be assigned.
     /// </summary>
     public Text[] m_TextInfo = new Text[6];
     public long[] m_InfoCount = new long[6];
@@ -123,6 +122,7 @@ public class DmAlphaManager : MonoSingleton<DmAlphaManager>
         for (int i = 0; i < m_InfoCount.Length; i++)
         {
             m_InfoCount[i] = 0;
+            m_TextInfo[i].text = (AlphaNode.E_AI_STATE)i + " : 0";
         }
 
         foreach (AlphaNode node in m_AlphaList)

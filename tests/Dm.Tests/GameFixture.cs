@@ -17,11 +17,14 @@ namespace Dm.Tests
         public readonly GameServer.Server Server = new GameServer.Server();
         public readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "dm-prefs-" + Guid.NewGuid().ToString("N") + ".json");
         public float Speed = 3f;
+        const float MaxGamePace = 8f;
         readonly Stopwatch clock = new Stopwatch();
 
         public GameFixture(bool autoLogin = true)
         {
             Server.Start(0);
+            // The first reply of a cold server is slow; this one is not the game's.
+            using (var http = new System.Net.Http.HttpClient()) http.GetStringAsync("http://127.0.0.1:" + Server.Port + "/dm2016/php/mp_Ping.php").Wait();
             PlayerPrefs.path = PrefsPath;
             Engine.Reset();
             Play.Scene.Build("http://127.0.0.1:" + Server.Port);
@@ -36,7 +39,8 @@ namespace Dm.Tests
         {
             for (int i = 0; i < frames; i++)
             {
-                double ahead = Time.unscaledTime / Speed - clock.Elapsed.TotalSeconds;
+                // Raised timeScales are capped too, or a ping reply takes longer than www_Ping's allowance in game time.
+                double ahead = Math.Max(Time.unscaledTime / Speed, Time.time / MaxGamePace) - clock.Elapsed.TotalSeconds;
                 if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
                 Engine.Step(Dt);
             }
