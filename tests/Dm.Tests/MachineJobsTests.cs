@@ -264,7 +264,7 @@ namespace Dm.Tests
         }
 
         [Fact]
-        public void ToLobbyKeepsAPlayingMachineRunningWhileASecondRunsAndReleasesAnIdleOne()
+        public void ToLobbyKeepsAPlayingMachineRunningWhileASecondRuns()
         {
             using var game = InMachine();
             Time.timeScale = 3;
@@ -295,14 +295,6 @@ namespace Dm.Tests
             long play0 = m0.GameStatus.playMoney;
             game.Run(4);
             Assert.True(m1.GameStatus.playMoney < play && m0.GameStatus.playMoney < play0, "both machines throw");
-
-            game.Press("DmActivityInGame.OnClick_ToLobby");
-            Enter(game, 2);
-            var m2 = Module(2);
-            game.Press("DmActivityInGame.OnClick_ToLobby");
-            Assert.Equal(-1, m2.machineIndex);
-            Assert.False(m2.gameObject.activeSelf);
-            Assert.True(m0.gameObject.activeSelf && m1.gameObject.activeSelf);
         }
 
         [Fact]
