@@ -17,7 +17,7 @@ namespace Dm.Tests
         public readonly GameServer.Server Server = new GameServer.Server();
         public readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "dm-prefs-" + Guid.NewGuid().ToString("N") + ".json");
         public float Speed = 3f;
-        const float MaxGamePace = 5f;
+        const float MaxGamePace = 8f;
         readonly Stopwatch clock = new Stopwatch();
 
         public GameFixture(bool autoLogin = true)

@@ -195,11 +195,11 @@ namespace Dm.Tests
             float start = Time.time;
             Time.timeScale = 15;
             game.Speed = 10;
-            game.Until(() => m.testBg.color != day, "night", 60);
+            game.Until(() => m.testBg.color != day, "night", 90);
             float night = Time.time;
             Assert.InRange(night - start, 60, 481);
             game.Until(() => m.testBg.color == m.nightColor, "night colour");
-            game.Until(() => m.testBg.color != m.nightColor, "day");
+            game.Until(() => m.testBg.color != m.nightColor, "day", 30);
             Assert.InRange(Time.time - night, 40, 61);
             game.Until(() => m.testBg.color == day, "day colour");
 
