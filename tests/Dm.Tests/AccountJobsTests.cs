@@ -15,29 +15,19 @@ namespace Dm.Tests
         static DmUserInfo User { get { return DmAppMgr.ins_.userInfo; } }
         static bool NetworkPopup { get { return MonoSingleton<ErrorControl>.Instance.IsActive; } }
 
-        // Another client's request straight to the server; the decoded reply.
-        static string Post(GameFixture game, string name, params string[] fields)
-        {
-            var form = new Dictionary<string, string>();
-            for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = WGD.MBEMD5(fields[i + 1]);
-            using var http = new HttpClient();
-            var reply = http.PostAsync("http://127.0.0.1:" + game.Server.Port + "/dm2016/php/mp_" + name + ".php", new FormUrlEncodedContent(form)).Result;
-            return WGD.MBDMD5(reply.Content.ReadAsStringAsync().Result);
-        }
-
         static void Login(GameFixture game, string id, string pw = "")
         {
-            Post(game, "UserAutoLogin", "p_szID", id, "p_szPW", pw, "p_szDeviceID", id, "p_nAccountType", "0");
+            game.Post("UserAutoLogin", "p_szID", id, "p_szPW", pw, "p_szDeviceID", id, "p_nAccountType", "0");
         }
 
         static string Users(GameFixture game, int channel)
         {
-            return System.Text.RegularExpressions.Regex.Match(Post(game, "ChannelInfo"), "@nChannel" + channel + "\":\"(\\d+)").Groups[1].Value;
+            return System.Text.RegularExpressions.Regex.Match(game.Post("ChannelInfo"), "@nChannel" + channel + "\":\"(\\d+)").Groups[1].Value;
         }
 
         static void Connected(GameFixture game)
         {
-            Post(game, "DM2016");
+            game.Post("DM2016");
             game.Until(() => game.Top == Refs.loginActivity && WebProc.Instance.m_Connected, "connected login screen");
         }
 
@@ -122,9 +112,9 @@ namespace Dm.Tests
             using var game = new GameFixture();
             string id = MyUtil.GetAndroidDeviceID();
             Login(game, id);
-            Post(game, "AvatarCreate", "p_szID", id, "p_nAvatarType", "3", "p_nCostumeType", "0", "p_szUserName", "Kim");
+            game.Post("AvatarCreate", "p_szID", id, "p_nAvatarType", "3", "p_nCostumeType", "0", "p_szUserName", "Kim");
             Login(game, "other");
-            Post(game, "ChannelSelect", "p_szID", "other", "p_nChannelID", "3");
+            game.Post("ChannelSelect", "p_szID", "other", "p_nChannelID", "3");
 
             var spot = Refs.selectSpotActivity;
             game.Until(() => game.Top == spot, "spot choice");

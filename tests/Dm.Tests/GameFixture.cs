@@ -32,6 +32,16 @@ namespace Dm.Tests
             clock.Start();
         }
 
+        // Another client's request straight to the server; the decoded reply.
+        public string Post(string name, params string[] fields)
+        {
+            var form = new System.Collections.Generic.Dictionary<string, string>();
+            for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = WGD.MBEMD5(fields[i + 1]);
+            using var http = new System.Net.Http.HttpClient();
+            var reply = http.PostAsync("http://127.0.0.1:" + Server.Port + "/dm2016/php/mp_" + name + ".php", new System.Net.Http.FormUrlEncodedContent(form)).Result;
+            return WGD.MBDMD5(reply.Content.ReadAsStringAsync().Result);
+        }
+
         public JActivity Top { get { return JActivityMgr.ins_?.GetCurrentActivity(); } }
         public string[] Stack { get { return JActivityMgr.ins_.activityQueue.Select(a => a.name).ToArray(); } }
 

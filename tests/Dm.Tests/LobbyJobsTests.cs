@@ -11,21 +11,11 @@ namespace Dm.Tests
         static DmRefs Refs { get { return DmRefs.ins_; } }
         static DmActivityLobby Lobby { get { return DmRefs.ins_.lobbyActivity; } }
 
-        // A request to the server stand-in as another client sends it; the decoded reply.
-        static string Ask(GameFixture game, string name, params string[] fields)
-        {
-            var form = new Dictionary<string, string>();
-            for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = WGD.MBEMD5(fields[i + 1]);
-            using var http = new HttpClient();
-            var reply = http.PostAsync("http://127.0.0.1:" + game.Server.Port + "/dm2016/php/mp_" + name + ".php", new FormUrlEncodedContent(form)).Result;
-            return WGD.MBDMD5(reply.Content.ReadAsStringAsync().Result);
-        }
-
         // Another account takes a machine of channel 1 (spot 0).
         static void RivalTakes(GameFixture game, int machine)
         {
-            Ask(game, "UserAutoLogin", "p_szID", "rival", "p_szPW", "", "p_nAccountType", "0");
-            Assert.Contains("\"nResult\":\"0\"", Ask(game, "MachineIn", "p_nChannelID", "1", "p_szID", "rival", "p_nMachineIndex", machine.ToString(), "p_nBetMoney", "10"));
+            game.Post("UserAutoLogin", "p_szID", "rival", "p_szPW", "", "p_nAccountType", "0");
+            Assert.Contains("\"nResult\":\"0\"", game.Post("MachineIn", "p_nChannelID", "1", "p_szID", "rival", "p_nMachineIndex", machine.ToString(), "p_nBetMoney", "10"));
         }
 
         // Real-time pace until connected: the ping watch counts game time from the start, a late connect trips it.
@@ -86,8 +76,8 @@ namespace Dm.Tests
         {
             using var game = InLobby();
             RivalTakes(game, 7);
-            Ask(game, "ModulePlayMoneyChange", "p_nChannelID", "1", "p_szID", "rival", "p_nType", "0", "p_nModuleIndex", "0", "p_nMachineIndex", "7", "p_nMoneyChange", "-2000");
-            Ask(game, "ModuleGiftMoneyChange", "p_nChannelID", "1", "p_szID", "rival", "p_nType", "1", "p_nModuleIndex", "0", "p_nMachineIndex", "7", "p_nMoneyChange", "5000");
+            game.Post("ModulePlayMoneyChange", "p_nChannelID", "1", "p_szID", "rival", "p_nType", "0", "p_nModuleIndex", "0", "p_nMachineIndex", "7", "p_nMoneyChange", "-2000");
+            game.Post("ModuleGiftMoneyChange", "p_nChannelID", "1", "p_szID", "rival", "p_nType", "1", "p_nModuleIndex", "0", "p_nMachineIndex", "7", "p_nMoneyChange", "5000");
 
             game.Press("\"MachineItem 7\"");
             game.Until(() => Lobby.today[1].text == "1", "statistics of machine 8");
@@ -175,12 +165,12 @@ namespace Dm.Tests
         {
             using var game = new GameFixture { Speed = 1 };
             string id = MyUtil.GetAndroidDeviceID();
-            Ask(game, "UserAutoLogin", "p_szID", id, "p_szPW", "", "p_nAccountType", "0");
-            Ask(game, "GiftMoneyChange", "p_szID", id, "p_nMoneyChange", "5000");
+            game.Post("UserAutoLogin", "p_szID", id, "p_szPW", "", "p_nAccountType", "0");
+            game.Post("GiftMoneyChange", "p_szID", id, "p_nMoneyChange", "5000");
             Connect(game);
             game.ReachLobby();
             Assert.Equal("5,000", Lobby.giftMoneyText.text);
-            string Server() { return Ask(game, "GameMoneyChange", "p_szID", id, "p_nMoneyChange", "0") + Ask(game, "GiftMoneyChange", "p_szID", id, "p_nMoneyChange", "0"); }
+            string Server() { return game.Post("GameMoneyChange", "p_szID", id, "p_nMoneyChange", "0") + game.Post("GiftMoneyChange", "p_szID", id, "p_nMoneyChange", "0"); }
 
             foreach (string amount in new[] { "1200", "0", "3801", "abc" })
             {
