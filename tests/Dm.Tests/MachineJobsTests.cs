@@ -110,6 +110,8 @@ namespace Dm.Tests
                 else Assert.Equal(giftBefore, m.GameStatus.giftMoney);
                 Assert.Equal(spinsThen, spun);
             }
+            // Lost fish from here on, so spin points (at most 6 allow a throw) do not pile up while waiting for a miss.
+            foreach (var fish in m.fishingGame.fishContainer.GetComponentsInChildren<DmFish>(true)) fish.fishType = DmFishType.kLost;
             while (Throw()) Assert.True(throws < 40);
         }
 
