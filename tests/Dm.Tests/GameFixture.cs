@@ -22,6 +22,8 @@ namespace Dm.Tests
 
         public GameFixture(bool autoLogin = true)
         {
+            // The test's own thread runs the game loop on a pool thread; replies must not wait for the pool to grow.
+            ThreadPool.SetMinThreads(32, 32);
             Server.Start(0);
             // The first reply of a cold server is slow; this one is not the game's.
             using (var http = new System.Net.Http.HttpClient()) http.GetStringAsync("http://127.0.0.1:" + Server.Port + "/dm2016/php/mp_Ping.php").Wait();
