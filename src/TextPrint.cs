@@ -1,21 +1,19 @@
 using UnityEngine;
-using System.Text;
 
 /// <summary>
-/// The on-screen log that GD.SLog writes to.
+/// The log that GD.SLog writes to; here it goes to the console.
 /// </summary>
 public static class TextPrint
 {
-	static StringBuilder m_Text = new StringBuilder();
-
 	public static void Log(string str)
 	{
-		m_Text.AppendLine(str);
 		Debug.Log(str);
 	}
 
+	/// <summary>
+	/// Nothing is kept on screen to clear.
+	/// </summary>
 	public static void LogClear()
 	{
-		m_Text.Length = 0;
 	}
 }

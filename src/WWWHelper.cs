@@ -11,7 +11,6 @@ public class WWWHelper : Singleton<WWWHelper>
 	public delegate void HttpRequestDelegate(int id, WWW www);
 
 	Dictionary<int, HttpRequestDelegate> m_Handlers = new Dictionary<int, HttpRequestDelegate>();
-	Dictionary<int, int> m_Pending = new Dictionary<int, int>();
 
 	public void AddRequest(int id, HttpRequestDelegate func)
 	{
@@ -23,9 +22,6 @@ public class WWWHelper : Singleton<WWWHelper>
 		HttpRequestDelegate func;
 		m_Handlers.TryGetValue(id, out func);
 		m_Handlers.Remove(id);
-		int count;
-		m_Pending.TryGetValue(id, out count);
-		m_Pending[id] = count + 1;
 		StartCoroutine(Post(id, url, data, func));
 	}
 
@@ -48,12 +44,10 @@ public class WWWHelper : Singleton<WWWHelper>
 	}
 
 	/// <summary>
-	/// Every reply handler releases its request here once.
+	/// Every reply handler calls this once; each request already carries its own handler, so
+	/// nothing is held to release.
 	/// </summary>
 	public void SubRequest(int id)
 	{
-		int count;
-		if (m_Pending.TryGetValue(id, out count) && count > 0)
-			m_Pending[id] = count - 1;
 	}
 }
