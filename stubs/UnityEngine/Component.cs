@@ -151,7 +151,5 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
         public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
         public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -22,11 +22,7 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {

@@ -25,8 +25,6 @@ namespace UnityEngine
 
         class Invocation { public MonoBehaviour owner; public string method; public float time, rate; }
 
-        public static bool HasQuit { get { return s_QuitDone; } }
-
         // Objects made between BeginLoad and EndLoad wake together, as a loaded scene does.
         public static void BeginLoad() { s_Loading++; }
         public static void EndLoad()

@@ -187,6 +187,5 @@ namespace UnityEngine
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return s_All.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return s_All.Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
     }
 }

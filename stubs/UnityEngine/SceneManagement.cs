@@ -9,7 +9,6 @@ namespace UnityEngine.SceneManagement
         internal string m_Name;
         public string name { get { return m_Name; } }
         public bool IsValid() { return m_Name != null; }
-        public bool isLoaded { get { return IsValid(); } }
         public GameObject[] GetRootGameObjects()
         {
             var self = this;

@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad }
+    public enum Ease { Linear, OutSine, OutQuad }
     public enum LoopType { Restart, Yoyo }
     public delegate void TweenCallback();
 
@@ -56,15 +56,10 @@ namespace DG.Tweening
 
         static float Evaluate(Ease ease, float x)
         {
-            const float h = MathF.PI / 2;
             switch (ease)
             {
-                case Ease.InSine: return 1 - MathF.Cos(x * h);
-                case Ease.OutSine: return MathF.Sin(x * h);
-                case Ease.InOutSine: return (1 - MathF.Cos(x * MathF.PI)) / 2;
-                case Ease.InQuad: return x * x;
+                case Ease.OutSine: return MathF.Sin(x * MathF.PI / 2);
                 case Ease.OutQuad: return 1 - (1 - x) * (1 - x);
-                case Ease.InOutQuad: return x < 0.5f ? 2 * x * x : 1 - 2 * (1 - x) * (1 - x);
                 default: return x;
             }
         }

@@ -15,7 +15,6 @@ namespace SimpleJSON
         public virtual string Value { get { return ""; } set { } }
         public virtual int Count { get { return 0; } }
         public virtual void Add(string key, JSONNode item) { }
-        public int AsInt { get { int.TryParse(Value, out int v); return v; } }
 
         public static implicit operator string(JSONNode d) { return ReferenceEquals(d, null) ? null : d.Value; }
         public static implicit operator JSONNode(string s) { return new JSONData(s); }
