@@ -22,11 +22,11 @@ public class DmPopupIAP : JActivity {
 		DmPurchaseButton purchaseButton = UIButton.current.GetComponent<DmPurchaseButton>();
 		int price = DmAppMgr.ins_.femaleAvatars[purchaseButton.avatarType].priceClothes[purchaseButton.costumeType];
 
-		DmAppMgr.ins_.userInfo.GameMoney += price;
+		DmAppMgr.ins_.userInfo.GameMoney -= price;
 		DmAppMgr.ins_.userInfo.CostumeType = purchaseButton.costumeType;
 
 		MonoSingleton<WebProc>.Instance.GetComponent<www_GameMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GAME_MONEY_CHANGE,
-		                                                                            Singleton<UserInfo>.Instance.m_UserID, price);
+		                                                                            Singleton<UserInfo>.Instance.m_UserID, -price);
 		JActivityMgr.ins_.PushActivity(DmRefs.ins_.messagePopup, JActivityDirection.kCenter);
 		DmRefs.ins_.storeActivity.UpdateContent();
 	}

@@ -57,7 +57,7 @@ namespace Dm.Tests
         }
 
         [Fact]
-        public void BuyingACostumeCreditsItsPriceTakesTheServerBalanceWearsItAndRefreshesTheStore()
+        public void BuyingACostumeChargesItsPriceInStoreLobbyAndServerWearsItAndRefreshesTheStore()
         {
             using var game = InStore();
             var store = Refs.storeActivity;
@@ -66,19 +66,18 @@ namespace Dm.Tests
             Assert.True(Refs.iapPopup.femaleCostumeItems[2].activeSelf);
             Assert.False(Refs.iapPopup.femaleCostumeItems[0].activeSelf);
 
-            DmAppMgr.ins_.userInfo.GameMoney = 0;
-            game.Press("\"Buy Costume 2\"");
-            Assert.Equal(2, DmAppMgr.ins_.userInfo.CostumeType);
+            game.Press("\"Buy Costume 3\"");
+            Assert.Equal(3, DmAppMgr.ins_.userInfo.CostumeType);
             Assert.Equal(Refs.messagePopup, game.Top);
-            Assert.Equal("2,000", store.gameMoney.text);
-            Assert.Same(Avatar(2).putonSheets2[0], store.preview.container.sprite2D);
-            game.Until(() => DmAppMgr.ins_.userInfo.GameMoney == 102000, "the balance the server answers");
+            Assert.Equal("97,000", store.gameMoney.text);
+            Assert.Same(Avatar(2).putonSheets3[0], store.preview.container.sprite2D);
+            game.Until(() => game.Post("GameMoneyChange", "p_szID", Singleton<UserInfo>.Instance.m_UserID, "p_nMoneyChange", "0").Contains("\"@Point\":\"97000\""), "server balance");
 
             game.Press("DmPopupMessages.OnClick_Close");
             game.Press("DmPopupIAP.OnClick_Close");
             game.Press("DmActivityStore.OnClick_Close");
             Assert.Equal(Refs.lobbyActivity, game.Top);
-            game.Until(() => Refs.lobbyActivity.gameMoneyText.text == "102,000", "lobby money");
+            game.Until(() => Refs.lobbyActivity.gameMoneyText.text == "97,000", "lobby money");
         }
 
         [Fact]
