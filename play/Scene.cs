@@ -133,6 +133,8 @@ namespace Play
             {
                 var moduleUI = Child<DmGameModuleUI>(inGame.transform, "ModuleUI " + i);
                 moduleUI.giftFishInfo = Child<UILabel>(moduleUI.transform, "GiftFishInfo").gameObject;
+                // The win counter writes the module's own gift label.
+                moduleUI.GetComponent<DmWinScoreDisplay>().giftText = moduleUI.giftMoneyText = Child<UILabel>(moduleUI.transform, "giftMoneyText");
                 return moduleUI;
             }).ToArray();
 

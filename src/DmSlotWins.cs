@@ -143,6 +143,7 @@ public class DmSlotWins : JSlotWins
             fx.SetActive(false);
         }
 
+        CancelInvoke("AnimateWinSymbols");
         currentWinAmount = 0;
         currentLines = null;
         currentLineResultData = null;

@@ -143,7 +143,7 @@ namespace Dm.Tests
             bool reported = false;
             game.Until(() => (reported |= m.GameStatus.synkGiftMoney == 100) && m.slot.State == JSlotState.kPlayingWinsSkippable, "counted win");
             Assert.Equal(100, m.GameStatus.giftMoney);
-            Assert.Equal("100", score.giftText.text);
+            Assert.Equal("100", ui.giftMoneyText.text);
             Assert.Equal(1, m.spinIndicator.spinCount);
 
             ui.eventTable3[0].sprite2D = null;
@@ -154,6 +154,25 @@ namespace Dm.Tests
             Assert.Same(inGame.symbolSprites[ui.randomEventSymbols[2, 0]], ui.eventTable3[0].sprite2D);
             game.Until(() => m.slot.State == JSlotState.kIdle, "second spin landed");
             Assert.Equal(100, m.GameStatus.giftMoney);
+
+            // Four BlueFish on line 2: the win ends with its 1 s clip, before its symbols would animate.
+            var console = System.Console.Out;
+            var log = new System.IO.StringWriter();
+            System.Console.SetOut(log);
+            try
+            {
+                foreach (var button in new[] { "ChangeSymbolsByCopter", "CalculateWins" })
+                {
+                    game.Press("DmActivityInGame.OnClick_DevTest");
+                    game.Press("DmActivityDevTest.OnClick_" + button);
+                }
+                game.Until(() => m.slot.State == JSlotState.kIdle && m.GameStatus.giftMoney > 100, "BlueFish win over");
+                game.Run(1.5f);
+            }
+            finally { System.Console.SetOut(console); }
+            Assert.DoesNotContain("Exception:", log.ToString());
+            Assert.False(((DmSlotWins)m.slot.slotWins).translucentReelScreen.activeSelf);
+            game.Until(() => ui.giftMoneyText.text == C(m.GameStatus.giftMoney) && m.GameStatus.giftMoney == 100 + 20000, "counted BlueFish win");
         }
 
         [Fact]
