@@ -24,7 +24,7 @@ public class ErrorControl : MonoSingleton<ErrorControl>
             {
                 JActivityMgr.ins_.PopActivity();
             }
-            if (JActivityMgr.ins_.GetCurrentActivity() == DmRefs.ins_.inGameActivity)
+            if (DmGameMgr.ins_.GetCurrentModuleIndex() != -1)
             {
                 DmGameMgr.ins_.ReturnToLobby();
             }

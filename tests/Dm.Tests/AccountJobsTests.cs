@@ -211,6 +211,34 @@ namespace Dm.Tests
             for (int i = 0; i < 700; i++, game.Step()) Assert.True(NetworkPopup);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ServerStoppedInAMachineShowsTheNetworkPopupAndReturnsToTheLobby(bool quitPopupOpen)
+        {
+            using var game = new GameFixture();
+            game.ReachLobby();
+            game.Press("\"MachineItem 0\"");
+            game.Until(() => game.Top == Refs.betPopup, "bet popup");
+            game.Press("DmPopupBetSettings.OnClick_Start");
+            game.Until(() => DmGameMgr.ins_.GetCurrentModuleIndex() == 0, "machine 0");
+            Assert.False(Refs.lobbyActivity.gameObject.activeSelf);
+            var quitPopup = Refs.inGameActivity.quitMachinePopup;
+            if (quitPopupOpen)
+            {
+                DmGameMgr.ins_.GetGameModule(0).spinIndicator.IncreaseSpinCount();
+                game.Press("DmActivityInGame.OnClick_Close");
+                Assert.Equal(quitPopup, game.Top);
+            }
+            game.Server.Stop();
+            game.Speed = 10;
+            game.Until(() => NetworkPopup, "network popup");
+            Assert.Equal(-1, DmGameMgr.ins_.GetCurrentModuleIndex());
+            Assert.Equal(Refs.lobbyActivity, game.Top);
+            Assert.True(Refs.lobbyActivity.gameObject.activeSelf);
+            Assert.False(quitPopup.gameObject.activeSelf);
+        }
+
         [Fact]
         public void SilentServerShowsTheNetworkPopupAfterTenSecondsAndDisconnects()
         {
