@@ -274,7 +274,8 @@ public class WebProc : MonoSingleton<WebProc>
 
         try
         {
-            string str = www.text.Substring(www.text.IndexOf("{"));
+            string str = WGD.MBDMD5(www.text);
+            str = str.Substring(str.IndexOf("{"));
 
             JSONNode N = JSON.Parse(str);
                         

@@ -70,7 +70,8 @@ public class UncalledPartsTests
                 return Regex.Match(log.ToString(), "N: (\\d+)").Groups[1].Value;
             }
             var type = WebProc.E_URL_TYPE.MEMBER_JOIN;
-            Reply(() => web.SendMemberJoinMsg("plain", "pw", "Nick"), "diff_time");
+            Assert.Equal("0", Reply(() => web.SendMemberJoinMsg("plain", "pw", "Nick")));
+            Assert.Equal("1", Reply(() => web.SendMemberJoinMsg("plain", "pw", "Nick")));
             Assert.Equal(("1", DmLoginState.kAutoLogin), (Reply(() => join.SendMsg(type, "plain", "other", 0, "Nick", "dev")), act.m_LoginState));
             Assert.Equal(("0", DmLoginState.kAutoLogin), (Reply(() => join.SendMsg(type, "fresh", "pw2", 0, "Fresh", "dev")), act.m_LoginState));
             Assert.Equal(("2", DmLoginState.kConnect), (Reply(() => join.SendMsg(type, "", "", 0, "", "dev")), act.m_LoginState));
