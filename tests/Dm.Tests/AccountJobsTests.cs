@@ -216,12 +216,7 @@ namespace Dm.Tests
         [InlineData(true)]
         public void ServerStoppedInAMachineShowsTheNetworkPopupAndReturnsToTheLobby(bool quitPopupOpen)
         {
-            using var game = new GameFixture();
-            game.ReachLobby();
-            game.Press("\"MachineItem 0\"");
-            game.Until(() => game.Top == Refs.betPopup, "bet popup");
-            game.Press("DmPopupBetSettings.OnClick_Start");
-            game.Until(() => DmGameMgr.ins_.GetCurrentModuleIndex() == 0, "machine 0");
+            using var game = MachineJobsTests.InMachine();
             Assert.False(Refs.lobbyActivity.gameObject.activeSelf);
             var quitPopup = Refs.inGameActivity.quitMachinePopup;
             if (quitPopupOpen)

@@ -12,18 +12,6 @@ namespace Dm.Tests
         static DmGameModule M { get { return DmGameMgr.ins_.GetGameModule(0); } }
         static JSlot Slot { get { return M.slot; } }
 
-        static GameFixture InMachine()
-        {
-            var game = new GameFixture();
-            game.ReachLobby();
-            game.Press("\"MachineItem 0\"");
-            game.Until(() => game.Top == Refs.betPopup, "bet popup");
-            game.Press("DmPopupBetSettings.OnClick_Start");
-            game.Until(() => DmGameMgr.ins_.GetCurrentModuleIndex() == 0 && M.machineIndex == 0, "machine 0");
-            game.Step(2);
-            return game;
-        }
-
         // Opens the dev screen with its in-game button and presses one of its buttons, which closes it.
         static void Dev(GameFixture game, string button)
         {
@@ -49,7 +37,7 @@ namespace Dm.Tests
         [Fact]
         public void DevScreenOpensOnMAndEachButtonClosesItAndActsOnTheMachine()
         {
-            using var game = InMachine();
+            using var game = MachineJobsTests.InMachine();
             var lightning = M.slotGame.eventLighting;
             game.Do("key M");
             Assert.Same(Refs.devTestActivity, game.Top);
@@ -75,7 +63,7 @@ namespace Dm.Tests
         [Fact]
         public void DevEventsRespinTheirReelsOrReplaceRowTwoAndTheCatfishReactsToTheResult()
         {
-            using var game = InMachine();
+            using var game = MachineJobsTests.InMachine();
             Time.timeScale = 10;
             var events = M.slotGame;
             int won = -1, paid = -1;
@@ -114,7 +102,7 @@ namespace Dm.Tests
         [Fact]
         public void SymptomButtonsBringNightTintTheReelsAndShowAndHideTheirOmens()
         {
-            using var game = InMachine();
+            using var game = MachineJobsTests.InMachine();
             M.CancelInvoke("HandleDayNight");
             foreach (var s in new[] { "Bubbles", "GoldFishArc", "Crabs", "Minnows", "GoldCarp" }) Dev(game, "Symptom_" + s);
             Time.timeScale = 20;
@@ -138,7 +126,7 @@ namespace Dm.Tests
         [Fact]
         public void DevSpinLandsOnTheFixedGridAndPays52TimesTheBetAndTestFishSpinsOnce()
         {
-            using var game = InMachine();
+            using var game = MachineJobsTests.InMachine();
             int paid = -1, spins = 0;
             Slot.OnPlayingWinsBegin += (a, l, d) => paid = a;
             Slot.OnSpinDone += (w, lines) => spins++;

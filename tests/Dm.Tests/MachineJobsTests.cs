@@ -23,7 +23,7 @@ namespace Dm.Tests
             game.Step(2);
         }
 
-        static GameFixture InMachine()
+        internal static GameFixture InMachine()
         {
             var game = new GameFixture();
             game.ReachLobby();
