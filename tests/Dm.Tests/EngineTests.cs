@@ -218,6 +218,9 @@ public class EngineTests
         refs.inGameActivity = Add<DmActivityInGame>("InGame", false);
         refs.inGameActivity.quitMachinePopup = Add<DmPopupQuitMachine>("QuitMachine", false);
         Add<JActivityMgr>("Activities");
+        // ErrorControl asks the game manager whether a machine is open; none is, as the scene starts.
+        var gameMgr = Add<DmGameMgr>("GameMgr", false);
+        typeof(DmGameMgr).GetField("currentModuleIndex", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(gameMgr, -1);
         var web = Add<WebProc>("PPP_WebProc");
 
         var replies = new Dictionary<int, WWW>();
