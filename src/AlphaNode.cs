@@ -145,6 +145,7 @@ public class AlphaNode : MonoBehaviour {
             m_OnlineTime += Time.deltaTime;
             if (m_OnlineTime > m_OnlineInterval)
             {
+                SetState(E_AI_STATE.AI_OFFLINE);
                 www_UserLogout www = MonoSingleton<WebProc>.Instance.GetComponent<www_UserLogout>();
                 www.SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, m_UserID);
             }

@@ -51,13 +51,12 @@ public class DmAvatarPreview : MonoBehaviour
 						movedX += touch.deltaPosition.x * -roationSensitivity;
 						if(Mathf.Abs(movedX)>1)
 						{
-							// One wrap only: a step of numSheets or more in one move can leave the
-							// index out of range.
 							currentFrame += (int)movedX;
-							if(currentFrame < 0)
+							while(currentFrame < 0)
 							{
 								currentFrame += numSheets;
-							} else if(currentFrame >= numSheets)
+							}
+							while(currentFrame >= numSheets)
 							{
 								currentFrame -= numSheets;
 							}

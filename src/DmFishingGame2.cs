@@ -122,10 +122,10 @@ public partial class DmFishingGame2 : MonoBehaviour
 				case DmFishType.kSpin:
 				{
 						// 生成 spin fish
-						do {
-							int category = Random.Range(0, 3);	//  0 ~ 2 pool index
-							pickFish = this.FindUserableObject(this.pathAPool[category].fishInstances);
-						} while (pickFish == null);
+						int category = Random.Range(0, 3);	//  0 ~ 2 pool index
+						for (int tries = 0; tries < 3 && pickFish == null; tries++) {
+							pickFish = this.FindUserableObject(this.pathAPool[(category + tries) % 3].fishInstances);
+						}
 					}
 					break;
 				case DmFishType.kGift:
@@ -147,10 +147,10 @@ public partial class DmFishingGame2 : MonoBehaviour
 				case DmFishType.kSpin:
 				{
 						// 生成 spin fish
-						do {
-							int category = Random.Range(0, 3);	//  0 ~ 2 pool index
-							pickFish = this.FindUserableObject(this.pathBPool[category].fishInstances);
-						} while (pickFish == null);
+						int category = Random.Range(0, 3);	//  0 ~ 2 pool index
+						for (int tries = 0; tries < 3 && pickFish == null; tries++) {
+							pickFish = this.FindUserableObject(this.pathBPool[(category + tries) % 3].fishInstances);
+						}
 					}
 					break;
 				case DmFishType.kGift:

@@ -23,7 +23,8 @@ public class DmPopupExchange : JActivity {
 		Debug.Log("DmPopupExchange.Ok \n");
 		JActivityMgr.ins_.PopActivity();
 
-		int amount = int.Parse(moneyInput.value);
+		int amount;
+		int.TryParse(moneyInput.value, out amount);
 		if(0 < amount && amount <= DmAppMgr.ins_.userInfo.GiftMoney) {
 			DmAppMgr.ins_.userInfo.GameMoney += amount;
 			DmAppMgr.ins_.userInfo.GiftMoney -= amount;

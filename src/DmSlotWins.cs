@@ -123,12 +123,9 @@ public class DmSlotWins : JSlotWins
 
         if (currentWinAudio)
         {
-            if (currentWinAudio.isPlaying)
-            {
-                // The pending completion callback is cancelled only while audio still plays, so a
-                // stale OnWinAudioComplete cannot end the next spin's wins.
-                CancelInvoke("OnWinAudioComplete");
-            }
+            // The pending completion callback, or its retry after the audio ended, is cancelled so
+            // a stale OnWinAudioComplete cannot end the next spin's wins.
+            CancelInvoke("OnWinAudioComplete");
             currentWinAudio.Stop();
             currentWinAudio = null;
         }

@@ -41,7 +41,7 @@ public class DmSymptom : MonoBehaviour
         if (gameObject.activeInHierarchy)
             return;
 
-        float audioLength = symptomAudio.clip.length;
+        float audioLength = symptomAudio != null ? symptomAudio.clip.length : effectLifetime;
 
         if (symptomAudio != null)
         {
@@ -49,7 +49,7 @@ public class DmSymptom : MonoBehaviour
         }
 
         gameObject.SetActive(true);
-        // The effect object hides itself when its audio ends.
+        // The effect object hides itself when its audio ends, or after effectLifetime without audio.
         JEventMgr.ins_.AddActiveFlagEvent(gameObject, false, audioLength);
 
         gameModule.slotGame.SetReelBackColor(symptomColor);

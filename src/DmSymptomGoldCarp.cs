@@ -18,7 +18,7 @@ public class DmSymptomGoldCarp : DmSymptom
 
     public override void EnableEffect()
     {
-        float audioLength = symptomAudio.clip.length;
+        float audioLength = symptomAudio != null ? symptomAudio.clip.length : effectLifetime;
 
         if (symptomAudio != null)
         {

@@ -35,7 +35,7 @@ public class DmSymptomMinnows : DmSymptom
     /// </summary>
     public override void EnableEffect()
     {
-        float audioLength = symptomAudio.clip.length;
+        float audioLength = symptomAudio != null ? symptomAudio.clip.length : effectLifetime;
 
         if (symptomAudio != null)
         {
@@ -53,6 +53,7 @@ public class DmSymptomMinnows : DmSymptom
 
     IEnumerator DoPhases()
     {
+        smallGroup2.SetActive(false);
         smallGroup1.SetActive(true);
 
         yield return new WaitForSeconds(6.0f);
@@ -150,7 +151,7 @@ public class DmSymptomMinnows : DmSymptom
 
         yield return new WaitForSeconds(10.0f);
         // Hiding its own GameObject ends this coroutine, so the effect lists below are never reset
-        // inactive. smallGroup1 and smallGroup2 are never reset either.
+        // inactive. smallGroup2 is reset when the next run starts.
         gameObject.SetActive(false);
 
         foreach (GameObject go in bigMinnowsFX1_1)

@@ -27,8 +27,8 @@ public class FileLog : MonoBehaviour
 			savePath +=  "/../";
 		
 		
-		string filepath = savePath + "\\Logs\\Log" + DateTime.Today.ToString("yyyyMMdd") + ".log";
-		string folderpath = savePath + "\\Logs";
+		string filepath = savePath + "/Logs/Log" + DateTime.Today.ToString("yyyyMMdd") + ".log";
+		string folderpath = savePath + "/Logs";
 		string message;
 		
 		

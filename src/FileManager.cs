@@ -136,9 +136,10 @@ public class FileManager
 	{
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			// On iOS, drops the last five characters of dataPath and places the file relative to
-			// the rest.
+			// On iOS, drops "/Data" and the app bundle folder from dataPath and places the file in
+			// the Documents folder beside the bundle.
 			string path = Application.dataPath.Substring(0, Application.dataPath.Length - 5);
+			path = path.Substring(0, path.LastIndexOf('/')) + "/Documents";
 			Debug.Log("PathI: " + path + "/" + strPath);
 			return Path.Combine(path, strPath);
 		}

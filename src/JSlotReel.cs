@@ -41,7 +41,8 @@ public class JSlotReel : MonoBehaviour
     public void SetSymbols(int lineOneBased, int symbolIndex)
     {
         DestroySymbol(lineOneBased);
-        GameObject ss = CreateSymbol(lineOneBased, symbolIndex);
+        // List index 0 is the top row, the highest slot index.
+        GameObject ss = CreateSymbol(reelHeight - 1 - lineOneBased, symbolIndex);
         symbols[lineOneBased] = ss;
     }
    

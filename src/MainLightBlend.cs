@@ -132,6 +132,14 @@ public class MainLightBlend : Singleton<MainLightBlend>
         if (Singleton<MainLightBlend>.Instance.DirectionalLight)
             Singleton<MainLightBlend>.Instance.LightObj = Singleton<MainLightBlend>.Instance.DirectionalLight.GetComponent<Light>();
 
+        // A running blend is stopped; one turned back midway fades on from where it is.
+        if (Singleton<MainLightBlend>.Instance.m_Blending)
+        {
+            Singleton<MainLightBlend>.Instance.StopAllCoroutines();
+            if (Singleton<MainLightBlend>.Instance.m_eTargetSkyType != eTargetSkyType)
+                Singleton<MainLightBlend>.Instance.m_eSkyType = Singleton<MainLightBlend>.Instance.m_eTargetSkyType;
+        }
+
         // Without a Light, no blend starts and m_Blending is left as it was.
         if (Singleton<MainLightBlend>.Instance.LightObj != null)
             Singleton<MainLightBlend>.Instance.m_Blending = true;

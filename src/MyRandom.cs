@@ -16,9 +16,12 @@ public class MyRandom : MonoBehaviour
         return UnityEngine.Random.Range(min, max);
     }
 
+    // One generator for every call: generators made in the same millisecond would share a seed.
+    static System.Random shared = new System.Random();
+
 	public int Next(int Min, int Max)
 	{
-		System.Random random = new System.Random();  
+		System.Random random = shared;
 		//NextIntは0<=指定値未満であり、MaxにはMax+1としてください。
 		return random.Next(Min,Max);
 	}
@@ -42,7 +45,7 @@ public class MyRandom : MonoBehaviour
     /// </summary>
     public static long Range(long max)
     {
-        System.Random random = new System.Random();
+        System.Random random = shared;
 
         long result = (long)Math.Round(random.NextDouble() * max);
 

@@ -121,6 +121,14 @@ public class SkyBoxBlend : Singleton<SkyBoxBlend>
         if (Singleton<SkyBoxBlend>.Instance.SkyBoxMat == null)
             Singleton<SkyBoxBlend>.Instance.SkyBoxMat = RenderSettings.skybox;
 
+        // A running blend is stopped; one turned back midway fades on from where it is.
+        if (Singleton<SkyBoxBlend>.Instance.m_Blending)
+        {
+            Singleton<SkyBoxBlend>.Instance.StopAllCoroutines();
+            if (Singleton<SkyBoxBlend>.Instance.m_eTargetSkyType != eTargetSkyType)
+                Singleton<SkyBoxBlend>.Instance.m_eSkyType = Singleton<SkyBoxBlend>.Instance.m_eTargetSkyType;
+        }
+
         // With no skybox material, the call returns without starting a blend.
         if (Singleton<SkyBoxBlend>.Instance.SkyBoxMat != null)
             Singleton<SkyBoxBlend>.Instance.m_Blending = true;

@@ -110,9 +110,9 @@ public class WebProc : MonoSingleton<WebProc>
     /// <param name="url"></param>
     public void SetUrlServer(string url)
     { 
-        if (URL_SERVER[CHANNEL_CREATE_INDEX] == null)
+        if (URL_SERVER == null || URL_SERVER.Length <= CHANNEL_CREATE_INDEX)
         {
-            URL_SERVER = new string[1];
+            System.Array.Resize(ref URL_SERVER, CHANNEL_CREATE_INDEX + 1);
 
         }
 

@@ -179,8 +179,11 @@ namespace Dm.Tests
             game.Do("key A");
             bot = alpha.FindAlphaNode(1);
             Assert.NotSame(bots[0], bot);
-            bool online = false;
-            game.Until(() => (online |= bot.m_State >= State.AI_LOBBY) && bot.m_State == State.AI_OFFLINE, "logout");
+            game.Until(() => bot.m_State >= State.AI_LOBBY, "online");
+            // The frame its online span ends, the bot has sent its one logout and is offline.
+            game.Until(() => bot.m_OnlineTime > bot.m_OnlineInterval, "online span over");
+            Assert.Equal(State.AI_OFFLINE, bot.m_State);
+            game.Until(() => bot.m_State == State.AI_LOBBY, "online again");
             game.Do("key S");
         }
     }

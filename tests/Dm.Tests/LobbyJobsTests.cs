@@ -172,12 +172,17 @@ namespace Dm.Tests
             Assert.Equal("5,000", Lobby.giftMoneyText.text);
             string Server() { return game.Post("GameMoneyChange", "p_szID", id, "p_nMoneyChange", "0") + game.Post("GiftMoneyChange", "p_szID", id, "p_nMoneyChange", "0"); }
 
-            foreach (string amount in new[] { "1200", "0", "3801", "abc" })
+            var console = System.Console.Out;
+            var log = new System.IO.StringWriter();
+            foreach (string amount in new[] { "1200", "0", "3801", "abc", "" })
             {
                 game.Press("DmActivityLobby.OnClick_ExchangeGift");
                 Assert.Equal(Refs.exchangePopup, game.Top);
                 game.Type("DmPopupExchange.moneyInput", amount);
-                game.Press("DmPopupExchange.OnClick_Ok");
+                System.Console.SetOut(log);
+                try { game.Press("DmPopupExchange.OnClick_Ok"); }
+                finally { System.Console.SetOut(console); }
+                Assert.DoesNotContain(" threw ", log.ToString());
                 Assert.Equal(Lobby, game.Top);
                 game.Run(1);
                 Assert.Equal("101,200", Lobby.gameMoneyText.text);

@@ -116,6 +116,11 @@ namespace Dm.Tests
             // Lost fish from here on, so spin points (at most 6 allow a throw) do not pile up while waiting for a miss.
             foreach (var fish in m.fishingGame.fishContainer.GetComponentsInChildren<DmFish>(true)) fish.fishType = DmFishType.kLost;
             while (Throw()) Assert.True(throws < 40);
+
+            // With every spin fish swimming, a spin fish pick sends none that tick and play goes on.
+            foreach (var lane in new[] { m.fishingGame.pathAPool, m.fishingGame.pathBPool })
+                foreach (var fish in lane.Take(3).SelectMany(p => p.fishInstances)) fish.SetActive(true);
+            Assert.True(System.Threading.Tasks.Task.Run(() => game.Run(2)).Wait(30000), "spawning hangs");
         }
 
         [Fact]

@@ -25,7 +25,8 @@ public class PluginTests
             ? "{\"dm_info\":{\"adress1\":\"" + uri.Authority + "\"}}" : "{\"nResult\":\"0\",\"@nChannel1\":\"5\",\"@nChannel2\":\"17\",\"@nChannel3\":0}"));
         PlayerPrefs.SetString("bundleUrl", url);
         var web = Add<WebProc>("PPP_WebProc");
-        typeof(WebProc).GetField("URL_SERVER", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(web, new[] { "", "", "" });
+        // An empty serialized list of server addresses grows with each address the reply gives.
+        typeof(WebProc).GetField("URL_SERVER", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(web, new string[0]);
         var app = Add<DmAppMgr>("App", false);
         var refs = Add<DmRefs>("Refs", false);
         refs.selectSpotActivity = Add<DmActivitySelectSpot>("SelectSpot", false);

@@ -131,6 +131,11 @@ namespace Dm.Tests
             Assert.Equal(new[] { 0 }, spinDone);
             Assert.Empty(winsBegin);
 
+            // A row set from the top takes the place of the symbols it replaces.
+            float[] Heights() => slot.reels.Select(r => (float)Math.Round(r.symbols[1].transform.localPosition.y, 3)).ToArray();
+            float[] heights = Heights();
+            slot.SetSymbols(1, slot.reels.Select(r => r.symbols[1].GetComponent<JSlotSymbol>().symbolIndex).ToArray());
+            Assert.Equal(heights, Heights());
             slot.SetSymbols(2, new[] { 5, 5, 5, 5 });
             slot.CalculateWins();
 

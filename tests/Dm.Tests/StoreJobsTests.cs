@@ -54,6 +54,11 @@ namespace Dm.Tests
             game.Do("drag 300");
             game.Step(35);
             Assert.Same(Avatar(2).putonSheets1[14], Shown());
+            // A flick of 500 pixels in one frame turns 100 frames back: 14 - 100 wraps to 10.
+            var preview = store.preview;
+            Engine.Drag(new Vector2(Screen.currentResolution.height * (preview.minXWeight + preview.maxXWeight) / 2f, Screen.height / 2f), 500, 1);
+            game.Step(3);
+            Assert.Same(Avatar(2).putonSheets1[10], Shown());
         }
 
         [Fact]

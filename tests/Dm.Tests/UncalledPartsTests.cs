@@ -111,7 +111,7 @@ public class UncalledPartsTests
 
             GD.DLogF("first");
             GD.DLogF("second");
-            string[] lines = File.ReadAllLines(Application.dataPath + "\\Logs\\Log" + DateTime.Today.ToString("yyyyMMdd") + ".log");
+            string[] lines = File.ReadAllLines(Path.Combine(Application.dataPath, "Logs", "Log" + DateTime.Today.ToString("yyyyMMdd") + ".log"));
             Assert.Matches("^\\[.* : Create Log File .*\\|\\[.*\\] : first\\|\\[.*\\] : second$", string.Join("|", lines));
         }
         finally { Application.dataPath = dataPath; }
@@ -164,6 +164,11 @@ public class UncalledPartsTests
             SkyBoxBlend.StartBlend(SkyBoxBlend.E_SKY.E_DAY, 2f);
             Assert.InRange(Seconds(() => SkyBoxBlend.Blending), 0.45f, 0.6f);
             Assert.Equal((SkyBoxBlend.E_SKY.E_DAY, 0f), (SkyBoxBlend.GetSkyType(), RenderSettings.skybox.GetFloat("_Blend")));
+            // Turned back halfway, the blend fades from there at its own speed.
+            SkyBoxBlend.StartBlend(SkyBoxBlend.E_SKY.E_NIGHT, 2f);
+            StepUntil(() => RenderSettings.skybox.GetFloat("_Blend") >= 0.5f);
+            SkyBoxBlend.StartBlend(SkyBoxBlend.E_SKY.E_DAY, 2f);
+            Assert.InRange(Seconds(() => SkyBoxBlend.Blending), 0.2f, 0.35f);
 
             var sun = new GameObject("Directional Light");
             sun.transform.SetParent(new GameObject("Light").transform);
@@ -175,6 +180,11 @@ public class UncalledPartsTests
             Assert.Equal((MainLightBlend.E_SKY.E_NIGHT, 0.5f), (MainLightBlend.GetSkyType(), light.intensity));
             MainLightBlend.StartBlend(MainLightBlend.E_SKY.E_DAY, 1f);
             Assert.InRange(Seconds(() => MainLightBlend.Blending), 0.45f, 0.6f);
+            Assert.Equal(1f, light.intensity);
+            MainLightBlend.StartBlend(MainLightBlend.E_SKY.E_NIGHT, 1f);
+            StepUntil(() => light.intensity <= 0.75f);
+            MainLightBlend.StartBlend(MainLightBlend.E_SKY.E_DAY, 1f);
+            Assert.InRange(Seconds(() => MainLightBlend.Blending), 0.2f, 0.35f);
             Assert.Equal(1f, light.intensity);
         }
         finally
