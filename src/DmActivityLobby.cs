@@ -261,8 +261,8 @@ public class DmActivityLobby : JActivity
 		UpdateGameMoney();
 		UpdateJackpotMoney();
 		UpdateBonusMoney();
-		UpdateMachinePage();
 		UpdatePlayingModules();
+		UpdateMachinePage();
 		UpdateUserInfo();
     }
 

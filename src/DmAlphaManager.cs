@@ -63,7 +63,7 @@ public class DmAlphaManager : MonoSingleton<DmAlphaManager>
     /// </summary>
     public void AlphaStart()
     {
-        int id = 1;
+        int id = m_AlphaList.Count + 1;
         while (m_AlphaList.Count < m_AICount)
         {
             GameObject go = new GameObject();
@@ -164,18 +164,18 @@ public class DmAlphaManager : MonoSingleton<DmAlphaManager>
     void OnApplicationQuit()
     {
         // Errors during quit are swallowed so every reachable node is tried.
-        try
+        foreach (AlphaNode node in m_AlphaList)
         {
-            foreach (AlphaNode node in m_AlphaList)
+            try
             {
                 if (MonoSingleton<WebProc>.Instance != null)
                 {
                     node.AIEnd();
                 }
             }
-        }
-        catch(System.Exception)
-        {
+            catch(System.Exception)
+            {
+            }
         }
     }
 }

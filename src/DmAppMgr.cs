@@ -96,6 +96,7 @@ public class DmAppMgr : MonoBehaviour
         else
         {
             GD.SLog("FB: FB.ActivateApp()");
+            FB.ActivateApp();
         }
     }
     /// <summary>

@@ -39,7 +39,7 @@ public class DmEventCatfish : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the first spin result after ExecuteEvent triggers a reaction; later spins are ignored
+    /// Only the result of the event's own respin triggers a reaction; other spins are ignored
     /// until the next event.
     /// </summary>
     private void OnSpinDone(int totalWin, int bet)
@@ -63,7 +63,7 @@ public class DmEventCatfish : MonoBehaviour
     /// </summary>
     public void ExecuteEvent(int reel1, int symbol1, int reel2, int symbol2)
     {
-        executed = false;
+        executed = true;
         gameObject.SetActive(true);
         catfishBody.color = Color.white;
         catfishMove.localPosition = catfishStartPosition;
@@ -98,6 +98,7 @@ public class DmEventCatfish : MonoBehaviour
         catfishBodyController.SetInteger("CatfishState", 0);
         // Reels are respun before unfreezing, and the end of that spin fires OnSpinDone for the
         // reaction.
+        executed = false;
         slot.SpinReel(0);
         slot.SpinReel(3);
         slot.SetFreezed(false);

@@ -105,8 +105,8 @@ public class DmFishingGame : MonoBehaviour
     {
         Debug.Log("SpawnFish \n");
 
-        // Spawning stops while spawnEnabled is true.
-        if (this.spawnEnabled)
+        // Spawning stops while spawnEnabled is false.
+        if (!this.spawnEnabled)
             return;
 
         var prefab = this.GetFishPrefabWithProbility();

@@ -116,8 +116,8 @@ public class JActivityMgr : MonoBehaviour
         curAct.OnPauseActivity();   // 비활성화 한 담에
         curAct.gameObject.SetActive(false);    // 돌아올떄는 앞 액티비티 없으면 팝업베이스 OFF 해야함
 
-        // popupBase is hidden on every pop, including when a popup remains below.
-        ins_.popupBase.SetActive(false);
+        // popupBase stays shown only when the window left on top is a popup.
+        ins_.popupBase.SetActive(activityQueue.Count >= 2 && activityQueue[activityQueue.Count-2].isPopup);
         if (curAct.isPopup == true)
 		{
 			// 이전 액티비티 활성상태 만들기

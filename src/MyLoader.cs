@@ -61,7 +61,7 @@ public class MyLoader : Singleton<MyLoader>
                 // at the centre, and SetNativeSize sizes the Image to it in pixels.
                 Texture2D texture = new Texture2D(1, 1);
                 www.LoadImageIntoTexture(texture);
-                img.sprite = Sprite.Create(texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                img.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 img.SetNativeSize();
             }
         }
@@ -297,7 +297,7 @@ public class MyLoader : Singleton<MyLoader>
                 }
                 else if (ext.Equals("png", System.StringComparison.OrdinalIgnoreCase))
                 {
-                    target_file_name = Regex.Replace(target_file_name, ".png", ".jpg", RegexOptions.IgnoreCase);
+                    target_file_name = Regex.Replace(target_file_name, "\\.png$", ".jpg", RegexOptions.IgnoreCase);
                 }
                 else
                 {
@@ -326,7 +326,7 @@ public class MyLoader : Singleton<MyLoader>
 
                 if (ext.Equals("jpg", System.StringComparison.OrdinalIgnoreCase))
                 {
-                    target_file_name = Regex.Replace(target_file_name, ".jpg", ".png", RegexOptions.IgnoreCase);
+                    target_file_name = Regex.Replace(target_file_name, "\\.jpg$", ".png", RegexOptions.IgnoreCase);
                 }
                 else if (ext.Equals("png", System.StringComparison.OrdinalIgnoreCase))
                 {

@@ -71,6 +71,7 @@ public class www_AvatarCreate : MonoBehaviour
                     id = -1;
 
                     type = 0;
+                    name = string.Empty;
 
                     for (int i = 0; i < str_AvatarText_Arr.Length; i++)
                     {

@@ -95,7 +95,7 @@ namespace calvetix
 
 		public override string ToString() {
 			StringBuilder __sb = new StringBuilder("MembershipInfo(");
-			__sb.Append(", Type: ");
+			__sb.Append("Type: ");
 			__sb.Append(Type);
 			__sb.Append(", Id: ");
 			__sb.Append(Id);

@@ -41,6 +41,11 @@ namespace Facebook.Unity
             onInitComplete?.Invoke();
         }
 
+        // App activation only reports to the SDK's analytics; nothing to do here.
+        public static void ActivateApp()
+        {
+        }
+
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             string id = Environment.GetEnvironmentVariable("DM_FACEBOOK_USER_ID");
