@@ -129,7 +129,7 @@ public class AlphaNode : MonoBehaviour {
 
         m_State = E_AI_STATE.AI_OFFLINE;
 
-        www_UserLogout www = MonoSingleton<WebProc>.Instance.GetComponent<www_UserLogout>();
+        www_UserLogout www = WebProc.Instance.GetComponent<www_UserLogout>();
         if (www != null)
         {
             www.SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, m_UserID);
@@ -146,7 +146,7 @@ public class AlphaNode : MonoBehaviour {
             if (m_OnlineTime > m_OnlineInterval)
             {
                 SetState(E_AI_STATE.AI_OFFLINE);
-                www_UserLogout www = MonoSingleton<WebProc>.Instance.GetComponent<www_UserLogout>();
+                www_UserLogout www = WebProc.Instance.GetComponent<www_UserLogout>();
                 www.SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, m_UserID);
             }
         }
@@ -206,7 +206,7 @@ public class AlphaNode : MonoBehaviour {
             m_Time += Time.deltaTime;
             if (m_Time > m_Interval)
             {
-                www_AutoLogin www = MonoSingleton<WebProc>.Instance.GetComponent<www_AutoLogin>();
+                www_AutoLogin www = WebProc.Instance.GetComponent<www_AutoLogin>();
                 // Sent once. Step 3 does nothing, so the bot stays in AI_LOGIN until SetState is
                 // called from outside.
                 www.SendMsg(WebProc.E_URL_TYPE.USER_AUTOLOGIN, m_UserID, "1111", m_UserID, m_AccountType);
@@ -264,8 +264,8 @@ public class AlphaNode : MonoBehaviour {
                 m_BetSelect = MyRandom.Range(0, 3);
                 m_BetMoney = bets[m_BetSelect];
 
-                www_MachineIn www = MonoSingleton<WebProc>.Instance.GetComponent<www_MachineIn>();
-                www.SendMsg(WebProc.E_URL_TYPE.MACHINE_IN, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, m_UserID, m_MachineIndex, m_BetMoney);
+                www_MachineIn www = WebProc.Instance.GetComponent<www_MachineIn>();
+                www.SendMsg(WebProc.E_URL_TYPE.MACHINE_IN, WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, m_MachineIndex, m_BetMoney);
                 // Step 3 does nothing, so the bot stays in AI_MACHINE_IN until SetState is called
                 // from outside.
                 m_ProcessStep++;
@@ -361,9 +361,9 @@ public class AlphaNode : MonoBehaviour {
             m_Time += Time.deltaTime;
             if (m_Time > m_Interval)
             {
-                www_MachineOut www = MonoSingleton<WebProc>.Instance.GetComponent<www_MachineOut>();
+                www_MachineOut www = WebProc.Instance.GetComponent<www_MachineOut>();
                 www.SendMsg(WebProc.E_URL_TYPE.MACHINE_OUT, 
-                    MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, 
+                    WebProc.Instance.CHANNEL_SELECT_ID, 
                     m_UserID, m_MachineIndex);
                 m_ProcessStep++;
             }
@@ -418,12 +418,12 @@ public class AlphaNode : MonoBehaviour {
         }
 
         m_PlayPoint += amount;
-        www_ModulePlayMoneyChange www = MonoSingleton<WebProc>.Instance.GetComponent<www_ModulePlayMoneyChange>();
-        www.SendMsg(WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, m_UserID, -1, m_ModuleIndex, m_MachineIndex, amount);
+        www_ModulePlayMoneyChange www = WebProc.Instance.GetComponent<www_ModulePlayMoneyChange>();
+        www.SendMsg(WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE, WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, -1, m_ModuleIndex, m_MachineIndex, amount);
 
         m_GameMoney -= amount;
 
-        www_GameMoneyChange wwwMoney = MonoSingleton<WebProc>.Instance.GetComponent<www_GameMoneyChange>();
+        www_GameMoneyChange wwwMoney = WebProc.Instance.GetComponent<www_GameMoneyChange>();
         wwwMoney.SendMsg(WebProc.E_URL_TYPE.GAME_MONEY_CHANGE, m_UserID, -amount);
     }
 
@@ -443,10 +443,10 @@ public class AlphaNode : MonoBehaviour {
             m_GameMoney += m_PlayPoint;
         }
 
-        www_ModulePlayMoneyChange www = MonoSingleton<WebProc>.Instance.GetComponent<www_ModulePlayMoneyChange>();
+        www_ModulePlayMoneyChange www = WebProc.Instance.GetComponent<www_ModulePlayMoneyChange>();
         // The play credit change is sent even when it is zero. The gift change below is sent only
         // when gift points are positive.
-        www.SendMsg(WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, m_UserID, -2, m_ModuleIndex, m_MachineIndex, -m_PlayPoint);
+        www.SendMsg(WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE, WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, -2, m_ModuleIndex, m_MachineIndex, -m_PlayPoint);
 
         // Cleared only after the request above has used -m_PlayPoint.
         m_PlayPoint = 0;
@@ -455,14 +455,14 @@ public class AlphaNode : MonoBehaviour {
         {
             m_GiftMoney += m_GiftPoint;
 
-            www_ModuleGiftMoneyChange wwwGift = MonoSingleton<WebProc>.Instance.GetComponent<www_ModuleGiftMoneyChange>();
-            wwwGift.SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, m_UserID, -2, m_ModuleIndex, m_MachineIndex, -m_GiftPoint);
+            www_ModuleGiftMoneyChange wwwGift = WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>();
+            wwwGift.SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE, WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, -2, m_ModuleIndex, m_MachineIndex, -m_GiftPoint);
         }
 
         m_GiftPoint = 0;
 
-        www_MachineOut www_Mout = MonoSingleton<WebProc>.Instance.GetComponent<www_MachineOut>();
-        www_Mout.SendMsg(WebProc.E_URL_TYPE.MACHINE_OUT, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, m_UserID, m_MachineIndex);
+        www_MachineOut www_Mout = WebProc.Instance.GetComponent<www_MachineOut>();
+        www_Mout.SendMsg(WebProc.E_URL_TYPE.MACHINE_OUT, WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, m_MachineIndex);
         m_MachineIndex = -1;
         m_SpinCount = 0;
     }
@@ -485,9 +485,9 @@ public class AlphaNode : MonoBehaviour {
             {
                 m_GiftPoint -= m_BetMoney;
 
-                www_ModuleGiftMoneyChange www = MonoSingleton<WebProc>.Instance.GetComponent<www_ModuleGiftMoneyChange>();
+                www_ModuleGiftMoneyChange www = WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>();
                 www.SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE,
-                    MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, m_UserID, 0, m_ModuleIndex, m_MachineIndex, -m_BetMoney);
+                    WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, 0, m_ModuleIndex, m_MachineIndex, -m_BetMoney);
                 m_SpinCount++;
             }
             else
@@ -501,9 +501,9 @@ public class AlphaNode : MonoBehaviour {
             {
                 m_PlayPoint -= m_BetMoney;
 
-                www_ModulePlayMoneyChange www = MonoSingleton<WebProc>.Instance.GetComponent<www_ModulePlayMoneyChange>();
+                www_ModulePlayMoneyChange www = WebProc.Instance.GetComponent<www_ModulePlayMoneyChange>();
                 www.SendMsg(WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE,
-                    MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, m_UserID, 0, m_ModuleIndex, m_MachineIndex, -m_BetMoney);
+                    WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, 0, m_ModuleIndex, m_MachineIndex, -m_BetMoney);
                 m_SpinCount++;
             }
             else
@@ -552,7 +552,7 @@ public class AlphaNode : MonoBehaviour {
     /// </summary>
     void AdaptGiftFishCredit()
     {
-        if (!MonoSingleton<WebProc>.Instance.m_Connected)
+        if (!WebProc.Instance.m_Connected)
         {
             return;
         }
@@ -565,9 +565,9 @@ public class AlphaNode : MonoBehaviour {
 
         m_GiftPoint += giftFish;
 
-        www_ModuleGiftMoneyChange www = MonoSingleton<WebProc>.Instance.GetComponent<www_ModuleGiftMoneyChange>();
+        www_ModuleGiftMoneyChange www = WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>();
         www.SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE,
-            MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, m_UserID, 2, m_ModuleIndex, m_MachineIndex, giftFish);
+            WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, 2, m_ModuleIndex, m_MachineIndex, giftFish);
     }
 
     /// <summary>
@@ -575,7 +575,7 @@ public class AlphaNode : MonoBehaviour {
     /// </summary>
     void OnPlayingWinsBegin(int amount)
     {
-        www_ModuleGiftMoneyChange www = MonoSingleton<WebProc>.Instance.GetComponent<www_ModuleGiftMoneyChange>();
-        www.SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, m_UserID, 1, m_ModuleIndex, m_MachineIndex, amount);
+        www_ModuleGiftMoneyChange www = WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>();
+        www.SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE, WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, 1, m_ModuleIndex, m_MachineIndex, amount);
     }
 }

@@ -62,14 +62,14 @@ public class DmActProfile : JActivity
 	public void OnClick_GM()
 	{
 		if (!isCurrentActive) {	return; }
-        if (!MonoSingleton<WebProc>.Instance.m_Connected) { return; }
+        if (!WebProc.Instance.m_Connected) { return; }
         JActivityMgr.ins_.PushActivity(DmRefs.ins_.exchangePopup, JActivityDirection.kCenter);
 	}
 
 	public void OnClick_Avatar()
 	{
 		if(!isCurrentActive) {	return; }
-        if (!MonoSingleton<WebProc>.Instance.m_Connected) { return; }
+        if (!WebProc.Instance.m_Connected) { return; }
 		// Makes character select return here on exit, shows its back button and prefills the
 		// current name.
 		DmRefs.ins_.selectCharsActivity.justPopOnExit = true;
@@ -81,7 +81,7 @@ public class DmActProfile : JActivity
 	public void OnClick_Gift()
 	{
 		if (!isCurrentActive) {	return; }
-        if (!MonoSingleton<WebProc>.Instance.m_Connected) { return; }
+        if (!WebProc.Instance.m_Connected) { return; }
 		// An empty id opens nothing.
 		if (!string.IsNullOrEmpty(idForGift.value)) 
 		{

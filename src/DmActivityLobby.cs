@@ -221,7 +221,7 @@ public class DmActivityLobby : JActivity
 	{
 		// Asks for all machine states each time the lobby opens; the sort count makes the next
 		// page update reorder the list.
-		MonoSingleton<WebProc>.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID);
+		WebProc.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, WebProc.Instance.CHANNEL_SELECT_ID);
 		m_MachineSortCount++;
 		// Clears selection so the first tap on a machine shows its stats instead of starting it.
 		selected = -1;
@@ -246,9 +246,9 @@ public class DmActivityLobby : JActivity
 			MachineNameInit();
 		}
 		UpdateGUI ();
-		if (MonoSingleton<GD>.Instance.m_OnlineGame)
+		if (GD.Instance.m_OnlineGame)
 		{
-			MonoSingleton<WebProc>.Instance.GetComponent<www_MachineInfo>().SendMsg(WebProc.E_URL_TYPE.MACHINE_INFO, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, 0);
+			WebProc.Instance.GetComponent<www_MachineInfo>().SendMsg(WebProc.E_URL_TYPE.MACHINE_INFO, WebProc.Instance.CHANNEL_SELECT_ID, 0);
 		}
 		else
 		{
@@ -278,13 +278,13 @@ public class DmActivityLobby : JActivity
 			// Both branches log out and quit.
 			if (Application.platform == RuntimePlatform.Android)
 			{
-				MonoSingleton<WebProc>.Instance.GetComponent<www_UserLogout>().SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, Singleton<UserInfo>.Instance.m_UserID);
+				WebProc.Instance.GetComponent<www_UserLogout>().SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, UserInfo.Instance.m_UserID);
 				Application.Quit(); 
 			}
 			else
 			{
 
-				MonoSingleton<WebProc>.Instance.GetComponent<www_UserLogout>().SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, Singleton<UserInfo>.Instance.m_UserID);
+				WebProc.Instance.GetComponent<www_UserLogout>().SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, UserInfo.Instance.m_UserID);
 				Application.Quit(); 
 			}
 		}
@@ -293,7 +293,7 @@ public class DmActivityLobby : JActivity
 		// timer, so any refresh delays the next poll.
 		if (m_MachineRefreshTime > m_MachineRefreshTimeMax)
 		{
-			MonoSingleton<WebProc>.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID);
+			WebProc.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, WebProc.Instance.CHANNEL_SELECT_ID);
 			m_MachineRefreshTime = 0;
 		}
 	}
@@ -354,7 +354,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -367,7 +367,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -380,7 +380,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -391,7 +391,7 @@ public class DmActivityLobby : JActivity
 			currentPage = 0;
 			return;
 		}
-		MonoSingleton<WebProc>.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID);
+		WebProc.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, WebProc.Instance.CHANNEL_SELECT_ID);
 		// Each page is 500 units wide, so page 2 scrolls to x = -1000.
 		SpringPanel.Begin(scrollView.gameObject, new Vector3((-500) * currentPage, 0, 0), 10f);
 		UpdateMachinePage();
@@ -403,7 +403,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -413,7 +413,7 @@ public class DmActivityLobby : JActivity
 			currentPage = machinePages.Count - 1;
 			return;
 		}
-		MonoSingleton<WebProc>.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID);
+		WebProc.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, WebProc.Instance.CHANNEL_SELECT_ID);
 		SpringPanel.Begin(scrollView.gameObject, new Vector3((-500) * currentPage, 0, 0), 10f);
 		UpdateMachinePage();
 	}
@@ -424,7 +424,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -450,9 +450,9 @@ public class DmActivityLobby : JActivity
 			machineIndex = currentPage * MachinesPerPage + machineNumber;
 		}
 		
-		if (MonoSingleton<GD>.Instance.m_OnlineGame)
+		if (GD.Instance.m_OnlineGame)
 		{
-			MonoSingleton<WebProc>.Instance.GetComponent<www_MachineInfo>().SendMsg(WebProc.E_URL_TYPE.MACHINE_INFO, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, machineIndex);
+			WebProc.Instance.GetComponent<www_MachineInfo>().SendMsg(WebProc.E_URL_TYPE.MACHINE_INFO, WebProc.Instance.CHANNEL_SELECT_ID, machineIndex);
 		}
 		else
 		{
@@ -466,7 +466,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -480,7 +480,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -494,7 +494,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -508,7 +508,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -522,7 +522,7 @@ public class DmActivityLobby : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -542,7 +542,7 @@ public class DmActivityLobby : JActivity
 			    && DmGameMgr.ins_.GetGameModuleByMachine(machineIndex).IsPlaying())
 			{
 				// A running machine is rejoined only by the user recorded on it.
-				if (DmAppMgr.ins_.machineStats[machineIndex].UserID != Singleton<UserInfo>.Instance.m_UserID)
+				if (DmAppMgr.ins_.machineStats[machineIndex].UserID != UserInfo.Instance.m_UserID)
 				{
 					return;
 				}

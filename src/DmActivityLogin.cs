@@ -33,7 +33,7 @@ public class DmActivityLogin : JActivity
 		{
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
 			return;
 		}
@@ -41,7 +41,7 @@ public class DmActivityLogin : JActivity
 		{
 			return;
 		}
-		MonoSingleton<WebProc>.Instance.GetComponent<www_AutoLogin>().SendAutoLogin(WebProc.E_URL_TYPE.USER_AUTOLOGIN);
+		WebProc.Instance.GetComponent<www_AutoLogin>().SendAutoLogin(WebProc.E_URL_TYPE.USER_AUTOLOGIN);
 		SetLoginState(DmLoginState.kNextActivity);
 	}
 	
@@ -61,9 +61,9 @@ public class DmActivityLogin : JActivity
 			GD.SLog ("m_LoginState " + m_LoginState);
 			return;
 		}
-		if (!MonoSingleton<WebProc>.Instance.m_Connected)
+		if (!WebProc.Instance.m_Connected)
 		{
-			GD.SLog ("m_Connected " + MonoSingleton<WebProc>.Instance.m_Connected);
+			GD.SLog ("m_Connected " + WebProc.Instance.m_Connected);
 			return;
 		}
 		if (m_AutoLoginFlag)
@@ -82,9 +82,9 @@ public class DmActivityLogin : JActivity
 
 		String deviceId = MyUtil.GetAndroidDeviceID();
 		string passPwd = string.Empty;
-		Singleton<UserInfo>.Instance.m_UserID = userId;
-		Singleton<UserInfo>.Instance.m_UserPwd = passPwd;
-		Singleton<UserInfo>.Instance.m_DeviceID = deviceId;
+		UserInfo.Instance.m_UserID = userId;
+		UserInfo.Instance.m_UserPwd = passPwd;
+		UserInfo.Instance.m_DeviceID = deviceId;
 		DmAppMgr.ins_.userInfo.AccountType = DmAccountType.kFacebook;
 
 		// A device id of one character or less stops the login after user fields are already set.
@@ -94,7 +94,7 @@ public class DmActivityLogin : JActivity
 			return ;
 		}
 		GD.SLog("www_AutoLogin user_id : " + userId + " ,device_id : " + deviceId);
-		MonoSingleton<WebProc>.Instance.GetComponent<www_AutoLogin>().SendMsg(WebProc.E_URL_TYPE.USER_AUTOLOGIN, userId, passPwd, deviceId, 1);
+		WebProc.Instance.GetComponent<www_AutoLogin>().SendMsg(WebProc.E_URL_TYPE.USER_AUTOLOGIN, userId, passPwd, deviceId, 1);
 		SetLoginState(DmLoginState.kNextActivity);
 	}
 
@@ -151,11 +151,11 @@ public class DmActivityLogin : JActivity
 				m_ProcessStep++;
 				break;
 			case 1:
-				MonoSingleton<WebProc>.Instance.GetComponent<www_DM2016>().SendMsg(WebProc.E_URL_TYPE.DM2016);
+				WebProc.Instance.GetComponent<www_DM2016>().SendMsg(WebProc.E_URL_TYPE.DM2016);
 				m_ProcessStep++;
 				break;
 			case 2:
-				if (MonoSingleton<WebProc>.Instance.m_Connected)
+				if (WebProc.Instance.m_Connected)
 				{
 					if (m_AutoLoginFlag)
 					{
@@ -194,7 +194,7 @@ public class DmActivityLogin : JActivity
 				
 			case 1:
 				// Sending moves straight to kNextActivity, so it goes out once per entry.
-				MonoSingleton<WebProc>.Instance.GetComponent<www_AutoLogin>().SendAutoLogin(WebProc.E_URL_TYPE.USER_AUTOLOGIN);
+				WebProc.Instance.GetComponent<www_AutoLogin>().SendAutoLogin(WebProc.E_URL_TYPE.USER_AUTOLOGIN);
 				SetLoginState(DmLoginState.kNextActivity);
 				break;
 				

@@ -94,7 +94,7 @@ public class DmActivitySelectChars : JActivity
 			DmAppMgr.ins_.userInfo.UserName = userNameInput.text;
 			DmAppMgr.ins_.userInfo.AddAvatar(lastSelectedChar, 0, userNameInput.text, true);
 
-			WebProc.Instance.GetComponent<www_AvatarCreate>().SendMsg(WebProc.E_URL_TYPE.AVATAR_CREATE, Singleton<UserInfo>.Instance.m_UserID, lastSelectedChar, 0, userNameInput.text);
+			WebProc.Instance.GetComponent<www_AvatarCreate>().SendMsg(WebProc.E_URL_TYPE.AVATAR_CREATE, UserInfo.Instance.m_UserID, lastSelectedChar, 0, userNameInput.text);
 
 			GD.DLog("Created user name: " + userNameInput.text + " \n");
 

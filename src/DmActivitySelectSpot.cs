@@ -69,7 +69,7 @@ public class DmActivitySelectSpot : JActivity
 
 		// Channel ids sent to the server are one-based: spot 0 is channel 1.
 		WebProc.Instance.CHANNEL_SELECT_ID = selected + 1;
-		WebProc.Instance.GetComponent<www_ChannelSelect>().SendMsg(WebProc.E_URL_TYPE.CHANNEL_SELECT, Singleton<UserInfo>.Instance.m_UserID, WebProc.Instance.CHANNEL_SELECT_ID );
+		WebProc.Instance.GetComponent<www_ChannelSelect>().SendMsg(WebProc.E_URL_TYPE.CHANNEL_SELECT, UserInfo.Instance.m_UserID, WebProc.Instance.CHANNEL_SELECT_ID );
 
 		JActivityMgr.ins_.PushActivity(DmRefs.ins_.lobbyActivity, JActivityDirection.kCenter);
 	}

@@ -113,7 +113,7 @@ public class DmAlphaManager : MonoSingleton<DmAlphaManager>
         // because time is added only inside AIProcess.
         if (m_AIOnly == false)
         {
-            if (MonoSingleton<WebProc>.Instance.m_Connected == false)
+            if (WebProc.Instance.m_Connected == false)
             {
                 return;
             }
@@ -168,7 +168,7 @@ public class DmAlphaManager : MonoSingleton<DmAlphaManager>
         {
             try
             {
-                if (MonoSingleton<WebProc>.Instance != null)
+                if (WebProc.Instance != null)
                 {
                     node.AIEnd();
                 }

@@ -274,7 +274,7 @@ public class DmAppMgr : MonoBehaviour
             DmMachineStatus stat = new DmMachineStatus();
             // Online, every machine is just idle with no user; random figures are produced only
             // for offline play.
-            if (MonoSingleton<GD>.Instance.m_OnlineGame)
+            if (GD.Instance.m_OnlineGame)
             {
                 stat.isRunning = false;
                 stat.UserID = string.Empty;

@@ -17,7 +17,7 @@ public class DmAvatarInvenSlot : MonoBehaviour
 		DmAppMgr.ins_.userInfo.CostumeType = costumeType;
 		DmAppMgr.ins_.userInfo.UserName = avatarName;
 
-		WebProc.Instance.GetComponent<www_AvatarSelect>().SendMsg(WebProc.E_URL_TYPE.AVATAR_SELECT, Singleton<UserInfo>.Instance.m_UserID, avatarType, costumeType, avatarName);
+		WebProc.Instance.GetComponent<www_AvatarSelect>().SendMsg(WebProc.E_URL_TYPE.AVATAR_SELECT, UserInfo.Instance.m_UserID, avatarType, costumeType, avatarName);
 
 		DmRefs.ins_.lobbyActivity.UpdateUserInfo();
 	}

@@ -39,14 +39,14 @@ public class DmFish : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		if (MonoSingleton<GD>.Instance.m_LogDmFish)
+		if (GD.Instance.m_LogDmFish)
 			Debug.Log("DmFish.OnTriggerEnter other: " + other.gameObject.name);
 
 		// Only objects whose name contains "Bait" count, and a fish already holding a bait ignores
 		// further hits.
 		if (other.gameObject.name.Contains(DmFish.BAIT) && this.eatenBait == null)
 		{
-			if (MonoSingleton<GD>.Instance.m_LogDmFish)
+			if (GD.Instance.m_LogDmFish)
 				Debug.Log("DmFish.OnTriggerEnter (valid) other: " + other.gameObject.name);
 
 			Flap(other.transform);
@@ -72,7 +72,7 @@ public class DmFish : MonoBehaviour
 	/// </summary>
 	void Flap(Transform bait)
 	{
-		if (MonoSingleton<GD>.Instance.m_LogDmFish)
+		if (GD.Instance.m_LogDmFish)
 			Debug.Log("Flap");
 
 		// make rigidbody of bait to move with fish

@@ -213,9 +213,9 @@ public partial class DmFishingGame2 : MonoBehaviour
 		// The local gift money is updated before the change is reported to the server and the
 		// credits display refreshes.
 		this.gameModule.GameStatus.giftMoney += increaseMoney;
-		MonoSingleton<WebProc>.Instance.GetComponent<www_ModuleGiftMoneyChange>().SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE,
-					MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID,
-					Singleton<UserInfo>.Instance.m_UserID,
+		WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>().SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE,
+					WebProc.Instance.CHANNEL_SELECT_ID,
+					UserInfo.Instance.m_UserID,
 					UnitMoneyRootMgr.E_CHANGE_MONEY_DIRECTION.GIVE_MONEY,
 					this.gameModule.GetModuleIndex(),
 					this.gameModule.machineIndex,

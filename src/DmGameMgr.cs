@@ -234,10 +234,10 @@ public class DmGameMgr : MonoBehaviour {
 
         // Reports the seating with an amount of 0. DmGameModule.QuitMachine sends the same message
         // with -2 and the negated play money.
-        MonoSingleton<WebProc>.Instance.GetComponent<www_ModulePlayMoneyChange>().SendMsg
+        WebProc.Instance.GetComponent<www_ModulePlayMoneyChange>().SendMsg
             (
                 WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE,
-                MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, Singleton<UserInfo>.Instance.m_UserID,
+                WebProc.Instance.CHANNEL_SELECT_ID, UserInfo.Instance.m_UserID,
                 -1, currentModuleIndex, machineIndex, 0
             );
     }

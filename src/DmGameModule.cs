@@ -180,10 +180,10 @@ public class DmGameModule : MonoBehaviour {
             DmAppMgr.ins_.userInfo.GameMoney += this.gameStatus.playMoney; 
         }
 
-        MonoSingleton<WebProc>.Instance.GetComponent<www_ModulePlayMoneyChange> ().SendMsg
+        WebProc.Instance.GetComponent<www_ModulePlayMoneyChange> ().SendMsg
         (
             WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE,
-            MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID ,Singleton<UserInfo>.Instance.m_UserID,
+            WebProc.Instance.CHANNEL_SELECT_ID ,UserInfo.Instance.m_UserID,
             -2, GetModuleIndex(), machineIndex, - this.gameStatus.playMoney
         );
         gameStatus.playMoney = 0;
@@ -191,10 +191,10 @@ public class DmGameModule : MonoBehaviour {
         // The full gift amount goes to the local balance, while the message carries 0.
         if (gameStatus.giftMoney > 0) {
             DmAppMgr.ins_.userInfo.GiftMoney += this.gameStatus.giftMoney;
-            MonoSingleton<WebProc>.Instance.GetComponent<www_ModuleGiftMoneyChange> ().SendMsg
+            WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange> ().SendMsg
             (
                 WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE,
-                MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID ,Singleton<UserInfo>.Instance.m_UserID,
+                WebProc.Instance.CHANNEL_SELECT_ID ,UserInfo.Instance.m_UserID,
                 -2, GetModuleIndex (), machineIndex, 0
             );
         }
@@ -204,10 +204,10 @@ public class DmGameModule : MonoBehaviour {
         gameStatus.synkJackpotChange = 0;
 
         // Sent before machineIndex is reset, since it carries the index.
-        MonoSingleton<WebProc>.Instance.GetComponent<www_MachineOut>().SendMsg
+        WebProc.Instance.GetComponent<www_MachineOut>().SendMsg
         (
             WebProc.E_URL_TYPE.MACHINE_OUT,
-            MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, Singleton<UserInfo>.Instance.m_UserID,machineIndex
+            WebProc.Instance.CHANNEL_SELECT_ID, UserInfo.Instance.m_UserID,machineIndex
         );
 
         // -1 frees the module for GetValidModuleIndex and hides it from GetGameModuleByMachine.
@@ -265,10 +265,10 @@ public class DmGameModule : MonoBehaviour {
 
         gameStatus.playMoney += amount;
 
-        MonoSingleton<WebProc>.Instance.GetComponent<www_ModulePlayMoneyChange> ().SendMsg
+        WebProc.Instance.GetComponent<www_ModulePlayMoneyChange> ().SendMsg
         (
             WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE,
-            MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID ,Singleton<UserInfo>.Instance.m_UserID,
+            WebProc.Instance.CHANNEL_SELECT_ID ,UserInfo.Instance.m_UserID,
             -1, GetModuleIndex (), machineIndex, amount
         );
 
@@ -276,7 +276,7 @@ public class DmGameModule : MonoBehaviour {
         // carries the negative amount.
         DmAppMgr.ins_.userInfo.GameMoney -= amount;
         DmRefs.ins_.lobbyActivity.UpdateGameMoney();
-        MonoSingleton<WebProc>.Instance.GetComponent<www_GameMoneyChange>().SendMsg(WebProc.E_URL_TYPE.GAME_MONEY_CHANGE, Singleton<UserInfo>.Instance.m_UserID, (int)(- amount));
+        WebProc.Instance.GetComponent<www_GameMoneyChange>().SendMsg(WebProc.E_URL_TYPE.GAME_MONEY_CHANGE, UserInfo.Instance.m_UserID, (int)(- amount));
     }
 
     public int GetModuleIndex() {

@@ -132,7 +132,7 @@ public class DmGameModuleUI : MonoBehaviour
 				gameModule.GameStatus.giftMoney -= gameModule.GameStatus.machineBet;
 				
 				// The negative bet is sent as the change amount.
-				WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>().SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE, WebProc.Instance.CHANNEL_SELECT_ID, Singleton<UserInfo>.Instance.m_UserID, 0, gameModule.GetModuleIndex(), gameModule.machineIndex, -gameModule.GameStatus.machineBet);
+				WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>().SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE, WebProc.Instance.CHANNEL_SELECT_ID, UserInfo.Instance.m_UserID, 0, gameModule.GetModuleIndex(), gameModule.machineIndex, -gameModule.GameStatus.machineBet);
 				
 				gameModule.GameStatus.spinCount++;
 				giftMoneyText.text = JStringUtils.ConvertWithComma(gameModule.GameStatus.giftMoney);
@@ -145,7 +145,7 @@ public class DmGameModuleUI : MonoBehaviour
 			{
 				gameModule.GameStatus.playMoney -= gameModule.GameStatus.machineBet;
 				
-				WebProc.Instance.GetComponent<www_ModulePlayMoneyChange>().SendMsg(WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE, WebProc.Instance.CHANNEL_SELECT_ID, Singleton<UserInfo>.Instance.m_UserID, 0, gameModule.GetModuleIndex(), gameModule.machineIndex, -gameModule.GameStatus.machineBet);
+				WebProc.Instance.GetComponent<www_ModulePlayMoneyChange>().SendMsg(WebProc.E_URL_TYPE.MODULE_PLAY_MONEY_CHANGE, WebProc.Instance.CHANNEL_SELECT_ID, UserInfo.Instance.m_UserID, 0, gameModule.GetModuleIndex(), gameModule.machineIndex, -gameModule.GameStatus.machineBet);
 				
 				gameModule.GameStatus.spinCount++;
 				playMoneyText.text = JStringUtils.ConvertWithComma(gameModule.GameStatus.playMoney);

@@ -23,11 +23,11 @@ public class DmPopupBetSettings : JActivity {
 	
 	public void OnClick_Start() {
 		if(!isCurrentActive) return;
-		if(!MonoSingleton<WebProc>.Instance.m_Connected) return;
+		if(!WebProc.Instance.m_Connected) return;
 
-		if(MonoSingleton<GD>.Instance.m_OnlineGame) {
-			MonoSingleton<WebProc>.Instance.GetComponent<www_MachineIn>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.MACHINE_IN, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID,
-								                                            Singleton<UserInfo>.Instance.m_UserID, selectedMachine, bets[selected]);
+		if(GD.Instance.m_OnlineGame) {
+			WebProc.Instance.GetComponent<www_MachineIn>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.MACHINE_IN, WebProc.Instance.CHANNEL_SELECT_ID,
+								                                            UserInfo.Instance.m_UserID, selectedMachine, bets[selected]);
 		} else {
 			JActivityMgr.ins_.PopActivity();
 			Debug.Log(string.Format("DmPopupBetSettings selectedMachine({0}), bet({1}) \n", selectedMachine, bets[selected]));

@@ -18,7 +18,7 @@ public class DmPopupExchange : JActivity {
 	
 	public void OnClick_Ok() {
 		if(!isCurrentActive) return;
-		if(!MonoSingleton<WebProc>.Instance.m_Connected) return;
+		if(!WebProc.Instance.m_Connected) return;
 
 		Debug.Log("DmPopupExchange.Ok \n");
 		JActivityMgr.ins_.PopActivity();
@@ -29,10 +29,10 @@ public class DmPopupExchange : JActivity {
 			DmAppMgr.ins_.userInfo.GameMoney += amount;
 			DmAppMgr.ins_.userInfo.GiftMoney -= amount;
 
-			MonoSingleton<WebProc>.Instance.GetComponent<www_GameMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GAME_MONEY_CHANGE, 
-			                                                                            Singleton<UserInfo>.Instance.m_UserID, amount);
-			MonoSingleton<WebProc>.Instance.GetComponent<www_GiftMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GIFT_MONEY_CHANGE,
-			                                                                            Singleton<UserInfo>.Instance.m_UserID, 
+			WebProc.Instance.GetComponent<www_GameMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GAME_MONEY_CHANGE, 
+			                                                                            UserInfo.Instance.m_UserID, amount);
+			WebProc.Instance.GetComponent<www_GiftMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GIFT_MONEY_CHANGE,
+			                                                                            UserInfo.Instance.m_UserID, 
 			                                                                            -amount);
 			DmRefs.ins_.lobbyActivity.UpdateGameMoney();
 		}

@@ -12,7 +12,7 @@ public class DmPopupGift : JActivity {
 
 	public void OnClick_Ok() {
 		if(!isCurrentActive) return;
-		if(!MonoSingleton<WebProc>.Instance.m_Connected) return;
+		if(!WebProc.Instance.m_Connected) return;
 
 		Debug.Log(string.Format("{0}, {1}, {2} \n", inputFields[0].value, inputFields[1].value, inputFields[2].value)); 
 		JActivityMgr.ins_.PopActivity();

@@ -17,7 +17,7 @@ public class DmPopupIAP : JActivity {
 	
 	public void OnClick_Purchase() {
 		if(!isCurrentActive) return;
-		if(!MonoSingleton<WebProc>.Instance.m_Connected) return;
+		if(!WebProc.Instance.m_Connected) return;
 
 		DmPurchaseButton purchaseButton = UIButton.current.GetComponent<DmPurchaseButton>();
 		int price = DmAppMgr.ins_.femaleAvatars[purchaseButton.avatarType].priceClothes[purchaseButton.costumeType];
@@ -25,8 +25,8 @@ public class DmPopupIAP : JActivity {
 		DmAppMgr.ins_.userInfo.GameMoney -= price;
 		DmAppMgr.ins_.userInfo.CostumeType = purchaseButton.costumeType;
 
-		MonoSingleton<WebProc>.Instance.GetComponent<www_GameMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GAME_MONEY_CHANGE,
-		                                                                            Singleton<UserInfo>.Instance.m_UserID, -price);
+		WebProc.Instance.GetComponent<www_GameMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GAME_MONEY_CHANGE,
+		                                                                            UserInfo.Instance.m_UserID, -price);
 		JActivityMgr.ins_.PushActivity(DmRefs.ins_.messagePopup, JActivityDirection.kCenter);
 		DmRefs.ins_.storeActivity.UpdateContent();
 	}

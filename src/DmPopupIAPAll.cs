@@ -42,7 +42,7 @@ public class DmPopupIAPAll : JActivity {
 	
 	public void OnClick_Purchase(int itemIndex) {
 		if(!isCurrentActive) return;
-		if(!MonoSingleton<WebProc>.Instance.m_Connected) return;
+		if(!WebProc.Instance.m_Connected) return;
 
 		Debug.Log("OnClick_Purchase "+itemIndex.ToString());
 	}

@@ -22,7 +22,7 @@ public class www_MachineInfo : MonoBehaviour {
 		// Used only for the diff_time log. A second SendMsg before the reply arrives overwrites
 		// it, so the logged time is then measured from the later send.
 		request_time = Time.time;
-		MonoSingleton<WebProc>.Instance.Send(msg, input_hash, OnHttpRequest);
+		WebProc.Instance.Send(msg, input_hash, OnHttpRequest);
 	}
 
 	void RecvMsg (JSONNode N) {
@@ -34,7 +34,7 @@ public class www_MachineInfo : MonoBehaviour {
 			Debug.Log("N No Key: " + rec);
 			return;
 		}
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("N: " + rec);
 		}
 
@@ -42,7 +42,7 @@ public class www_MachineInfo : MonoBehaviour {
 			// The reply is dropped unless the lobby is the current activity, so stats that arrive
 			// after leaving the lobby never touch machineStats.
 			if (JActivityMgr.ins_.GetCurrentActivity() != DmRefs.ins_.lobbyActivity) {
-				if (MonoSingleton<WebProc>.Instance.m_Log) {
+				if (WebProc.Instance.m_Log) {
 					Debug.Log("RecvMsg MachineInfo: Not Lobby");
 				}
 				return;
@@ -193,7 +193,7 @@ public class www_MachineInfo : MonoBehaviour {
 					}
 				}
 			}
-			if (MonoSingleton<WebProc>.Instance.m_Log) {
+			if (WebProc.Instance.m_Log) {
 				Debug.Log("RecvMsg MachineInfo ResultArray " + max_get_count);
 			}
 		}
@@ -207,15 +207,15 @@ public class www_MachineInfo : MonoBehaviour {
 	/// out the JSON object and then always releases the request id.
 	/// </summary>
 	void OnHttpRequest(int id, WWW www) {
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("Recv MachineInfo " + id);
 			Debug.Log("diff_time: " + (Time.time - request_time).ToString());
 		}
 
-		if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
+		if (!WebProc.Instance.CheckRecvData(id, www)) {
 			// The id is released before the early return too, so WWWHelper's pending count stays
 			// balanced when CheckRecvData rejects the reply.
-			Singleton<WWWHelper>.Instance.SubRequest(id);
+			WWWHelper.Instance.SubRequest(id);
 			return ;
 		}
 
@@ -230,10 +230,10 @@ public class www_MachineInfo : MonoBehaviour {
 			catch (Exception e) {
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-			if (MonoSingleton<WebProc>.Instance.m_Log) {
+			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			MonoSingleton<WebProc>.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re, null);
 
 			// Drops anything before the first '{'. With no '{' at all, IndexOf gives -1 and
 			// Substring throws ArgumentOutOfRangeException, which is caught below.
@@ -251,7 +251,7 @@ public class www_MachineInfo : MonoBehaviour {
 
 		// Reached after either caught exception as well as after success, so the id is released
 		// once per reply on these paths.
-		Singleton<WWWHelper>.Instance.SubRequest(id);
+		WWWHelper.Instance.SubRequest(id);
 	}
 }
 
@@ -275,7 +275,7 @@ public class www_MachineOut : MonoBehaviour {
 		input_hash.Add("p_nMachineIndex", WGD.MBEMD5(MachineIndex.ToString()));
 
 		request_time = Time.time;
-		MonoSingleton<WebProc>.Instance.Send(msg, input_hash, OnHttpRequest);
+		WebProc.Instance.Send(msg, input_hash, OnHttpRequest);
 	}
 	
 	void RecvMsg (JSONNode N)
@@ -286,7 +286,7 @@ public class www_MachineOut : MonoBehaviour {
 			Debug.Log("N No Key: " + rec);
 			return;
 		}
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("N: " + rec);
 		}
 
@@ -299,7 +299,7 @@ public class www_MachineOut : MonoBehaviour {
 				// @nID picks which other player's node to update. If it does not parse, or no node
 				// matches, the reply is ignored.
 				if (Int32.TryParse(N["@nID"], out machineindex)) {
-					alpha = MonoSingleton<DmAlphaManager>.Instance.FindAlphaNode(machineindex);
+					alpha = DmAlphaManager.Instance.FindAlphaNode(machineindex);
 				}
 				if (alpha != null) {
 					if (Int32.TryParse(N["p_nMachineIndex"], out machineindex)) {
@@ -315,14 +315,14 @@ public class www_MachineOut : MonoBehaviour {
 			if (!Int32.TryParse(N["p_nMachineIndex"], out machineindex)) {
 				return;
 			}
-			if (MonoSingleton<WebProc>.Instance.m_Log) {
+			if (WebProc.Instance.m_Log) {
 				Debug.Log("RecvMsg MachineOut p_nMachineIndex " + machineindex);
 			}
 
 			// After our own leave succeeds, that machine's stats are requested again for the
 			// currently selected channel so the lobby icon updates. This needs a www_MachineInfo
 			// component on the WebProc object.
-			MonoSingleton<WebProc>.Instance.gameObject.GetComponent<www_MachineInfo>().SendMsg(WebProc.E_URL_TYPE.MACHINE_INFO, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID, machineindex);
+			WebProc.Instance.gameObject.GetComponent<www_MachineInfo>().SendMsg(WebProc.E_URL_TYPE.MACHINE_INFO, WebProc.Instance.CHANNEL_SELECT_ID, machineindex);
 		} else {
 			Debug.Log("failed: RecvMsg MachineOut result " + rec);
 		}
@@ -330,13 +330,13 @@ public class www_MachineOut : MonoBehaviour {
 
 	void OnHttpRequest(int id, WWW www)
 	{
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("Recv MachineOut " + id);
 			Debug.Log("diff_time: " + (Time.time - request_time).ToString());
 		}
 
-		if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-			Singleton<WWWHelper>.Instance.SubRequest(id);
+		if (!WebProc.Instance.CheckRecvData(id, www)) {
+			WWWHelper.Instance.SubRequest(id);
 			return ;
 		}
 
@@ -349,10 +349,10 @@ public class www_MachineOut : MonoBehaviour {
 			catch (Exception e) {
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-			if (MonoSingleton<WebProc>.Instance.m_Log) {
+			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			MonoSingleton<WebProc>.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re, null);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1); 
@@ -364,7 +364,7 @@ public class www_MachineOut : MonoBehaviour {
 			Debug.Log( "not recv data: " + e.ToString() );
 		}
 		
-		Singleton<WWWHelper>.Instance.SubRequest(id);
+		WWWHelper.Instance.SubRequest(id);
 	}
 }
 
@@ -387,7 +387,7 @@ public class www_GameMoneyChange : MonoBehaviour {
 		input_hash.Add("p_nMoneyChange", WGD.MBEMD5(MoneyChange.ToString()));
 
 		request_time = Time.time;
-		MonoSingleton<WebProc>.Instance.Send(msg, input_hash, OnHttpRequest);
+		WebProc.Instance.Send(msg, input_hash, OnHttpRequest);
 	}
 	
 	void RecvMsg (JSONNode N)
@@ -398,7 +398,7 @@ public class www_GameMoneyChange : MonoBehaviour {
 			Debug.Log("N No Key: " + rec);
 			return;
 		}
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("N: " + rec);
 		}
 
@@ -409,7 +409,7 @@ public class www_GameMoneyChange : MonoBehaviour {
 				int uid;
 				AlphaNode alpha = null;
 				if (Int32.TryParse(N["@nID"], out uid)) {
-					alpha = MonoSingleton<DmAlphaManager>.Instance.FindAlphaNode(uid);
+					alpha = DmAlphaManager.Instance.FindAlphaNode(uid);
 				}
 				// The balance is replaced by @Point, not adjusted by the change that was sent. For
 				// example, old 500 and @Point 700 log a diff of 200.
@@ -417,7 +417,7 @@ public class www_GameMoneyChange : MonoBehaviour {
 					long old = alpha.m_GameMoney;
 					alpha.m_GameMoney = point;
 					// Logs only when the value actually changed.
-					if (point - old != 0 && MonoSingleton<WebProc>.Instance.m_Log) {
+					if (point - old != 0 && WebProc.Instance.m_Log) {
 						Debug.Log("RecvMsg GameMoneyChange @Point " + point + " diff " + (point - old));
 					}
 				}
@@ -429,7 +429,7 @@ public class www_GameMoneyChange : MonoBehaviour {
 				// UserGameMoney
 				long old = DmAppMgr.ins_.userInfo.GameMoney;
 				DmAppMgr.ins_.userInfo.GameMoney = point;
-				if (point - old != 0 && MonoSingleton<WebProc>.Instance.m_Log) {
+				if (point - old != 0 && WebProc.Instance.m_Log) {
 					Debug.Log("RecvMsg GameMoneyChange @Point " + point + " diff " + (point - old));
 				}
 			}
@@ -440,13 +440,13 @@ public class www_GameMoneyChange : MonoBehaviour {
 
 	void OnHttpRequest(int id, WWW www)
 	{
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("Recv GameMoneyChange " + id);
 			Debug.Log("diff_time: " + (Time.time - request_time).ToString());
 		}
 
-		if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-			Singleton<WWWHelper>.Instance.SubRequest(id);
+		if (!WebProc.Instance.CheckRecvData(id, www)) {
+			WWWHelper.Instance.SubRequest(id);
 			return ;
 		}
 
@@ -459,10 +459,10 @@ public class www_GameMoneyChange : MonoBehaviour {
 			catch (Exception e) {
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-			if (MonoSingleton<WebProc>.Instance.m_Log) {
+			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			MonoSingleton<WebProc>.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re, null);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1); 
@@ -474,7 +474,7 @@ public class www_GameMoneyChange : MonoBehaviour {
 			Debug.Log( "not recv data: " + e.ToString() );
 		}
 		
-		Singleton<WWWHelper>.Instance.SubRequest(id);
+		WWWHelper.Instance.SubRequest(id);
 	}
 }
 
@@ -493,7 +493,7 @@ public class www_GiftMoneyChange : MonoBehaviour {
 		input_hash.Add("p_nMoneyChange", WGD.MBEMD5(MoneyChange.ToString()));
 
 		request_time = Time.time;
-		MonoSingleton<WebProc>.Instance.Send(msg, input_hash, OnHttpRequest);
+		WebProc.Instance.Send(msg, input_hash, OnHttpRequest);
 	}
 
 	void RecvMsg (JSONNode N)
@@ -504,7 +504,7 @@ public class www_GiftMoneyChange : MonoBehaviour {
 			Debug.Log("N No Key: " + rec);
 			return;
 		}
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("N: " + rec);
 		}
 
@@ -515,12 +515,12 @@ public class www_GiftMoneyChange : MonoBehaviour {
 				int uid;
 				AlphaNode alpha = null;
 				if (Int32.TryParse(N["@nID"], out uid)) {
-					alpha = MonoSingleton<DmAlphaManager>.Instance.FindAlphaNode(uid);
+					alpha = DmAlphaManager.Instance.FindAlphaNode(uid);
 				}
 				if (alpha != null && Int64.TryParse(N["@Gift"], out gift)) {
 					long old = alpha.m_GiftMoney;
 					alpha.m_GiftMoney = gift;
-					if (gift - old != 0 && MonoSingleton<WebProc>.Instance.m_Log) {
+					if (gift - old != 0 && WebProc.Instance.m_Log) {
 						Debug.Log("RecvMsg GiftMoneyChange @Gift " + gift + " diff " + (gift - old));
 					}
 				}
@@ -532,7 +532,7 @@ public class www_GiftMoneyChange : MonoBehaviour {
 				long old = DmAppMgr.ins_.userInfo.GiftMoney;
 				DmAppMgr.ins_.userInfo.GiftMoney = gift;
 				// Unlike the game money handler, this logs even when the diff is 0.
-				if (MonoSingleton<WebProc>.Instance.m_Log) {
+				if (WebProc.Instance.m_Log) {
 					Debug.Log("RecvMsg GiftMoneyChange @Gift " + gift + " diff " + (gift - old));
 				}
 			}
@@ -543,13 +543,13 @@ public class www_GiftMoneyChange : MonoBehaviour {
 
 	void OnHttpRequest(int id, WWW www)
 	{
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("Recv GiftMoneyChange " + id);
 			Debug.Log("diff_time: " + (Time.time - request_time).ToString());
 		}
 		
-		if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-			Singleton<WWWHelper>.Instance.SubRequest(id);
+		if (!WebProc.Instance.CheckRecvData(id, www)) {
+			WWWHelper.Instance.SubRequest(id);
 			return ;
 		}
 		
@@ -562,10 +562,10 @@ public class www_GiftMoneyChange : MonoBehaviour {
 			catch (Exception e) {
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-			if (MonoSingleton<WebProc>.Instance.m_Log) {
+			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			MonoSingleton<WebProc>.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re, null);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -577,7 +577,7 @@ public class www_GiftMoneyChange : MonoBehaviour {
 			Debug.Log( "not recv data: " + e.ToString() );
 		}
 
-		Singleton<WWWHelper>.Instance.SubRequest(id);
+		WWWHelper.Instance.SubRequest(id);
 	}
 }
 
@@ -604,7 +604,7 @@ public class www_ModuleGiftMoneyChange : MonoBehaviour {
 		input_hash.Add("p_nMoneyChange", WGD.MBEMD5(MoneyChange.ToString()));
 
 		request_time = Time.time;
-		MonoSingleton<WebProc>.Instance.Send(msg, input_hash, OnHttpRequest);
+		WebProc.Instance.Send(msg, input_hash, OnHttpRequest);
 	}
 
 	void RecvMsg (JSONNode N)
@@ -615,7 +615,7 @@ public class www_ModuleGiftMoneyChange : MonoBehaviour {
 			Debug.Log("N No Key: " + rec);
 			return;
 		}
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("N: " + rec);
 		}
 		
@@ -624,7 +624,7 @@ public class www_ModuleGiftMoneyChange : MonoBehaviour {
 			if (rec == 10000) {
 				long gift = 0;
 				if (Int64.TryParse(N["@PlayGift"], out gift)) {
-					if (MonoSingleton<WebProc>.Instance.m_Log) {
+					if (WebProc.Instance.m_Log) {
 						Debug.Log("RecvMsg ModuleGiftMoneyChange @PlayGift " + gift);
 					}
 				}
@@ -638,7 +638,7 @@ public class www_ModuleGiftMoneyChange : MonoBehaviour {
 				module = rec;
 			}
 			if (Int64.TryParse(N["@PlayGift"], out gift) && module != -1) {
-				if (MonoSingleton<WebProc>.Instance.m_Log) {
+				if (WebProc.Instance.m_Log) {
 					Debug.Log("RecvMsg ModuleGiftMoneyChange @PlayGift " + gift);
 				}
 				// Stored as a sync value on the module's GameStatus rather than on userInfo.
@@ -650,7 +650,7 @@ public class www_ModuleGiftMoneyChange : MonoBehaviour {
 				// after. This assumes inGameActivity is set while this reply can arrive.
 				DmAppMgr.ins_.jackpotMoney = gift;
 				DmRefs.ins_.inGameActivity.UpdateJackpotMoney();
-				if (MonoSingleton<WebProc>.Instance.m_Log) {
+				if (WebProc.Instance.m_Log) {
 					Debug.Log("RecvMsg ModuleGiftMoneyChange @JackpotMoney " + gift);
 				}
 			}
@@ -665,13 +665,13 @@ public class www_ModuleGiftMoneyChange : MonoBehaviour {
 
 	void OnHttpRequest(int id, WWW www)
 	{
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("Recv ModuleGiftMoneyChange " + id);
 			Debug.Log("diff_time: " + (Time.time - request_time).ToString());
 		}
 
-		if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-			Singleton<WWWHelper>.Instance.SubRequest(id);
+		if (!WebProc.Instance.CheckRecvData(id, www)) {
+			WWWHelper.Instance.SubRequest(id);
 			return ;
 		}
 
@@ -684,10 +684,10 @@ public class www_ModuleGiftMoneyChange : MonoBehaviour {
 			catch (Exception e) {
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-			if (MonoSingleton<WebProc>.Instance.m_Log) {
+			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			MonoSingleton<WebProc>.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re, null);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -699,7 +699,7 @@ public class www_ModuleGiftMoneyChange : MonoBehaviour {
 			Debug.Log( "not recv data: " + e.ToString() );
 		}
 		
-		Singleton<WWWHelper>.Instance.SubRequest(id);
+		WWWHelper.Instance.SubRequest(id);
 	}
 }
 
@@ -725,7 +725,7 @@ public class www_ModulePlayMoneyChange : MonoBehaviour {
 		input_hash.Add("p_nMoneyChange", WGD.MBEMD5(MoneyChange.ToString()));
 
 		request_time = Time.time;
-		MonoSingleton<WebProc>.Instance.Send(msg, input_hash, OnHttpRequest);
+		WebProc.Instance.Send(msg, input_hash, OnHttpRequest);
 	}
 	
 	void RecvMsg (JSONNode N)
@@ -736,7 +736,7 @@ public class www_ModulePlayMoneyChange : MonoBehaviour {
 			Debug.Log("N No Key: " + rec);
 			return;
 		}
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("N: " + rec);
 		}
 
@@ -747,12 +747,12 @@ public class www_ModulePlayMoneyChange : MonoBehaviour {
 				int uid;
 				AlphaNode alpha = null;
 				if (Int32.TryParse(N["@nID"], out uid)) {
-					alpha = MonoSingleton<DmAlphaManager>.Instance.FindAlphaNode(uid);
+					alpha = DmAlphaManager.Instance.FindAlphaNode(uid);
 				}
 				// For another player, type -2 sets their game money to @Point and clears their
 				// play point.
 				if (alpha != null && Int32.TryParse(N["p_nType"], out rec) && Int64.TryParse(N["@Point"], out point)) {
-					if (MonoSingleton<WebProc>.Instance.m_Log) {
+					if (WebProc.Instance.m_Log) {
 						Debug.Log("RecvMsg GiftMoneyChange @Point " + point);
 					}
 					if (rec == -2) {
@@ -764,12 +764,12 @@ public class www_ModulePlayMoneyChange : MonoBehaviour {
 		} else if (rec == 0) {
 			// rec now holds p_nType. If the parse fails, TryParse sets rec to 0, so the -2 branch
 			// below is not taken.
-			if (Int32.TryParse(N["p_nType"], out rec) && MonoSingleton<WebProc>.Instance.m_Log) {
+			if (Int32.TryParse(N["p_nType"], out rec) && WebProc.Instance.m_Log) {
 				Debug.Log("RecvMsg ModulePlayMoneyChange p_nType " + rec);
 			}
 			long point = 0;
 			if (Int64.TryParse(N["@Point"], out point)) {
-				if (MonoSingleton<WebProc>.Instance.m_Log) {
+				if (WebProc.Instance.m_Log) {
 					Debug.Log("RecvMsg ModulePlayMoneyChange @Point " + point);
 				}
 				// Only type -2 copies @Point into the player's game money. For other types @Point
@@ -781,7 +781,7 @@ public class www_ModulePlayMoneyChange : MonoBehaviour {
 			}
 			// @PlayPoint is only logged and is never stored.
 			if (Int64.TryParse(N["@PlayPoint"], out point)) {
-				if (MonoSingleton<WebProc>.Instance.m_Log) {
+				if (WebProc.Instance.m_Log) {
 					Debug.Log("RecvMsg ModulePlayMoneyChange @PlayPoint " + point);
 				}
 			}
@@ -792,13 +792,13 @@ public class www_ModulePlayMoneyChange : MonoBehaviour {
 
 	void OnHttpRequest(int id, WWW www)
 	{
-		if (MonoSingleton<WebProc>.Instance.m_Log) {
+		if (WebProc.Instance.m_Log) {
 			Debug.Log("Recv ModulePlayMoneyChange " + id);
 			Debug.Log("diff_time: " + (Time.time - request_time).ToString());
 		}
 		
-		if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-			Singleton<WWWHelper>.Instance.SubRequest(id);
+		if (!WebProc.Instance.CheckRecvData(id, www)) {
+			WWWHelper.Instance.SubRequest(id);
 			return ;
 		}
 		
@@ -811,10 +811,10 @@ public class www_ModulePlayMoneyChange : MonoBehaviour {
 			catch (Exception e) {
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-			if (MonoSingleton<WebProc>.Instance.m_Log) {
+			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			MonoSingleton<WebProc>.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re, null);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -826,7 +826,7 @@ public class www_ModulePlayMoneyChange : MonoBehaviour {
 			Debug.Log( "not recv data: " + e.ToString() );
 		}
 		
-		Singleton<WWWHelper>.Instance.SubRequest(id);
+		WWWHelper.Instance.SubRequest(id);
 	}
 }
 
@@ -849,7 +849,7 @@ public class www_EmailCheck : MonoBehaviour {
 		input_hash.Add("p_szID", UserName);
 
 		request_time = Time.time;
-		MonoSingleton<WebProc>.Instance.Send(msg, input_hash, OnHttpRequest);
+		WebProc.Instance.Send(msg, input_hash, OnHttpRequest);
 	}
 
 	void RecvMsg(JSONNode N)
@@ -873,8 +873,8 @@ public class www_EmailCheck : MonoBehaviour {
 		Debug.Log("Recv EmailCheck " + id);
 		Debug.Log("diff_time: " + (Time.time - request_time).ToString());
 
-		if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-			Singleton<WWWHelper>.Instance.SubRequest(id);
+		if (!WebProc.Instance.CheckRecvData(id, www)) {
+			WWWHelper.Instance.SubRequest(id);
 			return ;
 		}
 
@@ -889,7 +889,7 @@ public class www_EmailCheck : MonoBehaviour {
 			}
 			Debug.Log("Len " + re.Length + ":" + re + ":");
 
-			MonoSingleton<WebProc>.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re, null);
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1);
 			var N = JSON.Parse(json);
@@ -900,6 +900,6 @@ public class www_EmailCheck : MonoBehaviour {
 			Debug.Log( "not recv data: " + e.ToString() );
 		}
 
-		Singleton<WWWHelper>.Instance.SubRequest(id);
+		WWWHelper.Instance.SubRequest(id);
 	}
 }

@@ -61,7 +61,7 @@ public class JActivityMgr : MonoBehaviour
                     else if(activityQueue.Count == 1)
                     {
                         // The logout request is sent before Quit so the server sees the exit.
-                        MonoSingleton<WebProc>.Instance.GetComponent<www_UserLogout>().SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, Singleton<UserInfo>.Instance.m_UserID);
+                        WebProc.Instance.GetComponent<www_UserLogout>().SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, UserInfo.Instance.m_UserID);
                         Application.Quit();
                     }
 				}
@@ -143,7 +143,7 @@ public class JActivityMgr : MonoBehaviour
 
 		curAct.OnPopBackActivity();
 
-        if (MonoSingleton<GD>.Instance.m_OnlineGame == true)
+        if (GD.Instance.m_OnlineGame == true)
         {
             // 팝업창이 열렸다 닫혔는데 스크린톱 창이면?
             JActivity TopAct = GetCurrentActivity();
@@ -154,7 +154,7 @@ public class JActivityMgr : MonoBehaviour
                 // Closing the store also bumps the lobby sort count.
                 if (TopAct != null && curAct.isPopup == true && TopAct == DmRefs.ins_.lobbyActivity)
                 {
-                    MonoSingleton<WebProc>.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, MonoSingleton<WebProc>.Instance.CHANNEL_SELECT_ID);
+                    WebProc.Instance.GetComponent<www_MachineAllConnect>().SendMsg(WebProc.E_URL_TYPE.MACHINE_ALL_CONNECT, WebProc.Instance.CHANNEL_SELECT_ID);
 
                     // 로비에서 클릭해서 들어간 상대 = 소팅 카운트 늘리기
                     if (curAct == DmRefs.ins_.storeActivity)

@@ -19,7 +19,7 @@ public class MainLightBlend : Singleton<MainLightBlend>
     public GameObject DirectionalLight;
     bool m_Blending;
     Light LightObj;
-    public static bool Blending { get { return Singleton<MainLightBlend>.Instance.m_Blending; } }
+    public static bool Blending { get { return Instance.m_Blending; } }
 
     E_SKY m_eSkyType;
     E_SKY m_eTargetSkyType;
@@ -105,11 +105,11 @@ public class MainLightBlend : Singleton<MainLightBlend>
     /// </summary>
     public static E_SKY GetSkyType()
     {
-        if (true == Singleton<MainLightBlend>.Instance.m_Blending)
+        if (true == Instance.m_Blending)
         {
-            return Singleton<MainLightBlend>.Instance.m_eTargetSkyType;
+            return Instance.m_eTargetSkyType;
         }
-        return Singleton<MainLightBlend>.Instance.m_eSkyType;
+        return Instance.m_eSkyType;
     }
 
     public static void StartBlend(E_SKY eTargetSkyType, float BlendSpeed)
@@ -118,8 +118,8 @@ public class MainLightBlend : Singleton<MainLightBlend>
         {
             // If the object is not found, Find returns null and .gameObject throws. The exception
             // is logged, and the DirectionalLight set by an earlier call is kept.
-            Singleton<MainLightBlend>.Instance.DirectionalLight = GameObject.Find("Update/Light/Directional Light").gameObject;
-            if (null == Singleton<MainLightBlend>.Instance.DirectionalLight)
+            Instance.DirectionalLight = GameObject.Find("Update/Light/Directional Light").gameObject;
+            if (null == Instance.DirectionalLight)
             {
                 throw (new System.Exception());
             }
@@ -129,20 +129,20 @@ public class MainLightBlend : Singleton<MainLightBlend>
             Debug.LogError("Exception: " + e.ToString());
         }
 
-        if (Singleton<MainLightBlend>.Instance.DirectionalLight)
-            Singleton<MainLightBlend>.Instance.LightObj = Singleton<MainLightBlend>.Instance.DirectionalLight.GetComponent<Light>();
+        if (Instance.DirectionalLight)
+            Instance.LightObj = Instance.DirectionalLight.GetComponent<Light>();
 
         // A running blend is stopped; one turned back midway fades on from where it is.
-        if (Singleton<MainLightBlend>.Instance.m_Blending)
+        if (Instance.m_Blending)
         {
-            Singleton<MainLightBlend>.Instance.StopAllCoroutines();
-            if (Singleton<MainLightBlend>.Instance.m_eTargetSkyType != eTargetSkyType)
-                Singleton<MainLightBlend>.Instance.m_eSkyType = Singleton<MainLightBlend>.Instance.m_eTargetSkyType;
+            Instance.StopAllCoroutines();
+            if (Instance.m_eTargetSkyType != eTargetSkyType)
+                Instance.m_eSkyType = Instance.m_eTargetSkyType;
         }
 
         // Without a Light, no blend starts and m_Blending is left as it was.
-        if (Singleton<MainLightBlend>.Instance.LightObj != null)
-            Singleton<MainLightBlend>.Instance.m_Blending = true;
+        if (Instance.LightObj != null)
+            Instance.m_Blending = true;
         else
             return;
 
@@ -150,13 +150,13 @@ public class MainLightBlend : Singleton<MainLightBlend>
         // The colour switches at once; only the intensity fades.
         if (eTargetSkyType == E_SKY.E_DAY)
         {
-            Singleton<MainLightBlend>.Instance.LightObj.color = new Color(1.0f, 0.9764706f, 0.88235295f, 1.0f);
+            Instance.LightObj.color = new Color(1.0f, 0.9764706f, 0.88235295f, 1.0f);
         }
         else if (eTargetSkyType == E_SKY.E_NIGHT)
         {
-            Singleton<MainLightBlend>.Instance.LightObj.color = new Color(0.38431373f, 0.32941177f, 0.1254902f, 1.0f);
+            Instance.LightObj.color = new Color(0.38431373f, 0.32941177f, 0.1254902f, 1.0f);
         }
 
-        Singleton<MainLightBlend>.Instance.StartCoroutine(Singleton<MainLightBlend>.Instance.Blend(eTargetSkyType, BlendSpeed));
+        Instance.StartCoroutine(Instance.Blend(eTargetSkyType, BlendSpeed));
     }
 }

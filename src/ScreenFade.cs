@@ -16,12 +16,12 @@ public class PanelAutoFade: Singleton<PanelAutoFade>
 
     public static bool Fading
     {
-        get { return Singleton<PanelAutoFade>.Instance.m_Fading; }
+        get { return Instance.m_Fading; }
     }
 
     public static bool IsFading()
     {
-        return Singleton<PanelAutoFade>.Instance.m_Fading == true;
+        return Instance.m_Fading == true;
     }
 
     // 화면을 POUT 하기
@@ -94,17 +94,17 @@ public class PanelAutoFade: Singleton<PanelAutoFade>
         // A call made during a running fade is dropped, not queued.
         if (Fading == true) return;
 
-        Singleton<PanelAutoFade>.Instance.m_LevelName = aLevelName;
-        Singleton<PanelAutoFade>.Instance.StartFade(aFadeOutTime, aFadeInTime, FadeOutObjectName, FadeInObjectName);
+        Instance.m_LevelName = aLevelName;
+        Instance.StartFade(aFadeOutTime, aFadeInTime, FadeOutObjectName, FadeInObjectName);
     }
 
     public static void LoadLevel(int aLevelIndex, float aFadeOutTime, float aFadeInTime, string FadeOutObjectName, string FadeInObjectName)
     {
         if (Fading == true) return;
 
-        Singleton<PanelAutoFade>.Instance.m_LevelName = string.Empty;
-        Singleton<PanelAutoFade>.Instance.m_LevelIndex = aLevelIndex;
-        Singleton<PanelAutoFade>.Instance.StartFade(aFadeOutTime, aFadeInTime, FadeOutObjectName, FadeInObjectName);
+        Instance.m_LevelName = string.Empty;
+        Instance.m_LevelIndex = aLevelIndex;
+        Instance.StartFade(aFadeOutTime, aFadeInTime, FadeOutObjectName, FadeInObjectName);
     }
 
     // 클리어 하기 
@@ -161,8 +161,8 @@ public class PanelAutoFade: Singleton<PanelAutoFade>
     /// </summary>
     public static void StartFadeIn(float aFadeInTime, string FadeInObjectName)
     {
-        Singleton<PanelAutoFade>.Instance.m_Fading = true;
-        Singleton<PanelAutoFade>.Instance.StartCoroutine(Singleton<PanelAutoFade>.Instance.FadeIn(aFadeInTime, FadeInObjectName));
+        Instance.m_Fading = true;
+        Instance.StartCoroutine(Instance.FadeIn(aFadeInTime, FadeInObjectName));
     }
 
 }

@@ -16,7 +16,7 @@ public class SkyBoxBlend : Singleton<SkyBoxBlend>
 
     string BLEND_STRING = "_Blend";
     bool m_Blending;
-    public static bool Blending { get { return Singleton<SkyBoxBlend>.Instance.m_Blending; } }
+    public static bool Blending { get { return Instance.m_Blending; } }
 
     Material SkyBoxMat;
 
@@ -107,34 +107,34 @@ public class SkyBoxBlend : Singleton<SkyBoxBlend>
     /// </summary>
     public static E_SKY GetSkyType()
     {
-        if (true == Singleton<SkyBoxBlend>.Instance.m_Blending)
+        if (true == Instance.m_Blending)
         {
-            return Singleton<SkyBoxBlend>.Instance.m_eTargetSkyType;
+            return Instance.m_eTargetSkyType;
         }
-        return Singleton<SkyBoxBlend>.Instance.m_eSkyType;
+        return Instance.m_eSkyType;
     }
 
     public static void StartBlend(E_SKY eTargetSkyType, float BlendSpeed)
     {
         // The material is read from RenderSettings.skybox only while none is cached. A skybox
         // assigned later is not picked up.
-        if (Singleton<SkyBoxBlend>.Instance.SkyBoxMat == null)
-            Singleton<SkyBoxBlend>.Instance.SkyBoxMat = RenderSettings.skybox;
+        if (Instance.SkyBoxMat == null)
+            Instance.SkyBoxMat = RenderSettings.skybox;
 
         // A running blend is stopped; one turned back midway fades on from where it is.
-        if (Singleton<SkyBoxBlend>.Instance.m_Blending)
+        if (Instance.m_Blending)
         {
-            Singleton<SkyBoxBlend>.Instance.StopAllCoroutines();
-            if (Singleton<SkyBoxBlend>.Instance.m_eTargetSkyType != eTargetSkyType)
-                Singleton<SkyBoxBlend>.Instance.m_eSkyType = Singleton<SkyBoxBlend>.Instance.m_eTargetSkyType;
+            Instance.StopAllCoroutines();
+            if (Instance.m_eTargetSkyType != eTargetSkyType)
+                Instance.m_eSkyType = Instance.m_eTargetSkyType;
         }
 
         // With no skybox material, the call returns without starting a blend.
-        if (Singleton<SkyBoxBlend>.Instance.SkyBoxMat != null)
-            Singleton<SkyBoxBlend>.Instance.m_Blending = true;
+        if (Instance.SkyBoxMat != null)
+            Instance.m_Blending = true;
         else
             return;
 
-        Singleton<SkyBoxBlend>.Instance.StartCoroutine(Singleton<SkyBoxBlend>.Instance.Blend(eTargetSkyType, BlendSpeed));
+        Instance.StartCoroutine(Instance.Blend(eTargetSkyType, BlendSpeed));
     }
 }

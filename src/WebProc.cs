@@ -95,7 +95,7 @@ public class WebProc : MonoSingleton<WebProc>
 
         if (!m_OneInit)
         {
-            UserInfo userinfo = Singleton<UserInfo>.Instance;
+            UserInfo userinfo = UserInfo.Instance;
             userinfo.Reset();
 
             
@@ -143,7 +143,7 @@ public class WebProc : MonoSingleton<WebProc>
     /// <param name="func"></param>
     public void Send(E_URL_TYPE msg, Dictionary<string, string> data = null, WWWHelper.HttpRequestDelegate func = null)
     {
-        if (MonoSingleton<WebProc>.Instance.m_Connected == false)
+        if (Instance.m_Connected == false)
         {
             if (msg != WebProc.E_URL_TYPE.PING &&
                 msg != WebProc.E_URL_TYPE.DM2016)
@@ -192,22 +192,22 @@ public class WebProc : MonoSingleton<WebProc>
 
 			if (www.error.IndexOf("Failed to connect", StringComparison.OrdinalIgnoreCase) != -1)
 			{
-				MonoSingleton<ErrorControl>.Instance.Show();
+				ErrorControl.Instance.Show();
 				GD.DLog("Network not connected");
 			}
 			else if (www.error.IndexOf("Could not resolve host", StringComparison.OrdinalIgnoreCase) != -1)
 			{
-				MonoSingleton<ErrorControl>.Instance.Show();
+				ErrorControl.Instance.Show();
 				GD.DLog("Network not connected");
 			}
             else if (www.error.IndexOf("500 Internal Server Error", StringComparison.OrdinalIgnoreCase) != -1)
             {
-                MonoSingleton<ErrorControl>.Instance.Show();
+                ErrorControl.Instance.Show();
                 GD.DLog("Network not connected");
             }
             else if (www.error.IndexOf("404 Not Found", StringComparison.OrdinalIgnoreCase) != -1)
             {
-                MonoSingleton<ErrorControl>.Instance.Show();
+                ErrorControl.Instance.Show();
                 GD.DLog("Network not connected");
             }
                     
@@ -334,11 +334,11 @@ public class WebProc : MonoSingleton<WebProc>
     {
         try
         {
-            if (MonoSingleton<WebProc>.Instance != null && Singleton<UserInfo>.Instance != null)
+            if (Instance != null && UserInfo.Instance != null)
             {
-                www_UserLogout userLogout = MonoSingleton<WebProc>.Instance.GetComponent<www_UserLogout>();
+                www_UserLogout userLogout = Instance.GetComponent<www_UserLogout>();
                 if (userLogout != null)
-                    userLogout.SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, Singleton<UserInfo>.Instance.m_UserID);
+                    userLogout.SendMsg(WebProc.E_URL_TYPE.USER_LOGOUT, UserInfo.Instance.m_UserID);
             }
         }
         catch (Exception)

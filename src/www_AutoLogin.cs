@@ -27,9 +27,9 @@ public class www_AutoLogin : MonoBehaviour {
         }
         
         // 게스트계정.
-        Singleton<UserInfo>.Instance.m_UserID = UserName;
-        Singleton<UserInfo>.Instance.m_UserPwd = Pwd;
-        Singleton<UserInfo>.Instance.m_DeviceID = DeviceID;
+        UserInfo.Instance.m_UserID = UserName;
+        UserInfo.Instance.m_UserPwd = Pwd;
+        UserInfo.Instance.m_DeviceID = DeviceID;
 
         DmAppMgr.ins_.userInfo.AccountType = DmAccountType.kGuest;
 
@@ -54,7 +54,7 @@ public class www_AutoLogin : MonoBehaviour {
 
         request_time = Time.time;
 
-        MonoSingleton<WebProc>.Instance.Send(msg, param_list, OnHttpRequest);
+        WebProc.Instance.Send(msg, param_list, OnHttpRequest);
     }
 
     private void RecvMsg(SimpleJSON.JSONNode N) {
@@ -66,7 +66,7 @@ public class www_AutoLogin : MonoBehaviour {
             GD.SLog("N No Key: " + (int)result);
             return;
         } else {
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 GD.DLog("N: " + (int)result);
         }
         
@@ -83,7 +83,7 @@ public class www_AutoLogin : MonoBehaviour {
                     node = null;
                 }
                 else {
-                    node = MonoSingleton<DmAlphaManager>.Instance.FindAlphaNode(cnt);
+                    node = DmAlphaManager.Instance.FindAlphaNode(cnt);
                 }
 
                 if (node != null) {
@@ -114,7 +114,7 @@ public class www_AutoLogin : MonoBehaviour {
                     node = null;
                 }
                 else {
-                    node = MonoSingleton<DmAlphaManager>.Instance.FindAlphaNode(cnt);
+                    node = DmAlphaManager.Instance.FindAlphaNode(cnt);
                 }
 
                 if (node != null) {
@@ -175,7 +175,7 @@ public class www_AutoLogin : MonoBehaviour {
                 if (! string.IsNullOrEmpty(DmAppMgr.ins_.userInfo.UserName) ) {
                     DmAppMgr.ins_.userInfo.AddAvatar(avatar, costume, DmAppMgr.ins_.userInfo.UserName, true);
 
-                    MonoSingleton<WebProc>.Instance.GetComponent<www_AvatarCreate>().SendMsg(WebProc.E_URL_TYPE.AVATAR_CREATE, Singleton<UserInfo>.Instance.m_UserID, avatar, costume, DmAppMgr.ins_.userInfo.UserName);
+                    WebProc.Instance.GetComponent<www_AvatarCreate>().SendMsg(WebProc.E_URL_TYPE.AVATAR_CREATE, UserInfo.Instance.m_UserID, avatar, costume, DmAppMgr.ins_.userInfo.UserName);
                 }
 
                 if(DmAppMgr.ins_.userInfo.BonusMoney > 0) {
@@ -187,13 +187,13 @@ public class www_AutoLogin : MonoBehaviour {
                 // 캐릭터 선택화면.
                 if (DmAppMgr.ins_.userInfo.UserName.Length > 0 ) {
                     JActivityMgr.ins_.PushActivity(DmRefs.ins_.selectSpotActivity, JActivityDirection.kCenter);
-                    MonoSingleton<WebProc>.Instance.GetComponent<www_ChannelInfo>().SendMsg(WebProc.E_URL_TYPE.CHANNEL_INFO);
+                    WebProc.Instance.GetComponent<www_ChannelInfo>().SendMsg(WebProc.E_URL_TYPE.CHANNEL_INFO);
                 } else {
                     JActivityMgr.ins_.PushActivity(DmRefs.ins_.selectCharsActivity, JActivityDirection.kCenter);
                 }
 
-                MonoSingleton<WebProc>.Instance.GetComponent<www_JackpotInfo>().SendMsg(WebProc.E_URL_TYPE.JACKPOT_INFO);
-                MonoSingleton<WebProc>.Instance.GetComponent<www_ShaftRatio>().SendMsg(WebProc.E_URL_TYPE.SHAFTRATIO);
+                WebProc.Instance.GetComponent<www_JackpotInfo>().SendMsg(WebProc.E_URL_TYPE.JACKPOT_INFO);
+                WebProc.Instance.GetComponent<www_ShaftRatio>().SendMsg(WebProc.E_URL_TYPE.SHAFTRATIO);
 
                 break;
             case 4:
@@ -219,13 +219,13 @@ public class www_AutoLogin : MonoBehaviour {
     /// http request delegate.
     /// </summary>
     void OnHttpRequest(int id, WWW www) {
-        if (MonoSingleton<WebProc>.Instance.m_Log) {
+        if (WebProc.Instance.m_Log) {
             GD.DLog("Recv AutoLogin " + id);
             GD.DLog("diff_time: " + (Time.time - request_time).ToString());
         }
 
-        if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+        if (!WebProc.Instance.CheckRecvData(id, www)) {
+            WWWHelper.Instance.SubRequest(id);
             GD.SLog("CheckRecvData == false");
             return;
         }
@@ -240,10 +240,10 @@ public class www_AutoLogin : MonoBehaviour {
                 
             }
 
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 GD.DLog("Len " + text.Length + ":" + text + ":");
 
-            MonoSingleton<WebProc>.Instance.TextObjectLog(text);
+            WebProc.Instance.TextObjectLog(text);
 
             string json = text.Substring(text.IndexOf("{"));
             json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -260,6 +260,6 @@ public class www_AutoLogin : MonoBehaviour {
             GD.SLog("not recv data: " + e.ToString());
         }
 
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 }

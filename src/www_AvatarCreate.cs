@@ -26,7 +26,7 @@ public class www_AvatarCreate : MonoBehaviour
         args.Add("p_szUserName", WGD.MBEMD5(UserName));        
         
         request_time = Time.time;
-        MonoSingleton<WebProc>.Instance.Send(msg, args, OnHttpRequest);
+        WebProc.Instance.Send(msg, args, OnHttpRequest);
     }
     
     void RecvMsg(JSONNode N)
@@ -45,13 +45,13 @@ public class www_AvatarCreate : MonoBehaviour
         }
         else
         {
-            if(MonoSingleton<WebProc>.Instance.m_Log)
+            if(WebProc.Instance.m_Log)
                 Debug.Log("N: " + key);
         }
 
         if (key == 0)
         {
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("RecvMsg AvatarCreate " + key);
 
             DmAppMgr.ins_.userInfo.Avatars.Clear();
@@ -99,7 +99,7 @@ public class www_AvatarCreate : MonoBehaviour
                         {
                             DmAppMgr.ins_.userInfo.AddAvatar(id, type, name, false);
 
-                            if (MonoSingleton<WebProc>.Instance.m_Log)
+                            if (WebProc.Instance.m_Log)
                                 Debug.Log(" AddAvatar " + id + " , " + type + " , " + name);
                         }
                     }
@@ -111,13 +111,13 @@ public class www_AvatarCreate : MonoBehaviour
 
     void OnHttpRequest(int id, WWW www)
     {
-        if (MonoSingleton<WebProc>.Instance.m_Log)
+        if (WebProc.Instance.m_Log)
         {
             Debug.Log("Recv AvatarCreate " + id);
             Debug.Log("diff_time: " + (Time.time - request_time).ToString());
         }
 
-        if (MonoSingleton<WebProc>.Instance.CheckRecvData(id, www) == false)
+        if (WebProc.Instance.CheckRecvData(id, www) == false)
         {
             WWWHelper.Instance.SubRequest(id);
             return;
@@ -134,10 +134,10 @@ public class www_AvatarCreate : MonoBehaviour
 			{
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("Len " + str.Length + ":" + str + ":");
 
-            MonoSingleton<WebProc>.Instance.TextObjectLog(str);
+            WebProc.Instance.TextObjectLog(str);
 
             str = str.Substring(str.IndexOf("{"));
             str = str.Substring(0, str.LastIndexOf("}") + 1);

@@ -26,7 +26,7 @@ public class www_AvatarSelect : MonoBehaviour
         args.Add("p_szUserName", WGD.MBEMD5(UserName));
         
         request_time = Time.time;
-        MonoSingleton<WebProc>.Instance.Send(msg, args, OnHttpRequest);
+        WebProc.Instance.Send(msg, args, OnHttpRequest);
     }
 
     void RecvMsg(JSONNode N)
@@ -42,13 +42,13 @@ public class www_AvatarSelect : MonoBehaviour
         }
         else
         {
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("N: " + key);
         }
 
         if (key == 0)
         {
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("RecvMsg AvatarSelect " + key);
         }
 
@@ -56,13 +56,13 @@ public class www_AvatarSelect : MonoBehaviour
 
     void OnHttpRequest(int id, WWW www)
     {
-        if (MonoSingleton<WebProc>.Instance.m_Log)
+        if (WebProc.Instance.m_Log)
         {
             Debug.Log("Recv AvatarSelect " + id);
             Debug.Log("diff_time: " + (Time.time - request_time).ToString());
         }
 
-        if (MonoSingleton<WebProc>.Instance.CheckRecvData(id, www) == false)
+        if (WebProc.Instance.CheckRecvData(id, www) == false)
         {
             WWWHelper.Instance.SubRequest(id);
             return;
@@ -80,10 +80,10 @@ public class www_AvatarSelect : MonoBehaviour
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
 
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("Len " + str.Length + ":" + str + ":");
 
-            MonoSingleton<WebProc>.Instance.TextObjectLog(str);
+            WebProc.Instance.TextObjectLog(str);
 
             str = str.Substring(str.IndexOf("{"));
             str = str.Substring(0, str.LastIndexOf("}") + 1);

@@ -14,7 +14,7 @@ public class www_ChannelInfo : MonoBehaviour {
 
         request_time = Time.time;
 
-        MonoSingleton<WebProc>.Instance.Send(msg, null, OnHttpRequest);
+        WebProc.Instance.Send(msg, null, OnHttpRequest);
     }
 
     private void RecvMsg(SimpleJSON.JSONNode N) {
@@ -25,27 +25,27 @@ public class www_ChannelInfo : MonoBehaviour {
             Debug.Log("N No Key: " + (int)result);
             return;
         } else {
-            if(MonoSingleton<WebProc>.Instance.m_Log)
+            if(WebProc.Instance.m_Log)
                 Debug.Log("N: " + (int)result);
         }
 
         switch (result) {
             case 0:
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 Debug.Log("RecvMsg ChannelInfo " + result);
 
                 if (!int.TryParse((string)N["@nChannel1"], out result)) {
                 } else {
                     DmAppMgr.ins_.channel1Count = (int)result;
                     DmRefs.ins_.selectSpotActivity.spotStates[0].text = ((int)result).ToString() + " / 3000";
-                    if (MonoSingleton<WebProc>.Instance.m_Log) Debug.Log("RecvMsg ChannelInfo 1 " + result);
+                    if (WebProc.Instance.m_Log) Debug.Log("RecvMsg ChannelInfo 1 " + result);
                 }
 
                 if (!int.TryParse((string)N["@nChannel2"], out result)) {
                 } else {
                     DmAppMgr.ins_.channel2Count = (int)result;
                     DmRefs.ins_.selectSpotActivity.spotStates[1].text = ((int)result).ToString() + " / 3000";
-                    if (MonoSingleton<WebProc>.Instance.m_Log) Debug.Log("RecvMsg ChannelInfo 2 " + result);
+                    if (WebProc.Instance.m_Log) Debug.Log("RecvMsg ChannelInfo 2 " + result);
                 }
 
                 if (!int.TryParse((string)N["@nChannel3"], out result)) {
@@ -53,7 +53,7 @@ public class www_ChannelInfo : MonoBehaviour {
                 } else {
                     DmAppMgr.ins_.channel3Count = (int)result;
                     DmRefs.ins_.selectSpotActivity.spotStates[2].text = ((int)result).ToString() + " / 3000";
-                    if (MonoSingleton<WebProc>.Instance.m_Log) Debug.Log("RecvMsg ChannelInfo 2 " + result);
+                    if (WebProc.Instance.m_Log) Debug.Log("RecvMsg ChannelInfo 2 " + result);
                 }
                 break;
         }        
@@ -63,12 +63,12 @@ public class www_ChannelInfo : MonoBehaviour {
     /// http request delegate.
     /// </summary>
     void OnHttpRequest(int id, WWW www) {
-        if(MonoSingleton<WebProc>.Instance.m_Log) {
+        if(WebProc.Instance.m_Log) {
             Debug.Log("Recv ChannelInfo " + id);
             Debug.Log("diff_time: " + (Time.time - request_time).ToString());
         }
-        if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+        if (!WebProc.Instance.CheckRecvData(id, www)) {
+            WWWHelper.Instance.SubRequest(id);
             return;
         }
 
@@ -81,9 +81,9 @@ public class www_ChannelInfo : MonoBehaviour {
                 GD.DLog("Regex.Unescape:" + e.ToString());
             }
 
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 Debug.Log("Len " + text.Length + ":" + text + ":");
-            MonoSingleton<WebProc>.Instance.TextObjectLog(text);
+            WebProc.Instance.TextObjectLog(text);
 
             string json = text.Substring(text.IndexOf("{"));
             json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -98,6 +98,6 @@ public class www_ChannelInfo : MonoBehaviour {
             Debug.Log("not recv data: " + e.ToString());
         }
 
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 }

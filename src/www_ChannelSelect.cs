@@ -18,7 +18,7 @@ public class www_ChannelSelect : MonoBehaviour {
 
         request_time = Time.time;
 
-        MonoSingleton<WebProc>.Instance.Send(msg, param_list, OnHttpRequest);
+        WebProc.Instance.Send(msg, param_list, OnHttpRequest);
     }
 
     private void RecvMsg(SimpleJSON.JSONNode N) {
@@ -29,13 +29,13 @@ public class www_ChannelSelect : MonoBehaviour {
             Debug.Log("N No Key: " + (int)result);
             return;
         } else {
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 Debug.Log("N: " + (int)result);
         }
 
         switch (result) {
             case 0:
-                if (MonoSingleton<WebProc>.Instance.m_Log) 
+                if (WebProc.Instance.m_Log) 
                     Debug.Log("RecvMsg ChannelSelect " + result);
                 break;
         }        
@@ -45,12 +45,12 @@ public class www_ChannelSelect : MonoBehaviour {
     /// http request delegate.
     /// </summary>
     void OnHttpRequest(int id, WWW www) {
-        if(MonoSingleton<WebProc>.Instance.m_Log) {
+        if(WebProc.Instance.m_Log) {
             Debug.Log("Recv ChannelSelect " + id);
             Debug.Log("diff_time: " + (Time.time - request_time).ToString());
         }
-        if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+        if (!WebProc.Instance.CheckRecvData(id, www)) {
+            WWWHelper.Instance.SubRequest(id);
             return;
         }
 
@@ -63,9 +63,9 @@ public class www_ChannelSelect : MonoBehaviour {
                 GD.DLog("Regex.Unescape:" + e.ToString());
             }
 
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 Debug.Log("Len " + text.Length + ":" + text + ":");
-            MonoSingleton<WebProc>.Instance.TextObjectLog(text);
+            WebProc.Instance.TextObjectLog(text);
 
             string json = text.Substring(text.IndexOf("{"));
             json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -80,6 +80,6 @@ public class www_ChannelSelect : MonoBehaviour {
             Debug.Log("not recv data: " + e.ToString());
         }
 
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 }

@@ -14,7 +14,7 @@ public class www_DM2016 : MonoBehaviour {
 
         request_time = Time.time;
 
-        MonoSingleton<WebProc>.Instance.Send(msg, null, OnHttpRequest);
+        WebProc.Instance.Send(msg, null, OnHttpRequest);
     }
 
     private void RecvMsg(SimpleJSON.JSONNode N) {
@@ -22,24 +22,24 @@ public class www_DM2016 : MonoBehaviour {
 
         SimpleJSON.JSONNode node = N["dm_info"];
         for (int i = 0; i < 10; i++) {
-            value = node["adress" + (MonoSingleton<WebProc>.Instance.CHANNEL_CREATE_INDEX + 1).ToString()].Value;
+            value = node["adress" + (WebProc.Instance.CHANNEL_CREATE_INDEX + 1).ToString()].Value;
 
             if (value.Length == 0) break;
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 GD.DLog("N: " + value);
-            MonoSingleton<WebProc>.Instance.SetUrlServer("http://" + value);
-            MonoSingleton<WebProc>.Instance.m_Connected = true;
+            WebProc.Instance.SetUrlServer("http://" + value);
+            WebProc.Instance.m_Connected = true;
         }
     }
 
     void OnHttpRequest(int id, WWW www) {
-        if(MonoSingleton<WebProc>.Instance.m_Log) {
+        if(WebProc.Instance.m_Log) {
             GD.DLog("Recv DM2016 " + id);
             GD.DLog("diff_time: " + (Time.time - request_time).ToString());
         }
 
-        if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+        if (!WebProc.Instance.CheckRecvData(id, www)) {
+            WWWHelper.Instance.SubRequest(id);
             return;
         }
 
@@ -52,10 +52,10 @@ public class www_DM2016 : MonoBehaviour {
                 GD.DLog("Regex.Unescape:" + e.ToString());
             }
 
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 GD.DLog("Len " + text.Length + ":" + text + ":");
 
-            MonoSingleton<WebProc>.Instance.TextObjectLog(text);
+            WebProc.Instance.TextObjectLog(text);
 
             string json = text.Substring(text.IndexOf("{"));
             json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -70,7 +70,7 @@ public class www_DM2016 : MonoBehaviour {
             GD.DLog("not recv data: " + e.ToString());
         }
 
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 
     void Update() { }

@@ -25,7 +25,7 @@ public class www_JackpotInfo : MonoBehaviour
     public void SendMsg(WebProc.E_URL_TYPE msg)
     {
         request_time = Time.time;
-        MonoSingleton<WebProc>.Instance.Send(msg, null, OnHttpRequest);
+        WebProc.Instance.Send(msg, null, OnHttpRequest);
     }
 
     void RecvMsg(JSONNode N)
@@ -40,7 +40,7 @@ public class www_JackpotInfo : MonoBehaviour
         }
         else
         {
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("N: " + key);
         }
 
@@ -65,14 +65,14 @@ public class www_JackpotInfo : MonoBehaviour
                 {
                     DmRefs.ins_.inGameActivity.UpdateJackpotMoney();
 
-                    if (MonoSingleton<WebProc>.Instance.m_Log)
+                    if (WebProc.Instance.m_Log)
                         Debug.Log("RecvMsg JackpotInfo GAME @Point " + val + " diff " + (val - diffVal));
                 }
                 else
                 {
                     DmRefs.ins_.lobbyActivity.UpdateJackpotMoney();
 
-                    if (MonoSingleton<WebProc>.Instance.m_Log)
+                    if (WebProc.Instance.m_Log)
                         Debug.Log("RecvMsg JackpotInfo LOBBY @Point " + val + " diff " + (val - diffVal));
                 }
 
@@ -90,13 +90,13 @@ public class www_JackpotInfo : MonoBehaviour
 
     void OnHttpRequest(int id, WWW www)
     {
-        if (MonoSingleton<WebProc>.Instance.m_Log)
+        if (WebProc.Instance.m_Log)
         {
             Debug.Log("Recv JackpotInfo " + id);
             Debug.Log("diff_time: " + (Time.time - request_time).ToString());
         }
 
-        if (MonoSingleton<WebProc>.Instance.CheckRecvData(id, www) == false)
+        if (WebProc.Instance.CheckRecvData(id, www) == false)
         {
             WWWHelper.Instance.SubRequest(id);
             return;
@@ -113,10 +113,10 @@ public class www_JackpotInfo : MonoBehaviour
 			{
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("Len " + str.Length + ":" + str + ":");
 
-			MonoSingleton<WebProc>.Instance.TextObjectLog(str);
+			WebProc.Instance.TextObjectLog(str);
 
 			str = str.Substring(str.IndexOf("{"));
             str = str.Substring(0, str.LastIndexOf("}") + 1);

@@ -24,7 +24,7 @@ public class www_MachineAllConnect : MonoBehaviour
         args.Add("p_nChannelID", WGD.MBEMD5(ChannelID.ToString()));
         
         request_time = Time.time;
-        MonoSingleton<WebProc>.Instance.Send(msg, args, OnHttpRequest);
+        WebProc.Instance.Send(msg, args, OnHttpRequest);
     }
     
     void RecvMsg(JSONNode N)
@@ -40,7 +40,7 @@ public class www_MachineAllConnect : MonoBehaviour
         }
         else
         {
-            if(MonoSingleton<WebProc>.Instance.m_Log)
+            if(WebProc.Instance.m_Log)
                 Debug.Log("N: " + key);
         }
 
@@ -79,7 +79,7 @@ public class www_MachineAllConnect : MonoBehaviour
                 }
             }
 
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("RecvMsg MachineAllConnect ResultArray " + cnt);
 
             // lobby 갱신
@@ -105,13 +105,13 @@ public class www_MachineAllConnect : MonoBehaviour
 
     void OnHttpRequest(int id, WWW www)
     {
-        if (MonoSingleton<WebProc>.Instance.m_Log)
+        if (WebProc.Instance.m_Log)
         {
             Debug.Log("Recv MachineAllConnect " + id);
             Debug.Log("diff_time: " + (Time.time - request_time).ToString());
         }
 
-        if (MonoSingleton<WebProc>.Instance.CheckRecvData(id, www) == false)
+        if (WebProc.Instance.CheckRecvData(id, www) == false)
         {
             WWWHelper.Instance.SubRequest(id);
             return;
@@ -128,10 +128,10 @@ public class www_MachineAllConnect : MonoBehaviour
 			{
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("Len " + str.Length + ":" + str + ":");
 
-            MonoSingleton<WebProc>.Instance.TextObjectLog(str);
+            WebProc.Instance.TextObjectLog(str);
 
             str = str.Substring(str.IndexOf("{"));
             str = str.Substring(0, str.LastIndexOf("}") + 1);

@@ -26,7 +26,7 @@ public class www_MachineIn : MonoBehaviour
         args.Add("p_nBetMoney", WGD.MBEMD5(BetMoney.ToString()));
         
         request_time = Time.time;
-        MonoSingleton<WebProc>.Instance.Send(msg, args, OnHttpRequest);
+        WebProc.Instance.Send(msg, args, OnHttpRequest);
     }
     
     void RecvMsg(JSONNode N)
@@ -42,7 +42,7 @@ public class www_MachineIn : MonoBehaviour
         }
         else
         {
-            if(MonoSingleton<WebProc>.Instance.m_Log)
+            if(WebProc.Instance.m_Log)
                 Debug.Log("N: " + key);
         }
 
@@ -53,7 +53,7 @@ public class www_MachineIn : MonoBehaviour
             {
                 AlphaNode node = null;
                 if (int.TryParse((string)N["@nID"], out key))
-                    node = MonoSingleton<DmAlphaManager>.Instance.FindAlphaNode(key);
+                    node = DmAlphaManager.Instance.FindAlphaNode(key);
                 if (node != null)
                 {
                     if (int.TryParse((string)N["p_nMachineIndex"], out key))
@@ -68,7 +68,7 @@ public class www_MachineIn : MonoBehaviour
             {
                 AlphaNode node = null;
                 if (int.TryParse((string)N["@nID"], out key))
-                    node = MonoSingleton<DmAlphaManager>.Instance.FindAlphaNode(key);
+                    node = DmAlphaManager.Instance.FindAlphaNode(key);
                 if (node != null)
                 {
                     node.m_MachineIndex = -1;
@@ -91,7 +91,7 @@ public class www_MachineIn : MonoBehaviour
             }
             else
             {
-                if (MonoSingleton<WebProc>.Instance.m_Log)
+                if (WebProc.Instance.m_Log)
                     Debug.Log("RecvMsg MachineIn p_nMachineIndex " + key);
             }
             machineIndex = key;
@@ -103,14 +103,14 @@ public class www_MachineIn : MonoBehaviour
             }
             else
             {
-                if (MonoSingleton<WebProc>.Instance.m_Log)
+                if (WebProc.Instance.m_Log)
                     Debug.Log("RecvMsg MachineIn p_nBetMoney " + key);
             }
             betMoney = key;
 
             JActivityMgr.ins_.PopActivity();
 
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log(string.Format("DmPopupBetSettings selectedMachine({0}), bet({1}) \n", machineIndex, betMoney));
 
             DmGameMgr.ins_.EnterMachine(machineIndex, betMoney);
@@ -127,13 +127,13 @@ public class www_MachineIn : MonoBehaviour
     // Http Request
     void OnHttpRequest(int id, WWW www)
     {
-        if (MonoSingleton<WebProc>.Instance.m_Log)
+        if (WebProc.Instance.m_Log)
         {
             Debug.Log("Recv MachineIn " + id);
             Debug.Log("diff_time: " + (Time.time - request_time).ToString());
         }
 
-        if (MonoSingleton<WebProc>.Instance.CheckRecvData(id, www) == false)
+        if (WebProc.Instance.CheckRecvData(id, www) == false)
         {
             WWWHelper.Instance.SubRequest(id);
             return;
@@ -150,9 +150,9 @@ public class www_MachineIn : MonoBehaviour
 			{
 				GD.DLog("Regex.Unescape:" + e.ToString());
 			}
-            if (MonoSingleton<WebProc>.Instance.m_Log)
+            if (WebProc.Instance.m_Log)
                 Debug.Log("Len " + str.Length + ":" + str + ":");
-            MonoSingleton<WebProc>.Instance.TextObjectLog(str);
+            WebProc.Instance.TextObjectLog(str);
 
             str = str.Substring(str.IndexOf("{"));
             str = str.Substring(0, str.LastIndexOf("}") + 1);

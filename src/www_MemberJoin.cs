@@ -21,7 +21,7 @@ public class www_MemberJoin : MonoBehaviour {
 
         request_time = Time.time;
 
-        MonoSingleton<WebProc>.Instance.Send(msg, param_list, OnHttpRequest);
+        WebProc.Instance.Send(msg, param_list, OnHttpRequest);
     }
 
     private void RecvMsg(SimpleJSON.JSONNode N){
@@ -32,7 +32,7 @@ public class www_MemberJoin : MonoBehaviour {
             Debug.Log("N No Key: " + (int)result);
             return;
         } else {
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 Debug.Log("N: " + (int)result);
         }
         
@@ -40,13 +40,13 @@ public class www_MemberJoin : MonoBehaviour {
             case 0:
                 DmActivityLogin act_login = DmRefs.ins_.loginActivity;
                 act_login.SetLoginState(DmLoginState.kAutoLogin);
-                if (MonoSingleton<WebProc>.Instance.m_Log) 
+                if (WebProc.Instance.m_Log) 
                     GD.DLog("회원가입");
                 break;
             case 1:
                 DmActivityLogin act_login_ = DmRefs.ins_.loginActivity;
                 act_login_.SetLoginState(DmLoginState.kAutoLogin);
-                if (MonoSingleton<WebProc>.Instance.m_Log) 
+                if (WebProc.Instance.m_Log) 
                     GD.DLog("같은 아이디가 있다.");
                 break;
             case 2:
@@ -59,13 +59,13 @@ public class www_MemberJoin : MonoBehaviour {
     /// http request delegate.
     /// </summary>
     void OnHttpRequest(int id, WWW www) {
-        if(MonoSingleton<WebProc>.Instance.m_Log) {
+        if(WebProc.Instance.m_Log) {
             Debug.Log("Recv MemberJoin " + id);
             Debug.Log("diff_time: " + (Time.time - request_time).ToString());
         }
 
-        if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+        if (!WebProc.Instance.CheckRecvData(id, www)) {
+            WWWHelper.Instance.SubRequest(id);
             return;
         }
 
@@ -78,9 +78,9 @@ public class www_MemberJoin : MonoBehaviour {
                 GD.DLog("Regex.Unescape:" + e.ToString());
             }
 
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 Debug.Log("Len " + text.Length + ":" + text + ":");
-            MonoSingleton<WebProc>.Instance.TextObjectLog(text);
+            WebProc.Instance.TextObjectLog(text);
 
             string json = text.Substring(text.IndexOf("{"));
             json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -95,7 +95,7 @@ public class www_MemberJoin : MonoBehaviour {
             Debug.Log("not recv data: " + e.ToString());
         }
 
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 
     void Update() {}

@@ -23,7 +23,7 @@ public class www_Ping : MonoBehaviour {
     }
 
     public void SendMsg(WebProc.E_URL_TYPE msg) {
-        MonoSingleton<WebProc>.Instance.Send(msg, null, OnHttpRequest);
+        WebProc.Instance.Send(msg, null, OnHttpRequest);
     }
 
     /// <summary>
@@ -32,8 +32,8 @@ public class www_Ping : MonoBehaviour {
     void OnHttpRequest(int id, WWW www) {
         string time = (Time.time - request_time).ToString();
 
-	    if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+	    if (!WebProc.Instance.CheckRecvData(id, www)) {
+            WWWHelper.Instance.SubRequest(id);
             return;
         }
 
@@ -43,8 +43,8 @@ public class www_Ping : MonoBehaviour {
         try {
             string text = www.text;
 
-            if(MonoSingleton<WebProc>.Instance.m_Log && m_Log) GD.DLog("Ping Len " + text.Length + ":" + text + ":");
-            MonoSingleton<WebProc>.Instance.TextObjectLog(time);
+            if(WebProc.Instance.m_Log && m_Log) GD.DLog("Ping Len " + text.Length + ":" + text + ":");
+            WebProc.Instance.TextObjectLog(time);
         }
         catch (System.NullReferenceException e) {
             GD.DLog("No null: " + e.ToString());
@@ -53,7 +53,7 @@ public class www_Ping : MonoBehaviour {
             GD.DLog("OutOfRange: " + e.ToString());
         }
 
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 
     void Update() {
@@ -62,12 +62,12 @@ public class www_Ping : MonoBehaviour {
                 SendMsg(WebProc.E_URL_TYPE.PING);
         }
 
-        if (!MonoSingleton<ErrorControl>.Instance.IsActive) {
+        if (!ErrorControl.Instance.IsActive) {
             m_AddTime += Time.deltaTime;
             
             if(m_AddTime > m_NoRequestTime) {                
-                MonoSingleton<ErrorControl>.Instance.Show();
-                MonoSingleton<WebProc>.Instance.m_Connected = false;
+                ErrorControl.Instance.Show();
+                WebProc.Instance.m_Connected = false;
 
                 m_ConnectCount = 0;
             }
@@ -76,8 +76,8 @@ public class www_Ping : MonoBehaviour {
                 m_ConnectCount = 0;
                 m_AddTime = 0;
 
-                MonoSingleton<ErrorControl>.Instance.Hide();
-                MonoSingleton<WebProc>.Instance.m_Connected = true;
+                ErrorControl.Instance.Hide();
+                WebProc.Instance.m_Connected = true;
             }
         }
 

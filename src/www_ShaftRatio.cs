@@ -16,7 +16,7 @@ public class www_ShaftRatio : MonoBehaviour {
     public void SendMsg(WebProc.E_URL_TYPE msg) {
         request_time = Time.time;
 
-        MonoSingleton<WebProc>.Instance.Send(msg, null, OnHttpRequest);
+        WebProc.Instance.Send(msg, null, OnHttpRequest);
     }
 
     private void RecvMsg(SimpleJSON.JSONNode N) {
@@ -27,7 +27,7 @@ public class www_ShaftRatio : MonoBehaviour {
             Debug.Log("N No Key: " + (int)result);
             return;
         } else {
-            if(MonoSingleton<WebProc>.Instance.m_Log) Debug.Log("N: " + (int)result);
+            if(WebProc.Instance.m_Log) Debug.Log("N: " + (int)result);
         }
 
         m_AddTime = 0f;
@@ -54,13 +54,13 @@ public class www_ShaftRatio : MonoBehaviour {
     /// http request delegate.
     /// </summary>
     void OnHttpRequest(int id, WWW www) {
-        if(MonoSingleton<WebProc>.Instance.m_Log) {
+        if(WebProc.Instance.m_Log) {
             Debug.Log("Recv ShaftRatio " + id);
             Debug.Log("diff_time: " + (Time.time - request_time).ToString());
         }
 
-        if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+        if (!WebProc.Instance.CheckRecvData(id, www)) {
+            WWWHelper.Instance.SubRequest(id);
             return;
         }
 
@@ -73,10 +73,10 @@ public class www_ShaftRatio : MonoBehaviour {
                 GD.DLog("Regex.Unescape:" + e.ToString());
             }
 
-            if (MonoSingleton<WebProc>.Instance.m_Log) 
+            if (WebProc.Instance.m_Log) 
                 Debug.Log("Len " + text.Length + ":" + text + ":");
 
-            MonoSingleton<WebProc>.Instance.TextObjectLog(text);
+            WebProc.Instance.TextObjectLog(text);
 
             string json = text.Substring(text.IndexOf("{"));
             json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -94,7 +94,7 @@ public class www_ShaftRatio : MonoBehaviour {
             Debug.Log("error: " + e.ToString());
         }
 
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 
     void Update() { 

@@ -26,7 +26,7 @@ public class www_UserLogin : MonoBehaviour
         param.Add("p_nAccountType", WGD.MBEMD5(AccountType.ToString()));
 
         request_time = Time.time;
-        MonoSingleton<WebProc>.Instance.Send(msg, param, OnHttpRequest);
+        WebProc.Instance.Send(msg, param, OnHttpRequest);
     }
 
 
@@ -40,7 +40,7 @@ public class www_UserLogin : MonoBehaviour
             return;
         }
 
-        if (true == MonoSingleton<WebProc>.Instance.m_Log)
+        if (true == WebProc.Instance.m_Log)
         {
             Debug.Log("N: " + ret);
         }
@@ -55,7 +55,7 @@ public class www_UserLogin : MonoBehaviour
 
     private void OnHttpRequest(int id, WWW www)
     {
-        if (true == MonoSingleton<WebProc>.Instance.m_Log)
+        if (true == WebProc.Instance.m_Log)
         {
             Debug.Log("Recv UserLogin " + id);
             Debug.Log("diff_time: " + (Time.time - this.request_time).ToString());
@@ -63,9 +63,9 @@ public class www_UserLogin : MonoBehaviour
 
         // A rejected reply still releases its request id with SubRequest before returning, as the
         // success path does below.
-        if (false == MonoSingleton<WebProc>.Instance.CheckRecvData(id, www))
+        if (false == WebProc.Instance.CheckRecvData(id, www))
         {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+            WWWHelper.Instance.SubRequest(id);
             return;
         }
 
@@ -83,12 +83,12 @@ public class www_UserLogin : MonoBehaviour
                 GD.DLog("Regex.Unescape:" + ex.ToString());
             }
 
-            if (true == MonoSingleton<WebProc>.Instance.m_Log)
+            if (true == WebProc.Instance.m_Log)
             {
                 Debug.Log("Len " + recv_msg.Length + ":" + recv_msg + ":");
             }
 
-            MonoSingleton<WebProc>.Instance.TextObjectLog(recv_msg, null);
+            WebProc.Instance.TextObjectLog(recv_msg, null);
 
             // Keeps only the span from the first '{' to the last '}', so text around the JSON is
             // dropped. A reply with no '{' makes IndexOf return -1, and Substring throws
@@ -109,7 +109,7 @@ public class www_UserLogin : MonoBehaviour
 
             Debug.Log("not recv data: " + ex.ToString());
         }
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 
     void Update()

@@ -20,7 +20,7 @@ public class www_UserLogout : MonoBehaviour
         param.Add("p_szID", WGD.MBEMD5(UserID));
 
         request_time = Time.time;
-        MonoSingleton<WebProc>.Instance.Send(msg, param, OnHttpRequest);
+        WebProc.Instance.Send(msg, param, OnHttpRequest);
     }
 
     void RecvMsg(JSONNode N)
@@ -47,7 +47,7 @@ public class www_UserLogout : MonoBehaviour
                         // leaves alpha null, so no player is changed.
                         if (true == Int32.TryParse(N["@nID"], out ret))
                         {
-                            alpha = MonoSingleton<DmAlphaManager>.Instance.FindAlphaNode(ret);
+                            alpha = DmAlphaManager.Instance.FindAlphaNode(ret);
                         }
 
                         if (alpha != null)
@@ -56,7 +56,7 @@ public class www_UserLogout : MonoBehaviour
                             // m_Log is set.
                             alpha.SetState(AlphaNode.E_AI_STATE.AI_OFFLINE);
 
-                            if (true == MonoSingleton<WebProc>.Instance.m_Log)
+                            if (true == WebProc.Instance.m_Log)
                             {
                                 Debug.Log("RecvMsg UserLogout @nID " + ret);
                             }
@@ -65,7 +65,7 @@ public class www_UserLogout : MonoBehaviour
                     break;
                 default:
                     {
-                        if (true == MonoSingleton<WebProc>.Instance.m_Log)
+                        if (true == WebProc.Instance.m_Log)
                         {
                             Debug.Log("RecvMsg UserLogout nResult " + ret);
                         }
@@ -82,7 +82,7 @@ public class www_UserLogout : MonoBehaviour
 
     private void OnHttpRequest(int id, WWW www)
     {
-        if (true == MonoSingleton<WebProc>.Instance.m_Log)
+        if (true == WebProc.Instance.m_Log)
         {
             GD.DLog("Recv UserLogout " + id);
             GD.DLog("diff_time: " + (Time.time - this.request_time).ToString());
@@ -90,9 +90,9 @@ public class www_UserLogout : MonoBehaviour
 
         // A rejected reply still releases its request id with SubRequest, as the success path does
         // below.
-        if (false == MonoSingleton<WebProc>.Instance.CheckRecvData(id, www))
+        if (false == WebProc.Instance.CheckRecvData(id, www))
         {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+            WWWHelper.Instance.SubRequest(id);
             return;
         }
 
@@ -109,12 +109,12 @@ public class www_UserLogout : MonoBehaviour
                 GD.DLog("Regex.Unescape:" + ex.ToString());
             }
 
-            if (true == MonoSingleton<WebProc>.Instance.m_Log)
+            if (true == WebProc.Instance.m_Log)
             {
                 GD.DLog("Len " + recv_msg.Length + ":" + recv_msg + ":");
             }
 
-            MonoSingleton<WebProc>.Instance.TextObjectLog(recv_msg, null);
+            WebProc.Instance.TextObjectLog(recv_msg, null);
 
             // Keeps the span from the first '{' to the last '}'. A reply with no '{' throws
             // ArgumentOutOfRangeException, which is caught and logged.
@@ -133,6 +133,6 @@ public class www_UserLogout : MonoBehaviour
         {
             GD.DLog("not recv data: " + ex.ToString());
         }
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 }

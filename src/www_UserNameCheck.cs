@@ -17,7 +17,7 @@ public class www_UserNameCheck : MonoBehaviour {
 
         request_time = Time.time;
 
-        MonoSingleton<WebProc>.Instance.Send(msg, param_list, OnHttpRequest);
+        WebProc.Instance.Send(msg, param_list, OnHttpRequest);
     }
 
     private void RecvMsg(SimpleJSON.JSONNode N) {
@@ -45,8 +45,8 @@ public class www_UserNameCheck : MonoBehaviour {
         Debug.Log("Recv NickNameCheck " + id);
         Debug.Log("diff_time: " + (Time.time - request_time).ToString());
 
-        if (!MonoSingleton<WebProc>.Instance.CheckRecvData(id, www)) {
-            Singleton<WWWHelper>.Instance.SubRequest(id);
+        if (!WebProc.Instance.CheckRecvData(id, www)) {
+            WWWHelper.Instance.SubRequest(id);
             return;
         }
 
@@ -60,7 +60,7 @@ public class www_UserNameCheck : MonoBehaviour {
             }
 
             Debug.Log("Len " + text.Length + ":" + text + ":");
-            MonoSingleton<WebProc>.Instance.TextObjectLog(text);
+            WebProc.Instance.TextObjectLog(text);
 
             string json = text.Substring(text.IndexOf("{"));
             json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -75,6 +75,6 @@ public class www_UserNameCheck : MonoBehaviour {
             Debug.Log("not recv data: " + e.ToString());
         }
 
-        Singleton<WWWHelper>.Instance.SubRequest(id);
+        WWWHelper.Instance.SubRequest(id);
     }
 }

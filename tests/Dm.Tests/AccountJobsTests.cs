@@ -13,7 +13,7 @@ namespace Dm.Tests
     {
         static DmRefs Refs { get { return DmRefs.ins_; } }
         static DmUserInfo User { get { return DmAppMgr.ins_.userInfo; } }
-        static bool NetworkPopup { get { return MonoSingleton<ErrorControl>.Instance.IsActive; } }
+        static bool NetworkPopup { get { return ErrorControl.Instance.IsActive; } }
 
         static void Login(GameFixture game, string id, string pw = "")
         {
@@ -48,7 +48,7 @@ namespace Dm.Tests
             Assert.Equal(DmLoginState.kNextActivity, Refs.loginActivity.m_LoginState);
             game.Until(() => game.Top == Refs.selectCharsActivity, "avatar creation");
             Assert.Equal(DmAccountType.kGuest, User.AccountType);
-            Assert.Equal(MyUtil.GetAndroidDeviceID(), Singleton<UserInfo>.Instance.m_UserID);
+            Assert.Equal(MyUtil.GetAndroidDeviceID(), UserInfo.Instance.m_UserID);
         }
 
         [Fact]
@@ -74,7 +74,7 @@ namespace Dm.Tests
             game.Until(() => game.Top == Refs.selectCharsActivity, "avatar creation");
             Assert.Equal(DmAccountType.kFacebook, User.AccountType);
             Assert.False(string.IsNullOrEmpty(DmAppMgr.ins_.resultDictionaryUserId));
-            Assert.Equal(DmAppMgr.ins_.resultDictionaryUserId, Singleton<UserInfo>.Instance.m_UserID);
+            Assert.Equal(DmAppMgr.ins_.resultDictionaryUserId, UserInfo.Instance.m_UserID);
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace Dm.Tests
                 Assert.Equal(C(100000 - 10000 * i), ui.gameMoneyText.text);
                 // The local deduction shows the new balance at once, so the server is asked for its own first;
                 // pressing again before its reply arrived let a late reply overwrite the next deduction.
-                game.Until(() => game.Post("GameMoneyChange", "p_szID", Singleton<UserInfo>.Instance.m_UserID, "p_nMoneyChange", "0").Contains("\"@Point\":\"" + (100000 - 10000 * i) + "\""), "server balance");
+                game.Until(() => game.Post("GameMoneyChange", "p_szID", UserInfo.Instance.m_UserID, "p_nMoneyChange", "0").Contains("\"@Point\":\"" + (100000 - 10000 * i) + "\""), "server balance");
                 game.Until(() => DmAppMgr.ins_.userInfo.GameMoney == 100000 - 10000 * i, "balance reply");
             }
             game.Until(() => ui.playMoneyText.text == "100,000", "counted chips");

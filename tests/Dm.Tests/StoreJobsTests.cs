@@ -76,7 +76,7 @@ namespace Dm.Tests
             Assert.Equal(Refs.messagePopup, game.Top);
             Assert.Equal("97,000", store.gameMoney.text);
             Assert.Same(Avatar(2).putonSheets3[0], store.preview.container.sprite2D);
-            game.Until(() => game.Post("GameMoneyChange", "p_szID", Singleton<UserInfo>.Instance.m_UserID, "p_nMoneyChange", "0").Contains("\"@Point\":\"97000\""), "server balance");
+            game.Until(() => game.Post("GameMoneyChange", "p_szID", UserInfo.Instance.m_UserID, "p_nMoneyChange", "0").Contains("\"@Point\":\"97000\""), "server balance");
 
             game.Press("DmPopupMessages.OnClick_Close");
             game.Press("DmPopupIAP.OnClick_Close");
