@@ -57,100 +57,100 @@ public class www_MachineInfo : MonoBehaviour {
 			// This one scratch object is reused for every row. A row with fewer than 14 fields
 			// keeps the remaining values from the row before it.
 			DmMachineStatus m = new DmMachineStatus();
-			int max_get_count = 0;
+			int parsedFieldCount = 0;
 			// Rows are split on ';' and fields on ','. For example, "3,abc,100,..." fills machine
 			// index 3 with user "abc" and todayBet 100.
 			string str = N["ResultArray"].Value.Trim();
-			char[] div1 = { ';' };
-			char[] div2 = { ',' };
+			char[] rowSeparators = { ';' };
+			char[] fieldSeparators = { ',' };
 
 			// An empty piece, for example from a trailing ';', splits into one empty field. That
 			// field fails to parse in case 0, so the method returns there.
-			string[] strs = str.Split(div1);  // 각 기계 데이터
-			foreach (string subStr in strs) {
-				string[] substr = subStr.Split(div2);  // 기계 한대의 info
-				for (int i = 0; i < substr.Length; i++) {
+			string[] rows = str.Split(rowSeparators);  // 각 기계 데이터
+			foreach (string row in rows) {
+				string[] fields = row.Split(fieldSeparators);  // 기계 한대의 info
+				for (int i = 0; i < fields.Length; i++) {
 					switch(i) {
 					case 0:
 						// Any field that fails to parse returns at once. Rows already copied stay
 						// applied and the rest of the reply is skipped. rec is reused here, but
 						// the result code has already been checked.
-						if (!Int32.TryParse(substr[i], out rec)) {
+						if (!Int32.TryParse(fields[i], out rec)) {
 							return;
 						}
 						machineindex = rec;
 						break;
 					case 1:
-						m.UserID = substr[i];
+						m.UserID = fields[i];
 						break;
 					case 2:
-						if (!Int32.TryParse(substr[i], out rec)) {
+						if (!Int32.TryParse(fields[i], out rec)) {
 							return;
 						}
 						m.todayBet = rec;
 						break;
 					case 3:
-						if (!Int64.TryParse(substr[i], out ltmp)) {
+						if (!Int64.TryParse(fields[i], out ltmp)) {
 							return;
 						}
 						m.todaySpinCount = ltmp;
 						break;
 					case 4:
-						if (!Int64.TryParse(substr[i], out ltmp)) {
+						if (!Int64.TryParse(fields[i], out ltmp)) {
 							return;
 						}
 						m.todayBetPoint = ltmp;
 						break;
 					case 5:
-						if (!Int64.TryParse(substr[i], out ltmp)) {
+						if (!Int64.TryParse(fields[i], out ltmp)) {
 							return;
 						}
 						m.todayWinPoint = ltmp;
 						break;
 					case 6:
-						if (!Int32.TryParse(substr[i], out rec)) {
+						if (!Int32.TryParse(fields[i], out rec)) {
 							return;
 						}
 						m.todayJackpotCount = rec;
 						break;
 					case 7:
-						if (!float.TryParse(substr[i], out ftmp)) {
+						if (!float.TryParse(fields[i], out ftmp)) {
 							return;
 						}
 						m.todayReturnRatio = ftmp;
 						break;
 					case 8:
-						if (!Int32.TryParse(substr[i], out rec)) {
+						if (!Int32.TryParse(fields[i], out rec)) {
 							return;
 						}
 						m.yesterdayBet = rec;
 						break;
 					case 9:
-						if (!Int64.TryParse(substr[i], out ltmp)) {
+						if (!Int64.TryParse(fields[i], out ltmp)) {
 							return;
 						}
 						m.yesterdaySpinCount = ltmp;
 						break;
 					case 10:
-						if (!Int64.TryParse(substr[i], out ltmp)) {
+						if (!Int64.TryParse(fields[i], out ltmp)) {
 							return;
 						}
 						m.yesterdayBetPoint = ltmp;
 						break;
 					case 11:
-						if (!Int64.TryParse(substr[i], out ltmp)) {
+						if (!Int64.TryParse(fields[i], out ltmp)) {
 							return;
 						}
 						m.yesterdayWinPoint = ltmp;
 						break;
 					case 12:
-						if (!Int32.TryParse(substr[i], out rec)) {
+						if (!Int32.TryParse(fields[i], out rec)) {
 							return;
 						}
 						m.yesterdayJackpotCount = rec;
 						break;
 					case 13:
-						if (!float.TryParse(substr[i], out ftmp)) {
+						if (!float.TryParse(fields[i], out ftmp)) {
 							return;
 						}
 						m.yesterdayReturnRatio = ftmp;
@@ -158,7 +158,7 @@ public class www_MachineInfo : MonoBehaviour {
 					}
 					// Counts parsed fields across all rows, not rows, so it is only a logging
 					// total.
-					max_get_count++;
+					parsedFieldCount++;
 				}
 				
 				// DmMachineStatus 대입 (MachineIndex==1 의 머신상태[0] )
@@ -194,7 +194,7 @@ public class www_MachineInfo : MonoBehaviour {
 				}
 			}
 			if (WebProc.Instance.m_Log) {
-				Debug.Log("RecvMsg MachineInfo ResultArray " + max_get_count);
+				Debug.Log("RecvMsg MachineInfo ResultArray " + parsedFieldCount);
 			}
 		}
 		else {
@@ -233,7 +233,7 @@ public class www_MachineInfo : MonoBehaviour {
 			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			WebProc.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re);
 
 			// Drops anything before the first '{'. With no '{' at all, IndexOf gives -1 and
 			// Substring throws ArgumentOutOfRangeException, which is caught below.
@@ -352,7 +352,7 @@ public class www_MachineOut : MonoBehaviour {
 			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			WebProc.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1); 
@@ -462,7 +462,7 @@ public class www_GameMoneyChange : MonoBehaviour {
 			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			WebProc.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1); 
@@ -565,7 +565,7 @@ public class www_GiftMoneyChange : MonoBehaviour {
 			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			WebProc.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -687,7 +687,7 @@ public class www_ModuleGiftMoneyChange : MonoBehaviour {
 			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			WebProc.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -814,7 +814,7 @@ public class www_ModulePlayMoneyChange : MonoBehaviour {
 			if (WebProc.Instance.m_Log) {
 				Debug.Log("Len " + re.Length + ":" + re + ":");
 			}
-			WebProc.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re);
 			
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1);
@@ -841,12 +841,12 @@ public class www_EmailCheck : MonoBehaviour {
 	{
 	}
 
-	public void SendMsg (WebProc.E_URL_TYPE msg, string UserName)
+	public void SendMsg (WebProc.E_URL_TYPE msg, string UserID)
 	{
 		var input_hash = new Dictionary<string, string>();
 		// The ID is sent as given and not passed through WGD.MBEMD5 like the fields in the other
 		// requests.
-		input_hash.Add("p_szID", UserName);
+		input_hash.Add("p_szID", UserID);
 
 		request_time = Time.time;
 		WebProc.Instance.Send(msg, input_hash, OnHttpRequest);
@@ -889,7 +889,7 @@ public class www_EmailCheck : MonoBehaviour {
 			}
 			Debug.Log("Len " + re.Length + ":" + re + ":");
 
-			WebProc.Instance.TextObjectLog(re, null);
+			WebProc.Instance.TextObjectLog(re);
 			string json = re.Substring(re.IndexOf("{")); 
 			json = json.Substring(0, json.LastIndexOf("}") + 1);
 			var N = JSON.Parse(json);

@@ -16,25 +16,25 @@ public class www_AutoLogin : MonoBehaviour {
     /// </summary>
     public void SendAutoLogin(WebProc.E_URL_TYPE msg) {
         string DeviceID = MyUtil.GetAndroidDeviceID();
-        string UserName = string.Empty;
+        string UserID = string.Empty;
         string Pwd = string.Empty;
 
         if (DeviceID.Length > 50) {
-            UserName = DeviceID.Substring(0, 50);
+            UserID = DeviceID.Substring(0, 50);
         }
         else {
-            UserName = DeviceID;
+            UserID = DeviceID;
         }
         
         // 게스트계정.
-        UserInfo.Instance.m_UserID = UserName;
+        UserInfo.Instance.m_UserID = UserID;
         UserInfo.Instance.m_UserPwd = Pwd;
         UserInfo.Instance.m_DeviceID = DeviceID;
 
         DmAppMgr.ins_.userInfo.AccountType = DmAccountType.kGuest;
 
-        if(UserName.Length > 1 || DeviceID.Length > 1) {
-            SendMsg(msg, UserName, Pwd, DeviceID, (int)DmAppMgr.ins_.userInfo.AccountType);
+        if(UserID.Length > 1 || DeviceID.Length > 1) {
+            SendMsg(msg, UserID, Pwd, DeviceID, (int)DmAppMgr.ins_.userInfo.AccountType);
         } else {
             #if UNITY_IPHONE
             DmActivityLogin act_login = DmRefs.ins_.loginActivity;
@@ -45,9 +45,9 @@ public class www_AutoLogin : MonoBehaviour {
         }
     }
 
-    public void SendMsg(WebProc.E_URL_TYPE msg, string UserName, string Pwd, string DeviceID, int AccountType) {
+    public void SendMsg(WebProc.E_URL_TYPE msg, string UserID, string Pwd, string DeviceID, int AccountType) {
         Dictionary<string, string> param_list = new Dictionary<string, string>();
-        param_list.Add("p_szID", WGD.MBEMD5(UserName));
+        param_list.Add("p_szID", WGD.MBEMD5(UserID));
         param_list.Add("p_szPW", WGD.MBEMD5(Pwd));
         param_list.Add("p_szDeviceID", WGD.MBEMD5(DeviceID));
         param_list.Add("p_nAccountType", WGD.MBEMD5(AccountType.ToString()));
@@ -60,14 +60,14 @@ public class www_AutoLogin : MonoBehaviour {
     private void RecvMsg(SimpleJSON.JSONNode N) {
         int result = -1;
         // Assign result with int.
-        if (!int.TryParse((string)N["nResult"], out result)) {
+        if (!int.TryParse(N["nResult"], out result)) {
             result = -1;
-            GD.DLog("N No Key: " + (int)result);
-            GD.SLog("N No Key: " + (int)result);
+            GD.DLog("N No Key: " + result);
+            GD.SLog("N No Key: " + result);
             return;
         } else {
             if (WebProc.Instance.m_Log) 
-                GD.DLog("N: " + (int)result);
+                GD.DLog("N: " + result);
         }
         
         if (result >= 10000) {
@@ -77,27 +77,20 @@ public class www_AutoLogin : MonoBehaviour {
 
                 AlphaNode node = null;
 
-                int cnt = -1;
+                int playerId = -1;
 
-                if (!int.TryParse((string)N["@nID"], out cnt)) {
-                    node = null;
-                }
-                else {
-                    node = DmAlphaManager.Instance.FindAlphaNode(cnt);
+                if (int.TryParse(N["@nID"], out playerId)) {
+                    node = DmAlphaManager.Instance.FindAlphaNode(playerId);
                 }
 
                 if (node != null) {
                     node.m_UserName = N["v_UserName"].Value;
 
-                    if (!long.TryParse((string)N["v_Point"], out temp)) {
-                    }
-                    else {
+                    if (long.TryParse(N["v_Point"], out temp)) {
                         node.m_GameMoney = temp;
                     }
 
-                    if (!long.TryParse((string)N["v_Gift"], out temp)) {
-                    }
-                    else {
+                    if (long.TryParse(N["v_Gift"], out temp)) {
                         node.m_GiftMoney = temp;
                     }
 
@@ -108,13 +101,10 @@ public class www_AutoLogin : MonoBehaviour {
             else {
                 AlphaNode node = null;
 
-                int cnt = -1;
+                int playerId = -1;
 
-                if (!int.TryParse((string)N["@nID"], out cnt)) {
-                    node = null;
-                }
-                else {
-                    node = DmAlphaManager.Instance.FindAlphaNode(cnt);
+                if (int.TryParse(N["@nID"], out playerId)) {
+                    node = DmAlphaManager.Instance.FindAlphaNode(playerId);
                 }
 
                 if (node != null) {
@@ -142,33 +132,23 @@ public class www_AutoLogin : MonoBehaviour {
 
                 DmAppMgr.ins_.userInfo.UserName = N["v_UserName"].Value;
 
-                if (!long.TryParse((string)N["v_Point"], out temp)) {
-                }
-                else {
+                if (long.TryParse(N["v_Point"], out temp)) {
                     DmAppMgr.ins_.userInfo.GameMoney = temp;
                 }
 
-                if (!long.TryParse((string)N["v_Gift"], out temp)) {
-                }
-                else {
+                if (long.TryParse(N["v_Gift"], out temp)) {
                     DmAppMgr.ins_.userInfo.GiftMoney = temp;
                 }
 
-                if (!long.TryParse((string)N["v_AddPoint"], out temp)) {
-                }
-                else {
+                if (long.TryParse(N["v_AddPoint"], out temp)) {
                     DmAppMgr.ins_.userInfo.BonusMoney = temp;
                 }
                 
-                if (!int.TryParse((string)N["v_AvatarType"], out iTemp)) {
-                }
-                else {
+                if (int.TryParse(N["v_AvatarType"], out iTemp)) {
                     avatar = iTemp;
                 }
 
-                if (!int.TryParse((string)N["v_CostumeType"], out iTemp)) {
-                }
-                else {
+                if (int.TryParse(N["v_CostumeType"], out iTemp)) {
                     costume = iTemp;
                 }
 

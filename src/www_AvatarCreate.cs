@@ -37,7 +37,7 @@ public class www_AvatarCreate : MonoBehaviour
         int type = 0;
         string name = string.Empty;
 
-        if( !int.TryParse((string)N["nResult"], out key) )
+        if( !int.TryParse(N["nResult"], out key) )
         {
             key = -1;
             Debug.Log("N No Key: " + key);

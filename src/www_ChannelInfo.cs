@@ -20,13 +20,13 @@ public class www_ChannelInfo : MonoBehaviour {
     private void RecvMsg(SimpleJSON.JSONNode N) {
         int result = -1;
         // Assign result with int.
-        if (!int.TryParse((string)N["nResult"], out result)) {
+        if (!int.TryParse(N["nResult"], out result)) {
             result = -1;
-            Debug.Log("N No Key: " + (int)result);
+            Debug.Log("N No Key: " + result);
             return;
         } else {
             if(WebProc.Instance.m_Log)
-                Debug.Log("N: " + (int)result);
+                Debug.Log("N: " + result);
         }
 
         switch (result) {
@@ -34,25 +34,21 @@ public class www_ChannelInfo : MonoBehaviour {
             if (WebProc.Instance.m_Log) 
                 Debug.Log("RecvMsg ChannelInfo " + result);
 
-                if (!int.TryParse((string)N["@nChannel1"], out result)) {
-                } else {
-                    DmAppMgr.ins_.channel1Count = (int)result;
-                    DmRefs.ins_.selectSpotActivity.spotStates[0].text = ((int)result).ToString() + " / 3000";
+                if (int.TryParse(N["@nChannel1"], out result)) {
+                    DmAppMgr.ins_.channel1Count = result;
+                    DmRefs.ins_.selectSpotActivity.spotStates[0].text = result.ToString() + " / 3000";
                     if (WebProc.Instance.m_Log) Debug.Log("RecvMsg ChannelInfo 1 " + result);
                 }
 
-                if (!int.TryParse((string)N["@nChannel2"], out result)) {
-                } else {
-                    DmAppMgr.ins_.channel2Count = (int)result;
-                    DmRefs.ins_.selectSpotActivity.spotStates[1].text = ((int)result).ToString() + " / 3000";
+                if (int.TryParse(N["@nChannel2"], out result)) {
+                    DmAppMgr.ins_.channel2Count = result;
+                    DmRefs.ins_.selectSpotActivity.spotStates[1].text = result.ToString() + " / 3000";
                     if (WebProc.Instance.m_Log) Debug.Log("RecvMsg ChannelInfo 2 " + result);
                 }
 
-                if (!int.TryParse((string)N["@nChannel3"], out result)) {
-                    
-                } else {
-                    DmAppMgr.ins_.channel3Count = (int)result;
-                    DmRefs.ins_.selectSpotActivity.spotStates[2].text = ((int)result).ToString() + " / 3000";
+                if (int.TryParse(N["@nChannel3"], out result)) {
+                    DmAppMgr.ins_.channel3Count = result;
+                    DmRefs.ins_.selectSpotActivity.spotStates[2].text = result.ToString() + " / 3000";
                     if (WebProc.Instance.m_Log) Debug.Log("RecvMsg ChannelInfo 2 " + result);
                 }
                 break;

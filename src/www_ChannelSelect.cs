@@ -24,13 +24,13 @@ public class www_ChannelSelect : MonoBehaviour {
     private void RecvMsg(SimpleJSON.JSONNode N) {
         int result = -1;
         // Assign result with int.
-        if (!int.TryParse((string)N["nResult"], out result)) {
+        if (!int.TryParse(N["nResult"], out result)) {
             result = -1;
-            Debug.Log("N No Key: " + (int)result);
+            Debug.Log("N No Key: " + result);
             return;
         } else {
             if (WebProc.Instance.m_Log) 
-                Debug.Log("N: " + (int)result);
+                Debug.Log("N: " + result);
         }
 
         switch (result) {

@@ -32,7 +32,7 @@ public class www_JackpotInfo : MonoBehaviour
     {
         int key  = -1;
 
-        if( !int.TryParse((string)N["nResult"], out key) )
+        if( !int.TryParse(N["nResult"], out key) )
         {
             key = -1;
             Debug.Log("N No Key: " + key);
@@ -55,9 +55,9 @@ public class www_JackpotInfo : MonoBehaviour
         if (key == 0)
         {
             Int64 val = 0;
-            if (Int64.TryParse((string)N["@JackpotMoney"], out val))
+            if (Int64.TryParse(N["@JackpotMoney"], out val))
             {
-                Int64 diffVal = DmAppMgr.ins_.jackpotMoney;
+                Int64 previousJackpotMoney = DmAppMgr.ins_.jackpotMoney;
                 DmAppMgr.ins_.jackpotMoney = val;
 
 
@@ -66,14 +66,14 @@ public class www_JackpotInfo : MonoBehaviour
                     DmRefs.ins_.inGameActivity.UpdateJackpotMoney();
 
                     if (WebProc.Instance.m_Log)
-                        Debug.Log("RecvMsg JackpotInfo GAME @Point " + val + " diff " + (val - diffVal));
+                        Debug.Log("RecvMsg JackpotInfo GAME @Point " + val + " diff " + (val - previousJackpotMoney));
                 }
                 else
                 {
                     DmRefs.ins_.lobbyActivity.UpdateJackpotMoney();
 
                     if (WebProc.Instance.m_Log)
-                        Debug.Log("RecvMsg JackpotInfo LOBBY @Point " + val + " diff " + (val - diffVal));
+                        Debug.Log("RecvMsg JackpotInfo LOBBY @Point " + val + " diff " + (val - previousJackpotMoney));
                 }
 
                 

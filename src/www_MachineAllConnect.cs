@@ -32,7 +32,7 @@ public class www_MachineAllConnect : MonoBehaviour
         
         int key  = -1;
 
-        if( !int.TryParse((string)N["nResult"], out key) )
+        if( !int.TryParse(N["nResult"], out key) )
         {
             key = -1;
             Debug.Log("N No Key: " + key);

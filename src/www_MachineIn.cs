@@ -34,7 +34,7 @@ public class www_MachineIn : MonoBehaviour
         
         int key  = -1;
 
-        if( !int.TryParse((string)N["nResult"], out key) )
+        if( !int.TryParse(N["nResult"], out key) )
         {
             key = -1;
             Debug.Log("N No Key: " + key);
@@ -52,13 +52,13 @@ public class www_MachineIn : MonoBehaviour
             if (key == 10000)
             {
                 AlphaNode node = null;
-                if (int.TryParse((string)N["@nID"], out key))
+                if (int.TryParse(N["@nID"], out key))
                     node = DmAlphaManager.Instance.FindAlphaNode(key);
                 if (node != null)
                 {
-                    if (int.TryParse((string)N["p_nMachineIndex"], out key))
+                    if (int.TryParse(N["p_nMachineIndex"], out key))
                         node.m_MachineIndex = key;
-                    if (int.TryParse((string)N["p_nBetMoney"], out key))
+                    if (int.TryParse(N["p_nBetMoney"], out key))
                         node.m_BetMoney = key;
 
                     node.SetState(AlphaNode.E_AI_STATE.AI_PLAY);
@@ -67,7 +67,7 @@ public class www_MachineIn : MonoBehaviour
             else if (key == 10001)
             {
                 AlphaNode node = null;
-                if (int.TryParse((string)N["@nID"], out key))
+                if (int.TryParse(N["@nID"], out key))
                     node = DmAlphaManager.Instance.FindAlphaNode(key);
                 if (node != null)
                 {
@@ -85,7 +85,7 @@ public class www_MachineIn : MonoBehaviour
             int betMoney = 0;
 
             // MachineIndex
-            if (!int.TryParse((string)N["p_nMachineIndex"], out key))
+            if (!int.TryParse(N["p_nMachineIndex"], out key))
             {
                 return;
             }
@@ -97,7 +97,7 @@ public class www_MachineIn : MonoBehaviour
             machineIndex = key;
 
             // BetMoney
-            if (!int.TryParse((string)N["p_nBetMoney"], out key))
+            if (!int.TryParse(N["p_nBetMoney"], out key))
             {
                 return;
             }

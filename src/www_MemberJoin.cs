@@ -15,7 +15,7 @@ public class www_MemberJoin : MonoBehaviour {
         Dictionary<string, string> param_list = new Dictionary<string, string>();
         param_list.Add("p_szID", WGD.MBEMD5(UserID));
         param_list.Add("p_szPW", WGD.MBEMD5(Pwd));
-        param_list.Add("p_AccountType", WGD.MBEMD5((AccountType.ToString())));
+        param_list.Add("p_AccountType", WGD.MBEMD5(AccountType.ToString()));
         param_list.Add("p_szName", WGD.MBEMD5(UserName));
         param_list.Add("p_szDeviceID", WGD.MBEMD5(DeviceID));
 
@@ -27,13 +27,13 @@ public class www_MemberJoin : MonoBehaviour {
     private void RecvMsg(SimpleJSON.JSONNode N){
         int result = -1;
         // Assign result with int.
-        if (!int.TryParse((string)N["nResult"], out result)) {
+        if (!int.TryParse(N["nResult"], out result)) {
             result = -1;
-            Debug.Log("N No Key: " + (int)result);
+            Debug.Log("N No Key: " + result);
             return;
         } else {
             if (WebProc.Instance.m_Log) 
-                Debug.Log("N: " + (int)result);
+                Debug.Log("N: " + result);
         }
         
         switch (result) {

@@ -15,9 +15,6 @@ public class www_Ping : MonoBehaviour {
     public float m_NoRequestTime = 10f;
     public int m_ReConnectCount = 2;
 
-    public www_Ping() {
-    }
-
     void Start() {
         m_AddTime = 0;
     }

@@ -22,12 +22,12 @@ public class www_ShaftRatio : MonoBehaviour {
     private void RecvMsg(SimpleJSON.JSONNode N) {
         int result = -1;
         // Assign result with int.
-        if (!int.TryParse((string)N["nResult"], out result)) {
+        if (!int.TryParse(N["nResult"], out result)) {
             result = -1;
-            Debug.Log("N No Key: " + (int)result);
+            Debug.Log("N No Key: " + result);
             return;
         } else {
-            if(WebProc.Instance.m_Log) Debug.Log("N: " + (int)result);
+            if(WebProc.Instance.m_Log) Debug.Log("N: " + result);
         }
 
         m_AddTime = 0f;
@@ -38,9 +38,7 @@ public class www_ShaftRatio : MonoBehaviour {
             case 0:
                 float fVal = 0;
                 
-                if (!float.TryParse((string)N["@ShaftRatio"], out fVal)) {
-                    
-                } else {
+                if (float.TryParse(N["@ShaftRatio"], out fVal)) {
                     DmAppMgr.ins_.shaftRatio = fVal;
                 }
                 break;

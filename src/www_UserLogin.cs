@@ -16,11 +16,11 @@ public class www_UserLogin : MonoBehaviour
     /// Every field, including the account type number, goes through WGD.MBEMD5 before sending.
     /// request_time is stamped so the reply handler can log the round trip.
     /// </summary>
-    public void SendMsg(WebProc.E_URL_TYPE msg, string UserName, string Pwd, string DeviceID, int AccountType)
+    public void SendMsg(WebProc.E_URL_TYPE msg, string UserID, string Pwd, string DeviceID, int AccountType)
     {
         var param = new System.Collections.Generic.Dictionary<string, string>();
 
-        param.Add("p_szID", WGD.MBEMD5(UserName));
+        param.Add("p_szID", WGD.MBEMD5(UserID));
         param.Add("p_szPW", WGD.MBEMD5(Pwd));
         param.Add("p_szDeviceID", WGD.MBEMD5(DeviceID));
         param.Add("p_nAccountType", WGD.MBEMD5(AccountType.ToString()));
@@ -88,7 +88,7 @@ public class www_UserLogin : MonoBehaviour
                 Debug.Log("Len " + recv_msg.Length + ":" + recv_msg + ":");
             }
 
-            WebProc.Instance.TextObjectLog(recv_msg, null);
+            WebProc.Instance.TextObjectLog(recv_msg);
 
             // Keeps only the span from the first '{' to the last '}', so text around the JSON is
             // dropped. A reply with no '{' makes IndexOf return -1, and Substring throws

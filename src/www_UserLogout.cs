@@ -114,7 +114,7 @@ public class www_UserLogout : MonoBehaviour
                 GD.DLog("Len " + recv_msg.Length + ":" + recv_msg + ":");
             }
 
-            WebProc.Instance.TextObjectLog(recv_msg, null);
+            WebProc.Instance.TextObjectLog(recv_msg);
 
             // Keeps the span from the first '{' to the last '}'. A reply with no '{' throws
             // ArgumentOutOfRangeException, which is caught and logged.

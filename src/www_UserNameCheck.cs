@@ -23,12 +23,12 @@ public class www_UserNameCheck : MonoBehaviour {
     private void RecvMsg(SimpleJSON.JSONNode N) {
         int result = -1;
         // Assign result with int.
-        if (!int.TryParse((string)N["nResult"], out result)) {
+        if (!int.TryParse(N["nResult"], out result)) {
             result = -1;
-            Debug.Log("N No Key: " + (int)result);
+            Debug.Log("N No Key: " + result);
             return;
         } else {
-            Debug.Log("N: " + (int)result);
+            Debug.Log("N: " + result);
         }
         switch (result) {
             case 0:
