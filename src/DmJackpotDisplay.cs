@@ -16,10 +16,10 @@ public class DmJackpotDisplay : MonoBehaviour {
 
 		string numString = number.ToString();
 		for(int i = 0; i < numString.Length; i++) {
-			char num = numString[numString.Length-1-i];
-			int nInt = int.Parse(num.ToString());
+			char digitChar = numString[numString.Length-1-i];
+			int digit = int.Parse(digitChar.ToString());
 			numberSprites[i].gameObject.SetActive(true);
-			numberSprites[i].sprite2D = numberSources[nInt];
+			numberSprites[i].sprite2D = numberSources[digit];
 			if(i%3==0 && i > 0) {
 				commaSprites[i/3-1].gameObject.SetActive(true);
 			}

@@ -54,37 +54,37 @@ public class DmSlotSetup : MonoBehaviour, JSlotResultConstructor
 
     private void SetUpSymbolSets()
     {
-        slot.symbolSets.Add(new JSetsWrapper(0, 1, 1, "Cherry 1ea"));
-        slot.symbolSets.Add(new JSetsWrapper(0, 2, 2, "Cherry 2ea"));
-        slot.symbolSets.Add(new JSetsWrapper(0, 3, 5, "Cherry 3ea"));
-        slot.symbolSets.Add(new JSetsWrapper(0, 4, 50, "Cherry 4ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.CHERRY, 1, 1, "Cherry 1ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.CHERRY, 2, 2, "Cherry 2ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.CHERRY, 3, 5, "Cherry 3ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.CHERRY, 4, 50, "Cherry 4ea"));
 
-        slot.symbolSets.Add(new JSetsWrapper(1, 3, 7, "Orange 3ea"));
-        slot.symbolSets.Add(new JSetsWrapper(1, 4, 50, "Orange 4ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.ORANGE, 3, 7, "Orange 3ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.ORANGE, 4, 50, "Orange 4ea"));
 
-        slot.symbolSets.Add(new JSetsWrapper(2, 3, 12, "Watermelon 3ea"));
-        slot.symbolSets.Add(new JSetsWrapper(2, 4, 75, "Watermelon 4ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.WATERMELON, 3, 12, "Watermelon 3ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.WATERMELON, 4, 75, "Watermelon 4ea"));
 
-        slot.symbolSets.Add(new JSetsWrapper(3, 3, 15, "Bell 3ea"));
-        slot.symbolSets.Add(new JSetsWrapper(3, 4, 150, "Bell 4ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.BELL, 3, 15, "Bell 3ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.BELL, 4, 150, "Bell 4ea"));
 
-        slot.symbolSets.Add(new JSetsWrapper(4, 3, 20, "GreenFish 3ea"));
-        slot.symbolSets.Add(new JSetsWrapper(4, 4, 200, "GreenFish 4ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.GREEN_FISH, 3, 20, "GreenFish 3ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.GREEN_FISH, 4, 200, "GreenFish 4ea"));
 
-        slot.symbolSets.Add(new JSetsWrapper(5, 3, 30, "BlueFish 3ea"));
-        slot.symbolSets.Add(new JSetsWrapper(5, 4, 200, "BlueFish 4ae"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.BLUE_FISH, 3, 30, "BlueFish 3ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.BLUE_FISH, 4, 200, "BlueFish 4ae"));
 
-        slot.symbolSets.Add(new JSetsWrapper(6, 3, 50, "RedFish 3ae"));
-        slot.symbolSets.Add(new JSetsWrapper(6, 4, 200, "RedFish 4ae"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.RED_FISH, 3, 50, "RedFish 3ae"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.RED_FISH, 4, 200, "RedFish 4ae"));
 
-        slot.symbolSets.Add(new JSetsWrapper(7, 3, 100, "Seven 3ea"));
-        slot.symbolSets.Add(new JSetsWrapper(7, 4, 200, "Seven 4ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.SEVEN, 3, 100, "Seven 3ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.SEVEN, 4, 200, "Seven 4ea"));
 
-        slot.symbolSets.Add(new JSetsWrapper(8, 3, 100, "Bars 3ea"));
-        slot.symbolSets.Add(new JSetsWrapper(8, 4, 200, "Bars 4ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.BARS, 3, 100, "Bars 3ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.BARS, 4, 200, "Bars 4ea"));
 
-        slot.symbolSets.Add(new JSetsWrapper(9, 3, 100, "GoldenFish 3ea"));
-        slot.symbolSets.Add(new JSetsWrapper(9, 4, 200, "GoldenFish 4ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.GOLD_FISH, 3, 100, "GoldenFish 3ea"));
+        slot.symbolSets.Add(new JSetsWrapper(Dm.GOLD_FISH, 4, 200, "GoldenFish 4ea"));
     }
 
     public JSlotResult GetNextResult()

@@ -57,7 +57,7 @@ public class DmSlotWins : JSlotWins
         // Five spare win lines are pooled inactive under winContainer for the base class to reuse.
         for (int i = 0; i < 5; ++i)
         {
-            GameObject line = (GameObject)Instantiate(winLinePrefab);
+            GameObject line = Instantiate(winLinePrefab);
             line.transform.parent = winContainer;
             line.transform.localScale = Vector3.one;
             line.SetActive(false);
@@ -213,8 +213,8 @@ public class DmSlotWins : JSlotWins
 
         switch (symbolNumber)
         {
-            case 0:
-            case 1:
+            case Dm.CHERRY:
+            case Dm.ORANGE:
 
                 // Cherry and orange hold the unskippable phase for a fixed 3 seconds, overriding
                 // the clip length.
@@ -236,7 +236,7 @@ public class DmSlotWins : JSlotWins
                 break;
 
 
-            case 2:
+            case Dm.WATERMELON:
 
                 if (symbolCount == 4)
                 {
@@ -252,13 +252,13 @@ public class DmSlotWins : JSlotWins
                 break;
 
 
-            case 3:
-            case 4:
-            case 5:
-            case 6:
-            case 7:
-            case 8:
-            case 9:
+            case Dm.BELL:
+            case Dm.GREEN_FISH:
+            case Dm.BLUE_FISH:
+            case Dm.RED_FISH:
+            case Dm.SEVEN:
+            case Dm.BARS:
+            case Dm.GOLD_FISH:
                 break;
         }
 

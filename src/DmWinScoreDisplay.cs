@@ -64,7 +64,7 @@ public class DmWinScoreDisplay : MonoBehaviour {
 	void OnPlayingWinsBegin(int amount, List<JLinesWrapper> lines, List<JSlotWinData> lineResultData) {
 		ShowWinCredits(amount);
 		
-		WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE,
+		WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>().SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE,
 		                                                                                  WebProc.Instance.CHANNEL_SELECT_ID,UserInfo.Instance.m_UserID,1,
 		                                                                                  moduleUI.gameModule.GetModuleIndex(),moduleUI.gameModule.machineIndex,amount);
 	}

@@ -77,9 +77,9 @@ public class JSlotCompute : MonoBehaviour
             for (int i = 0; i < 4; i++)
             {
                 var posIndex = positionList[i];                
-                JSlotSymbol ss = slot.reels[i].symbols[posIndex].GetComponent<JSlotSymbol>();
+                JSlotSymbol symbol = slot.reels[i].symbols[posIndex].GetComponent<JSlotSymbol>();
 
-                var symbolIndex = ss.symbolIndex;
+                var symbolIndex = symbol.symbolIndex;
 
                 if(randomEventSymbols[lineNumber, i] == symbolIndex)
                 { 

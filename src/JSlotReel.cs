@@ -42,8 +42,7 @@ public class JSlotReel : MonoBehaviour
     {
         DestroySymbol(lineOneBased);
         // List index 0 is the top row, the highest slot index.
-        GameObject ss = CreateSymbol(reelHeight - 1 - lineOneBased, symbolIndex);
-        symbols[lineOneBased] = ss;
+        symbols[lineOneBased] = CreateSymbol(reelHeight - 1 - lineOneBased, symbolIndex);
     }
    
     /// <summary>
@@ -133,10 +132,10 @@ public class JSlotReel : MonoBehaviour
         symbols.Insert(0, symbol);
     }
 
-    void DestroySymbol(int slotIndex)
+    void DestroySymbol(int listIndex)
     {
-        GameObject.Destroy(symbols[slotIndex]);
-        symbols[slotIndex] = null;
+        GameObject.Destroy(symbols[listIndex]);
+        symbols[listIndex] = null;
     }
 
     int GetSymbolIndex()
@@ -242,7 +241,7 @@ public class JSlotReel : MonoBehaviour
 
     }
 
-    void CalcuateInlineScatter()
+    void CalculateInlineScatter()
     {
     }   
 

@@ -103,7 +103,7 @@ public class JSlotWins : MonoBehaviour
         // ShowWins indexes winBoxes by reel, so these five boxes cover at most five reels.
         for (int i = 0; i < 5; i++)
         {
-            GameObject sprite = (GameObject)Instantiate(winBoxPrefab);
+            GameObject sprite = Instantiate(winBoxPrefab);
             sprite.transform.parent = winContainer;
             sprite.transform.localScale = Vector3.one;
             sprite.SetActive(false);
@@ -112,7 +112,7 @@ public class JSlotWins : MonoBehaviour
 
         for (int i = 0; i < 5; i++)
         {
-            GameObject sprite = (GameObject)Instantiate(winLinePrefab);
+            GameObject sprite = Instantiate(winLinePrefab);
             sprite.transform.parent = winContainer;
             sprite.transform.localScale = Vector3.one;
             sprite.SetActive(false);
