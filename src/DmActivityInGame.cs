@@ -107,16 +107,14 @@ public class DmActivityInGame : JActivity
 
 		// off other modules
 		float pos = 1;
-		DmGameModuleUI[] gmuItems = DmGameMgr.ins_.gameModuleUIs;
+		DmGameModuleUI[] moduleUIs = DmGameMgr.ins_.gameModuleUIs;
 		// Assumes exactly three modules. The others are moved off screen in order: with current
 		// index 1, module 0 goes to x=4000 and module 2 to x=8000.
 		for (int i = 0; i < 3; i++) 
 		{
-			bool gmFlag = !(i == currentGMIndex);
-
-			if(gmFlag)
+			if (i != currentGMIndex)
 			{
-				gmuItems[i].transform.localPosition = new Vector3(pos*4000, 0,0);
+				moduleUIs[i].transform.localPosition = new Vector3(pos*4000, 0,0);
 
 				pos += 1;
 			}
@@ -230,12 +228,12 @@ public class DmActivityInGame : JActivity
 
 	public void OnClick_SpinSlot()
 	{
-		bool flagSpinGenerator = false;
+		bool useSpinGenerator = false;
 
 		JSlot jSlot = DmGameMgr.ins_.GetCurrentGameModule().slot;
 
 		// With the flag fixed to false, every spin lands on the 3×4 grid below.
-		if(flagSpinGenerator)
+		if(useSpinGenerator)
 		{
 			jSlot.Spin();
 		}

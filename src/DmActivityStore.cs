@@ -167,8 +167,7 @@ public class DmActivityStore : JActivity
 		if(!WebProc.Instance.m_Connected)
 			return;
 		// Slot 0 shows costume 1 without a count check, unlike slots 1 and 2.
-		int avatarIndex = currentCategory;
-		switch(avatarIndex)
+		switch(currentCategory)
 		{
 		case 0:
 		{
@@ -187,8 +186,7 @@ public class DmActivityStore : JActivity
 			return;
 
 		int avatarType = DmAppMgr.ins_.userInfo.AvatarType;
-		int avatarIndex = currentCategory;
-		switch(avatarIndex)
+		switch(currentCategory)
 		{
 		case 0:
 		{
@@ -212,8 +210,7 @@ public class DmActivityStore : JActivity
 			return;
 
 		int avatarType = DmAppMgr.ins_.userInfo.AvatarType;
-		int avatarIndex = currentCategory;
-		switch(avatarIndex)
+		switch(currentCategory)
 		{
 		case 0:
 		{

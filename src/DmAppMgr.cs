@@ -195,7 +195,7 @@ public class DmAppMgr : MonoBehaviour
         try
         {
             // On success the stored login delegate runs only after the user id has been saved.
-            resultDictionaryUserId = ((IDictionary<string, object>)result.ResultDictionary)["user_id"].ToString();
+            resultDictionaryUserId = result.ResultDictionary["user_id"].ToString();
 
             GD.SLog("FB: resultDictionaryUserId : " + resultDictionaryUserId);
             facebookLoginDelegate();
@@ -283,7 +283,7 @@ public class DmAppMgr : MonoBehaviour
             {
                 // About one machine in three is marked running, since one value in three from 0 to
                 // 999 divides by 3.
-                stat.isRunning = (UnityEngine.Random.Range(0, 1000) % 3 == 0) ? true : false;
+                stat.isRunning = UnityEngine.Random.Range(0, 1000) % 3 == 0;
                 stat.UserID = string.Empty;
                 stat.todayReturnRatio = UnityEngine.Random.Range(0f, 1000.0f);
                 stat.todaySpinCount = UnityEngine.Random.Range(0, 300);

@@ -312,7 +312,6 @@ public class DmGameMgr : MonoBehaviour {
         if (moduleIndex >= 0) {
             gameModules[moduleIndex].gameObject.SetActive(true);
             gameModules[moduleIndex].transform.localPosition = new Vector3(0, 0, 0);
-            currentModuleIndex = moduleIndex;
             float moduleCount = 1.0f;
 
             ///현재 모듈이 아닌 다른 모듈들은 40 간격으로 옆에 배치한다.
@@ -328,8 +327,8 @@ public class DmGameMgr : MonoBehaviour {
     /// <summary>
     /// 사운드 on off 제어
     /// </summary>
-    /// <param name="flag"></param>
-    public void SetModuleAudioSourceVolume(int moduleIndex, bool flag) {
+    /// <param name="unmute"></param>
+    public void SetModuleAudioSourceVolume(int moduleIndex, bool unmute) {
         // The -1 guard lets callers pass currentModuleIndex directly.
         if (moduleIndex == NONE_MODULE_INDEX)
         {
@@ -339,10 +338,9 @@ public class DmGameMgr : MonoBehaviour {
         // previous mute state. Passing true to GetComponentsInChildren also reaches sources under
         // inactive children.
         if (this.gameModules [moduleIndex].IsPlaying ()) {
-            AudioSource[] audioSources;
-            audioSources = this.gameModules [moduleIndex].GetComponentsInChildren<AudioSource> (true);
+            AudioSource[] audioSources = this.gameModules [moduleIndex].GetComponentsInChildren<AudioSource> (true);
             foreach (AudioSource audioSource in audioSources) {
-                if (flag) {
+                if (unmute) {
                     audioSource.mute = false;
                 } else {
                     audioSource.mute = true;
@@ -350,10 +348,9 @@ public class DmGameMgr : MonoBehaviour {
             }
         }
         if (gameModuleUIs [moduleIndex].isActiveAndEnabled) {
-            AudioSource[] audioSourcesUI;
-            audioSourcesUI = this.gameModuleUIs [moduleIndex].GetComponentsInChildren<AudioSource> (true);
+            AudioSource[] audioSourcesUI = this.gameModuleUIs [moduleIndex].GetComponentsInChildren<AudioSource> (true);
             foreach (AudioSource audioSource in audioSourcesUI) {
-                if (flag) {
+                if (unmute) {
                     audioSource.mute = false;
                 } else {
                     audioSource.mute = true;
@@ -365,10 +362,10 @@ public class DmGameMgr : MonoBehaviour {
     /// <summary>
     /// 사운드 on off 제어
     /// </summary>
-    /// <param name="flag"></param>
-    public void SetAllModuleAudioSourceVolume(bool flag) {
+    /// <param name="unmute"></param>
+    public void SetAllModuleAudioSourceVolume(bool unmute) {
         for (int i = 0; i < DmGameMgr.SLOT_COUNT; i++) {
-            SetModuleAudioSourceVolume(i, flag);
+            SetModuleAudioSourceVolume(i, unmute);
         }
     }
 

@@ -38,7 +38,7 @@ public class DmGameModule : MonoBehaviour {
     /// Seconds of day before night falls; one value is picked at random each time. nightTimes holds
     /// the seconds night lasts.
     /// </summary>
-    readonly float[] dayNightTimes = new float[]{ 60.0f, 120.0f, 360.0f, 480.0f };
+    readonly float[] dayTimes = new float[]{ 60.0f, 120.0f, 360.0f, 480.0f };
     readonly float[] nightTimes = new float[]{ 40.0f, 50.0f, 60.0f};
     DmSymptomState dayNightState;
     public float cameraDepthQuitPopup = -1.0f;
@@ -66,8 +66,8 @@ public class DmGameModule : MonoBehaviour {
     /// </summary>
     void Awake() {
         ///gameObject의 name 마지막 글자에서 module인덱스를 획득한다.
-        string str = gameObject.name.Substring(gameObject.name.Length - 1, 1);
-        moduleIndex = int.Parse(str);
+        string indexStr = gameObject.name.Substring(gameObject.name.Length - 1, 1);
+        moduleIndex = int.Parse(indexStr);
         ui = DmGameMgr.ins_.GetGameModuleUI (moduleIndex);
     }
 
@@ -76,7 +76,7 @@ public class DmGameModule : MonoBehaviour {
     /// next toggle continues from the last state.
     /// </summary>
     void OnEnable (){
-        float delay = dayNightTimes [Random.Range(0, dayNightTimes.Length)];
+        float delay = dayTimes [Random.Range(0, dayTimes.Length)];
         // Invoked by method name, so renaming HandleDayNight stops the cycle without a compile
         // error.
         Invoke ("HandleDayNight", delay);
@@ -214,7 +214,7 @@ public class DmGameModule : MonoBehaviour {
         machineIndex = -1;
         gameStatus.spinCount = 0;
         this.spinIndicator.ResetSpinPoint();
-        ((this.slotGame.slot.slotWins as DmSlotWins)).ClearPlayingWinsImpl();
+        (this.slotGame.slot.slotWins as DmSlotWins).ClearPlayingWinsImpl();
         fishingGame.baitLauncher.StopThrowRepeat();
         slot.ResetState();
 
@@ -234,8 +234,7 @@ public class DmGameModule : MonoBehaviour {
     /// <returns></returns>
     public bool IsPlaying() {
         // This decides whether ReturnToLobby releases the machine.
-        bool hasFreeSpins = (gameStatus.playMoney > 0) || spinIndicator.spinCount > 0;
-        return hasFreeSpins;
+        return (gameStatus.playMoney > 0) || spinIndicator.spinCount > 0;
     }
 
     /// <summary>
@@ -276,7 +275,7 @@ public class DmGameModule : MonoBehaviour {
         // carries the negative amount.
         DmAppMgr.ins_.userInfo.GameMoney -= amount;
         DmRefs.ins_.lobbyActivity.UpdateGameMoney();
-        WebProc.Instance.GetComponent<www_GameMoneyChange>().SendMsg(WebProc.E_URL_TYPE.GAME_MONEY_CHANGE, UserInfo.Instance.m_UserID, (int)(- amount));
+        WebProc.Instance.GetComponent<www_GameMoneyChange>().SendMsg(WebProc.E_URL_TYPE.GAME_MONEY_CHANGE, UserInfo.Instance.m_UserID, -amount);
     }
 
     public int GetModuleIndex() {
@@ -293,7 +292,7 @@ public class DmGameModule : MonoBehaviour {
             UpdateGiftFishInfo ();
         }
         /// 돌려준 직후, 다음 값을 예측하여 저장해놓는다.
-        base.Invoke ("UpdateGiftFishInfo", 0.2f);
+        Invoke ("UpdateGiftFishInfo", 0.2f);
         return currentGiftFishInfo;
     }
 
@@ -315,16 +314,13 @@ public class DmGameModule : MonoBehaviour {
     public static int FindModuleIndex(GameObject child) {
         // Walks up to the root, whose name ends in the module index digit. child must have a
         // parent.
-        Transform self = child.transform.parent;
-        while (true) {
-            if (self.parent == null) {
-                break;
-            }
-            self = self.parent;
+        Transform root = child.transform.parent;
+        while (root.parent != null) {
+            root = root.parent;
         }
 
         ///이 머신의 모듈인덱스 획득 (0, 1, 2)
-        string indexStr = self.gameObject.name.Substring(self.gameObject.name.Length - 1, 1);
+        string indexStr = root.gameObject.name.Substring(root.gameObject.name.Length - 1, 1);
         int moduleIndex = int.Parse(indexStr);
         return moduleIndex;
     }
@@ -370,7 +366,7 @@ public class DmGameModule : MonoBehaviour {
             }
         case DmSymptomState.kNight: {	
                 SetSymptomState (DmSymptomState.kDay);
-                float delay = this.dayNightTimes [Random.Range (0, this.dayNightTimes.Length)];
+                float delay = this.dayTimes [Random.Range (0, this.dayTimes.Length)];
                 GD.SLog ("HandleDayNight kDay delay" + delay);
                 Invoke ("HandleDayNight", delay);
                 break;
@@ -379,19 +375,16 @@ public class DmGameModule : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Same as the GameObject overload. self must have a parent.
+    /// Same as the GameObject overload. child must have a parent.
     /// </summary>
-    public static int FindModuleIndex(Transform self) {
-        self = self.parent;
-        while (true) {
-            if (self.parent == null) {
-                break;
-            }
-            self = self.parent;
+    public static int FindModuleIndex(Transform child) {
+        Transform root = child.parent;
+        while (root.parent != null) {
+            root = root.parent;
         }
 
         ///이 머신의 모듈인덱스 획득 (0, 1, 2)
-        string indexStr = self.gameObject.name.Substring(self.gameObject.name.Length - 1, 1);
+        string indexStr = root.gameObject.name.Substring(root.gameObject.name.Length - 1, 1);
         int moduleIndex = int.Parse(indexStr);
         return moduleIndex;
     }

@@ -346,19 +346,19 @@ public class DmGameModuleUI : MonoBehaviour
 
 	void UpdateEventWinsRandomly()
 	{
-		for (int j = 0; j < 3; ++j) 
+		for (int row = 0; row < 3; ++row) 
 		{
-			for (int m = 0; m < 4; ++m) 
+			for (int column = 0; column < 4; ++column) 
 			{
 				// Random.Range with ints excludes the maximum, so values are 0 to 8 and the sprite
 				// lists need at least nine entries.
-				randomEventSymbols[j, m] = Random.Range(0, 9);
+				randomEventSymbols[row, column] = Random.Range(0, 9);
 			}
 		}
 
-		for (int k = 0; k < 3; ++k) 
+		for (int i = 0; i < 3; ++i) 
 		{
-			randomEventWins[k] = Random.Range(0, 9);
+			randomEventWins[i] = Random.Range(0, 9);
 		}
 
 		UpdateEventTable(randomEventSymbols, randomEventWins);
@@ -370,17 +370,17 @@ public class DmGameModuleUI : MonoBehaviour
 		int[,] symbols = new int[3 , 4] {{0,0,5,3}, {4,4,4,1}, {7,7,7,7}};
 		int[] wins = new int[3] {0, 6, 2};
 
-		for (int j = 0; j < 3; ++j) 
+		for (int row = 0; row < 3; ++row) 
 		{
-			for (int m = 0; m < 4; ++m) 
+			for (int column = 0; column < 4; ++column) 
 			{
-				randomEventSymbols[j, m] = symbols[j, m];
+				randomEventSymbols[row, column] = symbols[row, column];
 			}
 		}
 		
-		for (int k = 0; k < 3; ++k) 
+		for (int i = 0; i < 3; ++i) 
 		{
-			randomEventWins[k] = wins[k];
+			randomEventWins[i] = wins[i];
 		}
 
 		UpdateEventTable(symbols, wins);

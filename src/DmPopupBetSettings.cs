@@ -26,7 +26,7 @@ public class DmPopupBetSettings : JActivity {
 		if(!WebProc.Instance.m_Connected) return;
 
 		if(GD.Instance.m_OnlineGame) {
-			WebProc.Instance.GetComponent<www_MachineIn>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.MACHINE_IN, WebProc.Instance.CHANNEL_SELECT_ID,
+			WebProc.Instance.GetComponent<www_MachineIn>().SendMsg(WebProc.E_URL_TYPE.MACHINE_IN, WebProc.Instance.CHANNEL_SELECT_ID,
 								                                            UserInfo.Instance.m_UserID, selectedMachine, bets[selected]);
 		} else {
 			JActivityMgr.ins_.PopActivity();

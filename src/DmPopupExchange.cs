@@ -29,9 +29,9 @@ public class DmPopupExchange : JActivity {
 			DmAppMgr.ins_.userInfo.GameMoney += amount;
 			DmAppMgr.ins_.userInfo.GiftMoney -= amount;
 
-			WebProc.Instance.GetComponent<www_GameMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GAME_MONEY_CHANGE, 
+			WebProc.Instance.GetComponent<www_GameMoneyChange>().SendMsg(WebProc.E_URL_TYPE.GAME_MONEY_CHANGE, 
 			                                                                            UserInfo.Instance.m_UserID, amount);
-			WebProc.Instance.GetComponent<www_GiftMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GIFT_MONEY_CHANGE,
+			WebProc.Instance.GetComponent<www_GiftMoneyChange>().SendMsg(WebProc.E_URL_TYPE.GIFT_MONEY_CHANGE,
 			                                                                            UserInfo.Instance.m_UserID, 
 			                                                                            -amount);
 			DmRefs.ins_.lobbyActivity.UpdateGameMoney();

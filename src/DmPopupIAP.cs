@@ -25,7 +25,7 @@ public class DmPopupIAP : JActivity {
 		DmAppMgr.ins_.userInfo.GameMoney -= price;
 		DmAppMgr.ins_.userInfo.CostumeType = purchaseButton.costumeType;
 
-		WebProc.Instance.GetComponent<www_GameMoneyChange>().SendMsg((WebProc.E_URL_TYPE)WebProc.E_URL_TYPE.GAME_MONEY_CHANGE,
+		WebProc.Instance.GetComponent<www_GameMoneyChange>().SendMsg(WebProc.E_URL_TYPE.GAME_MONEY_CHANGE,
 		                                                                            UserInfo.Instance.m_UserID, -price);
 		JActivityMgr.ins_.PushActivity(DmRefs.ins_.messagePopup, JActivityDirection.kCenter);
 		DmRefs.ins_.storeActivity.UpdateContent();

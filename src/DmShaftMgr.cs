@@ -35,7 +35,7 @@ public class DmShaftMgr : MonoBehaviour {
     /// <returns></returns>
     IEnumerator Start() {
         ///화면 계속 켜놓기
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // Frame rate is capped at 45.
         Application.targetFrameRate = 45;
 

@@ -141,27 +141,27 @@ public class DmUserInfo : MonoBehaviour
 	}
 
 
-	public void AddAvatar(int avatarType, int costumeType, string avatarName, bool currentTypeFlag = true)
+	public void AddAvatar(int avatarType, int costumeType, string avatarName, bool makeCurrent = true)
 	{
-		if(currentTypeFlag)
+		if(makeCurrent)
 		{
 			this.avatarType = avatarType;
 			this.costumeType = costumeType;
 			this.userName = avatarName;
 		}
 
-		bool newCostumeFlag = false;
+		bool found = false;
 		foreach(var item in avatars)
 		{
 			if(item.avatarType == avatarType)
 			{
 				item.costumeType = costumeType;
 				item.avatarName = avatarName;
-				newCostumeFlag = true;
+				found = true;
 				break;
 			}
 		}
-		if(newCostumeFlag == false)
+		if(found == false)
 			avatars.Add(new DmAvatarInfo(avatarType, costumeType, avatarName));
 	}
 
