@@ -461,8 +461,8 @@ public class AlphaNode : MonoBehaviour {
 
         m_GiftPoint = 0;
 
-        www_MachineOut www_Mout = WebProc.Instance.GetComponent<www_MachineOut>();
-        www_Mout.SendMsg(WebProc.E_URL_TYPE.MACHINE_OUT, WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, m_MachineIndex);
+        www_MachineOut wwwOut = WebProc.Instance.GetComponent<www_MachineOut>();
+        wwwOut.SendMsg(WebProc.E_URL_TYPE.MACHINE_OUT, WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, m_MachineIndex);
         m_MachineIndex = -1;
         m_SpinCount = 0;
     }
@@ -557,17 +557,17 @@ public class AlphaNode : MonoBehaviour {
             return;
         }
 
-        int giftFish = m_BetMoney * GetGiftFishInfo().pay;
-        if (giftFish == 0)
+        int giftPoint = m_BetMoney * GetGiftFishInfo().pay;
+        if (giftPoint == 0)
         {
             return;
         }
 
-        m_GiftPoint += giftFish;
+        m_GiftPoint += giftPoint;
 
         www_ModuleGiftMoneyChange www = WebProc.Instance.GetComponent<www_ModuleGiftMoneyChange>();
         www.SendMsg(WebProc.E_URL_TYPE.MODULE_GIFT_MONEY_CHANGE,
-            WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, 2, m_ModuleIndex, m_MachineIndex, giftFish);
+            WebProc.Instance.CHANNEL_SELECT_ID, m_UserID, 2, m_ModuleIndex, m_MachineIndex, giftPoint);
     }
 
     /// <summary>

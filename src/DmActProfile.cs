@@ -98,7 +98,7 @@ public class DmActProfile : JActivity
 	{
 		foreach (DmAvatarInfo info in DmAppMgr.ins_.userInfo.Avatars)
 		{
-			GameObject go = MonoBehaviour.Instantiate(avatarListItemPrefab) as GameObject;
+			GameObject go = Instantiate(avatarListItemPrefab);
 			go.transform.parent = avatarListContainer.transform;
 			// Scale is reset after parenting because changing the parent keeps the world scale.
 			go.transform.localScale = Vector3.one;

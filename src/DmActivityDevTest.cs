@@ -19,8 +19,8 @@ public class DmActivityDevTest : JActivity
 		// Popped before the event fires, as in every handler here.
 		JActivityMgr.ins_.PopActivity();
 
-		int symbolElectric = 0;
-		DmGameMgr.ins_.GetCurrentGameModule().slotGame.eventLighting.ExecuteEvent(symbolElectric, 2);
+		int reelIndex = 0;
+		DmGameMgr.ins_.GetCurrentGameModule().slotGame.eventLighting.ExecuteEvent(reelIndex, 2);
 	}
 
 	public void OnClick_CatfishHammer()

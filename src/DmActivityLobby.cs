@@ -59,7 +59,7 @@ public class DmActivityLobby : JActivity
 		// One slot per possible machine across all pages: with 2 pages there are 60 slots, machine
 		// numbers 0 to 59.
 		machineOriginPositions = new Vector3[machinePages.Count * MachinesPerPage];
-		int number;
+		int machineNumber;
 		for (int i = 0; i < machinePages.Count; i++)
 		{
 			GameObject machinePage = machinePages[i];
@@ -69,10 +69,10 @@ public class DmActivityLobby : JActivity
 			// must be numbered without gaps.
 			while ((machineItem = JTools.FindChildByName(machinePage, "MachineItem " + j)) != null)
 			{
-				number = i * MachinesPerPage + j;
+				machineNumber = i * MachinesPerPage + j;
 				// Renames to a global number, so item 5 on page 1 becomes "MachineItem 35"; later
 				// lookups by name depend on this.
-				machineItem.gameObject.name = "MachineItem " + number;
+				machineItem.name = "MachineItem " + machineNumber;
 
 				// Moves every item under machineAll; the shift of -500 matches the page width used
 				// for scrolling.
@@ -81,7 +81,7 @@ public class DmActivityLobby : JActivity
 				machineItem.transform.localPosition += new Vector3(-500, 0, 0);
 				// Remembers the slot position for this number; the sort methods place items only
 				// into these slots.
-				machineOriginPositions[number] = machineItem.transform.localPosition;
+				machineOriginPositions[machineNumber] = machineItem.transform.localPosition;
 				j += 1;
 			}
 		}
@@ -97,14 +97,14 @@ public class DmActivityLobby : JActivity
 		machineNoRunningList.Clear();
 		for (int i = 0; i < machineAll.transform.childCount; i++)
 		{
-			Transform transform = machineAll.transform.GetChild(i);
-			if (transform.GetComponent<DmMachine>().isRunning)
+			Transform machineItem = machineAll.transform.GetChild(i);
+			if (machineItem.GetComponent<DmMachine>().isRunning)
 			{
-				machineRunningList.Add(transform);
+				machineRunningList.Add(machineItem);
 			}
 			else
 			{
-				machineNoRunningList.Add(transform);
+				machineNoRunningList.Add(machineItem);
 			}
 		}
 
@@ -114,24 +114,24 @@ public class DmActivityLobby : JActivity
 		{
 			randomCount = machineNoRunningList.Count;
 		}
-		int indexNo = 0;
-		int indexNum = 0;
+		int idleIndex = 0;
+		int slotIndex = 0;
 		for (int i = 0; i < randomCount; i++)
 		{
-			machineNoRunningList[indexNo].localPosition = machineOriginPositions[indexNum];
-			indexNo += 1;
-			indexNum += 1;
+			machineNoRunningList[idleIndex].localPosition = machineOriginPositions[slotIndex];
+			idleIndex += 1;
+			slotIndex += 1;
 		}
 		for (int i = 0; i < machineRunningList.Count; i++)
 		{
-			machineRunningList[i].localPosition = machineOriginPositions[indexNum];
-			indexNum += 1;
+			machineRunningList[i].localPosition = machineOriginPositions[slotIndex];
+			slotIndex += 1;
 		}
 		for (int i = 0; i < machineNoRunningList.Count - randomCount; i++)
 		{
-			machineNoRunningList[indexNo].localPosition = machineOriginPositions[indexNum];
-			indexNo += 1;
-			indexNum += 1;
+			machineNoRunningList[idleIndex].localPosition = machineOriginPositions[slotIndex];
+			idleIndex += 1;
+			slotIndex += 1;
 		}
 	}
 	/// <summary>
@@ -143,37 +143,37 @@ public class DmActivityLobby : JActivity
 		machineRunningList.Clear();
 		machineNoRunningList.Clear();
 
-		Transform transform;
-		Transform form = null;
+		Transform machineItem;
+		Transform activeForm = null;
 		for (int i = 0; i < machineAll.transform.childCount; i++)
 		{
-			transform = machineAll.transform.GetChild(i);
-			transform.GetComponent<UI2DSprite> ().enabled = true;
-			form = transform.GetComponent<DmMachine> ().activeForm;
-			if (form) {
-				form.gameObject.SetActive (false);
+			machineItem = machineAll.transform.GetChild(i);
+			machineItem.GetComponent<UI2DSprite> ().enabled = true;
+			activeForm = machineItem.GetComponent<DmMachine> ().activeForm;
+			if (activeForm) {
+				activeForm.gameObject.SetActive (false);
 			}
 			// Every child starts in this list; the idle ones picked below are then removed from
 			// it.
-			machineRunningList.Add(transform);
+			machineRunningList.Add(machineItem);
 		}
 
 		int randomCount = MyRandom.Range (7, 16);
-		int number = 0;
+		int pickedCount = 0;
 		for (int i = 0; i < machineAll.transform.childCount; i++)
 		{
-			transform = machineAll.transform.GetChild(i);
-			if (!transform.GetComponent<DmMachine>().isRunning)
+			machineItem = machineAll.transform.GetChild(i);
+			if (!machineItem.GetComponent<DmMachine>().isRunning)
 			{
-				machineNoRunningList.Add(transform);
-				number++;
-				if (number == randomCount) {
+				machineNoRunningList.Add(machineItem);
+				pickedCount++;
+				if (pickedCount == randomCount) {
 					break;
 				}
 			}
 		}
-		// Fewer idle machines than drawn leaves number below randomCount.
-		randomCount = number;
+		// Fewer idle machines than drawn leaves pickedCount below randomCount.
+		randomCount = pickedCount;
 		// Removes the picked idle items so no transform gets two slots.
 		foreach (Transform t in machineNoRunningList) {
 			foreach (Transform tt in machineRunningList) {
@@ -184,30 +184,30 @@ public class DmActivityLobby : JActivity
 			}
 		}
 
-		int indexNum = 0;
+		int slotIndex = 0;
 		for (int i = 0; i < machineNoRunningList.Count; i++)
 		{
-			machineNoRunningList[i].localPosition = machineOriginPositions[indexNum];
-			indexNum += 1;
+			machineNoRunningList[i].localPosition = machineOriginPositions[slotIndex];
+			slotIndex += 1;
 		}
 		for (int i = 0; i < machineRunningList.Count; i++)
 		{
-			machineRunningList[i].localPosition = machineOriginPositions[indexNum];
-			indexNum += 1;
+			machineRunningList[i].localPosition = machineOriginPositions[slotIndex];
+			slotIndex += 1;
 		}
 
-		int temp = 0;
+		int machineIndex = 0;
 		// Runs after positioning: the player's machines hide the plain sprite and show their
 		// active form.
 		for (int i = 0; i < myMachineIndices.Length; i++) {
-			temp = myMachineIndices [i];
-			if (temp >= 0) {
+			machineIndex = myMachineIndices [i];
+			if (machineIndex >= 0) {
 				// The index is used as a child position under machineAll.
-				transform = machineAll.transform.GetChild(temp);
-				transform.GetComponent<UI2DSprite> ().enabled = false;
-				form = transform.GetComponent<DmMachine> ().activeForm;
-				if (form) {
-					form.gameObject.SetActive (true);
+				machineItem = machineAll.transform.GetChild(machineIndex);
+				machineItem.GetComponent<UI2DSprite> ().enabled = false;
+				activeForm = machineItem.GetComponent<DmMachine> ().activeForm;
+				if (activeForm) {
+					activeForm.gameObject.SetActive (true);
 				}			
 			}
 		}

@@ -34,9 +34,9 @@ public class DmEventLightning : MonoBehaviour
 	{
 		// Every bolt is switched off, not only the one for this reel. The root object itself stays
 		// active.
-		foreach (GameObject obj in this.lightingsByReel)
+		foreach (GameObject bolt in this.lightingsByReel)
 		{
-			obj.SetActive(false);
+			bolt.SetActive(false);
 		}
 	}
 }

@@ -44,7 +44,7 @@ public class DmFish : MonoBehaviour
 
 		// Only objects whose name contains "Bait" count, and a fish already holding a bait ignores
 		// further hits.
-		if (other.gameObject.name.Contains(DmFish.BAIT) && this.eatenBait == null)
+		if (other.gameObject.name.Contains(BAIT) && this.eatenBait == null)
 		{
 			if (GD.Instance.m_LogDmFish)
 				Debug.Log("DmFish.OnTriggerEnter (valid) other: " + other.gameObject.name);
@@ -58,7 +58,7 @@ public class DmFish : MonoBehaviour
 	/// </summary>
 	public void OnPathStepComplete()
 	{
-		base.gameObject.SetActive(false);
+		this.gameObject.SetActive(false);
 	}
 
 	public bool IsEating()
@@ -87,27 +87,27 @@ public class DmFish : MonoBehaviour
 
 		this.eatenBait = bait;
 		// The old parent is saved so Restore can put the fish back in its container.
-		this.container = base.transform.parent;
-		base.transform.parent = bait;
+		this.container = this.transform.parent;
+		this.transform.parent = bait;
 
 		if (this.fishType == DmFishType.kLost)
 		{
-			base.transform.Translate(0.2f, 0.2f, 0);
+			this.transform.Translate(0.2f, 0.2f, 0);
 			PullUp();
 		}
 		else
 		{
 			// move to bait
-			var distance = Vector3.Distance(bait.position, base.transform.position);
+			var distance = Vector3.Distance(bait.position, this.transform.position);
 			var fishLength = 0.3f;
 
 			// The fish stops 0.3 short of the bait centre. For example, at distance 1.0 it moves
 			// 0.7 toward the bait over 0.2s.
 			distance = distance - fishLength;
-			var direction = bait.position - base.transform.position;
+			var direction = bait.position - this.transform.position;
 			direction.Normalize();
 			direction = direction * distance;
-			base.transform.DOLocalMove(direction, 0.2f).SetRelative();
+			this.transform.DOLocalMove(direction, 0.2f).SetRelative();
 
 			anim[CAUGHT].speed = 3.0f;
 			anim.Play(CAUGHT);
@@ -148,8 +148,6 @@ public class DmFish : MonoBehaviour
 	/// </summary>
 	void Restore()
 	{
-		Transform bait = this.transform.parent;
-
 		// detach this fish from eaten bait
 		this.transform.parent.GetComponent<DmBait>().Destruct();
 		this.transform.parent = this.container;

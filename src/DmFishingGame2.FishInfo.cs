@@ -7,7 +7,7 @@ public partial class DmFishingGame2
 	/// </summary>
 	public void ShowFishInfo(Vector3 position, DmFishType type, int number)
 	{
-		GameObject info = (GameObject)Instantiate(this.fishInfoPrefabs[(int)type], this.fishContainer);
+		GameObject info = Instantiate(this.fishInfoPrefabs[(int)type], this.fishContainer);
 		DmFishingBonus bonus = info.GetComponent<DmFishingBonus>();
 		if (bonus != null)
 			bonus.SetNumber(number, position);

@@ -115,7 +115,7 @@ public partial class DmFishingGame2 : MonoBehaviour
 		this.yPositionIsUp = !this.yPositionIsUp;
 
 		GameObject pickFish = null;
-		DmFishType fishType = this.GetFishPrefabWithProbility();
+		DmFishType fishType = this.GetFishTypeWithProbability();
 
 		if (this.yPositionIsUp) {
 			switch (fishType) {
@@ -177,14 +177,14 @@ public partial class DmFishingGame2 : MonoBehaviour
 		path.DOPlay();
     }
 
-    DmFishType GetFishPrefabWithProbility()
+    DmFishType GetFishTypeWithProbability()
     {
-		// num is 1 to 100: 21 to 100 gives a spin fish (80%), 1 to 9 a lost fish (9%), and 10 to
+		// roll is 1 to 100: 21 to 100 gives a spin fish (80%), 1 to 9 a lost fish (9%), and 10 to
 		// 20 a gift fish (11%).
-		int num = Random.Range(1, 101);
-		if (num >= 21)
+		int roll = Random.Range(1, 101);
+		if (roll >= 21)
 			return DmFishType.kSpin;
-		else if (num <= 9)
+		else if (roll <= 9)
 			return DmFishType.kLost;
 		return DmFishType.kGift;
     }
@@ -192,11 +192,11 @@ public partial class DmFishingGame2 : MonoBehaviour
 	/// <summary>
 	/// Returns the first inactive instance, or null when every instance is in use.
 	/// </summary>
-	GameObject FindUserableObject(List<GameObject> objs)
+	GameObject FindUserableObject(List<GameObject> instances)
 	{
-		foreach (GameObject obj in objs) {
-			if (obj.activeInHierarchy == false) {
-				return obj;
+		foreach (GameObject instance in instances) {
+			if (instance.activeInHierarchy == false) {
+				return instance;
 			}
 		}
 		return null;
@@ -237,12 +237,12 @@ public partial class DmFishingGame2 : MonoBehaviour
 
 			var tweenTime = backgroundTweenWaitTime + 1.0f + Random.Range(1.0f, 5.0f);
 			Debug.Log("MoveBackground 1  time0 " + tweenTime + " leftX " + leftXBackground + " rightX " + rightXBackground + " TweenTime " + backgroundTweenTime);
-			yield return new UnityEngine.WaitForSeconds(tweenTime);
+			yield return new WaitForSeconds(tweenTime);
 
 			this.background.DOLocalMoveX(leftXBackground, backgroundTweenTime);
 			Debug.Log("MoveBackground 2  time0 " + tweenTime + " leftX " + leftXBackground + " rightX " + rightXBackground + " TweenTime " + backgroundTweenTime);
 
-			yield return new UnityEngine.WaitForSeconds(tweenTime);
+			yield return new WaitForSeconds(tweenTime);
 		}
 	}
 }

@@ -58,6 +58,6 @@ public class DmRefs : MonoBehaviour {
         settingsPopup.gameObject.SetActive(false);
         messagePopup.gameObject.SetActive(false);
 
-        gameUI.gameObject.SetActive(false);
+        gameUI.SetActive(false);
     }
 }

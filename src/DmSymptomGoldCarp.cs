@@ -71,9 +71,7 @@ public class DmSymptomGoldCarp : DmSymptom
 
         lightning.Explode(randomXPos[0]);
 
-        float rand = 1.0f;
-
-        rand = Random.Range(0.2f, 2.0f);
+        float rand = Random.Range(0.2f, 2.0f);
         yield return new WaitForSeconds(1.0f + rand);
 
         lightning.Explode(randomXPos[1]);

@@ -23,7 +23,7 @@ public class DmNetMessageHandler : MonoBehaviour
 {
 	Action<NtfAddUser>		ntfAddUser;
 	Action<NtfMyUserInfo>	ntfMyUserInfo;
-	Action<NtfRoomOption>	ntfRootOption;
+	Action<NtfRoomOption>	ntfRoomOption;
 	Action<NtfStartGame>	ntfStartGame;
 
 	public static DmNetMessageHandler ins_;
