@@ -152,8 +152,8 @@ public class FileManager
 		}
 	
 		// Every other platform, editor included, resolves against dataPath itself.
-		string path1 = Application.dataPath ;
-		Debug.Log("PathS: " + path1 + "/" + strPath);
-		return Path.Combine(path1, strPath);
+		string dataPath = Application.dataPath ;
+		Debug.Log("PathS: " + dataPath + "/" + strPath);
+		return Path.Combine(dataPath, strPath);
 	}
 } 

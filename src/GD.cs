@@ -73,9 +73,9 @@ public class GD : MonoSingleton<GD>
 	}
 
 	////////////////////////////////////////////
-	public Canvas[] GetAllCanvas(Transform form)
+	public Canvas[] GetAllCanvas(Transform child)
 	{
-		return form.GetComponentsInParent<Canvas>();
+		return child.GetComponentsInParent<Canvas>();
 	}
 
 	//////////////////////////////////////////

@@ -20,7 +20,7 @@ public class JActivityMgr : MonoBehaviour
 	/// <summary>
 	/// The first back-key check comes about 0.1 s after start.
 	/// </summary>
-	private float backButtonPressedTime = 0.1f;
+	private float backButtonPressedTime = BackButtonFrequency;
 
 	public JActivity GetCurrentActivity()
 	{

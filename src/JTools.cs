@@ -50,7 +50,7 @@ public static class JTools
 				return t;
 			}
 		}
-		Transform instance = (Transform)Object.Instantiate(prefab, p.transform);
+		Transform instance = Object.Instantiate(prefab, p.transform);
 		instance.name = prefab.name;
 		instance.gameObject.SetActive(true);
 		p.instances.Add(instance);

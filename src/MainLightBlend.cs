@@ -39,35 +39,35 @@ public class MainLightBlend : Singleton<MainLightBlend>
             // the limit and ends in the same frame.
             if (m_eTargetSkyType != m_eSkyType)
             {
-                f = LightObj.intensity;
+                intensity = LightObj.intensity;
 
                 if (m_eTargetSkyType == E_SKY.E_NIGHT) // sunset
                 {
-                    f -= Time.deltaTime * BlendSpeed;
-                    if (f < 0.5f)
+                    intensity -= Time.deltaTime * BlendSpeed;
+                    if (intensity < 0.5f)
                     {
-                        f = 0.5f;
-                        LightObj.intensity = f;
+                        intensity = 0.5f;
+                        LightObj.intensity = intensity;
 
                         m_eSkyType = E_SKY.E_NIGHT;
                         m_Blending = false;
                         yield break;
                     }
-                    LightObj.intensity = f;
+                    LightObj.intensity = intensity;
                 }
                 else if (m_eTargetSkyType == E_SKY.E_DAY) //sunrise
                 {
-                    f += Time.deltaTime * BlendSpeed;
-                    if (f > 1.0f)
+                    intensity += Time.deltaTime * BlendSpeed;
+                    if (intensity > 1.0f)
                     {
-                        f = 1.0f;
-                        LightObj.intensity = f;
+                        intensity = 1.0f;
+                        LightObj.intensity = intensity;
 
                         m_eSkyType = E_SKY.E_DAY;
                         m_Blending = false;
                         yield break;
                     }
-                    LightObj.intensity = f;
+                    LightObj.intensity = intensity;
                 }
                 yield return null;
             }
@@ -75,20 +75,20 @@ public class MainLightBlend : Singleton<MainLightBlend>
             {
                 if (m_eTargetSkyType == E_SKY.E_NIGHT)
                 {
-                    f = LightObj.intensity;
-                    if (f != 0.5f)
+                    intensity = LightObj.intensity;
+                    if (intensity != 0.5f)
                     {
-                        f = 0.5f;
-                        LightObj.intensity = f;
+                        intensity = 0.5f;
+                        LightObj.intensity = intensity;
                     }
                 }
                 else if (m_eTargetSkyType == E_SKY.E_DAY)
                 {
-                    f = LightObj.intensity;
-                    if (f != 1.0f)
+                    intensity = LightObj.intensity;
+                    if (intensity != 1.0f)
                     {
-                        f = 1.0f;
-                        LightObj.intensity = f;
+                        intensity = 1.0f;
+                        LightObj.intensity = intensity;
                     }
                 }
                 m_Blending = false;
@@ -97,7 +97,7 @@ public class MainLightBlend : Singleton<MainLightBlend>
         }
     }
 
-    float f;
+    float intensity;
 
     /// <summary>
     /// While a blend runs, the target is reported, so callers see the coming sky rather than the

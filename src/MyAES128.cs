@@ -41,13 +41,13 @@ class MyAES128
     public static string Decrypt(string s, string key)
     {
         byte[] Key = Encoding.UTF8.GetBytes(key);
-        byte[] toEncryptArray = HexToByte(s);
+        byte[] toDecryptArray = HexToByte(s);
         RijndaelManaged rDel = new RijndaelManaged();
         rDel.Mode = CipherMode.ECB;
         rDel.Padding = PaddingMode.PKCS7;
         rDel.Key = Key;
         ICryptoTransform cTransform = rDel.CreateDecryptor();
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+        byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
 
         return Encoding.UTF8.GetString(resultArray);
         

@@ -9,27 +9,27 @@ public class MyAudio : MonoBehaviour
     /// <summary>
     /// true unmutes and false mutes every AudioSource under the roots, including inactive ones.
     /// </summary>
-    public static void SetAudioSourceVolume(bool flag)
+    public static void SetAudioSourceVolume(bool soundOn)
     {
-        UnityEngine.SceneManagement.Scene scene_roots = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-        GD.SLog("0 scene_roots "+scene_roots.name);
+        UnityEngine.SceneManagement.Scene scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+        GD.SLog("0 scene_roots "+scene.name);
         GameObject[] roots = GameObjectManager.GetRoots();
 
-        GD.SLog("1 scene_roots " + scene_roots.name + " size " + roots.Length);
+        GD.SLog("1 scene_roots " + scene.name + " size " + roots.Length);
         // With fewer than five roots the active scene is switched, but the loop still walks the
         // roots fetched before the switch.
         if(roots.Length < 5)
         {
             UnityEngine.SceneManagement.SceneManager.SetActiveScene(UnityEngine.SceneManagement.SceneManager.GetSceneByName("calvetix"));
         }
-        scene_roots = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-        GD.SLog("scene_roots " + scene_roots.name + " size "+ roots.Length);
+        scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+        GD.SLog("scene_roots " + scene.name + " size "+ roots.Length);
         foreach (GameObject root in roots)
         {            
             AudioSource[] audio_list = root.GetComponentsInChildren<AudioSource>(true);
             foreach (AudioSource audio in audio_list)
             {
-                if(flag == true)
+                if(soundOn == true)
                 {
                     audio.mute = false;
                 }
@@ -39,7 +39,7 @@ public class MyAudio : MonoBehaviour
                 }
             }
         }
-        if(flag == true)
+        if(soundOn == true)
             GD.SLog("Sound Mute ON");
         else
             GD.SLog("Sound Mute OFF");
@@ -66,12 +66,12 @@ public class MyAudio : MonoBehaviour
         GD.SLog("Sound Volume OFF");
     }
 
-    public static void SetMachineAudioSourceVolume(bool flag)
+    public static void SetMachineAudioSourceVolume(bool soundOn)
     {
         // Does nothing unless SoundEnabled is exactly 1.
-        var gameInfo = DmAppMgr.ins_.userInfo;
+        var userInfo = DmAppMgr.ins_.userInfo;
         // Sound Enabled disable not exec Sound Control Proc
-        if (gameInfo.SoundEnabled != 1)
+        if (userInfo.SoundEnabled != 1)
             return;
 
         GameObject[] roots = GameObjectManager.GetRoots();
@@ -88,7 +88,7 @@ public class MyAudio : MonoBehaviour
                 AudioSource[] audio_list = root.GetComponentsInChildren<AudioSource>(true);
                 foreach (AudioSource audio in audio_list)
                 {
-                    if (flag == true)
+                    if (soundOn == true)
                     {
                         audio.mute = false;
                     }
@@ -107,7 +107,7 @@ public class MyAudio : MonoBehaviour
             AudioSource[] audio_list = item.gameObject.GetComponentsInChildren<AudioSource>(true);
             foreach (AudioSource audio in audio_list)
             {
-                if (flag == true)
+                if (soundOn == true)
                 {
                     audio.mute = false;
                 }

@@ -21,9 +21,8 @@ public class MyRandom : MonoBehaviour
 
 	public int Next(int Min, int Max)
 	{
-		System.Random random = shared;
 		//NextIntは0<=指定値未満であり、MaxにはMax+1としてください。
-		return random.Next(Min,Max);
+		return shared.Next(Min,Max);
 	}
 
     /// <summary>
@@ -45,11 +44,7 @@ public class MyRandom : MonoBehaviour
     /// </summary>
     public static long Range(long max)
     {
-        System.Random random = shared;
-
-        long result = (long)Math.Round(random.NextDouble() * max);
-
-        return result;
+        return (long)Math.Round(shared.NextDouble() * max);
     }
 
     /// <summary>

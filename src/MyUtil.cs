@@ -19,14 +19,12 @@ public class MyUtil : MonoBehaviour
     public static System.DateTime PhpTimeToUnityTime(string date_str = "9999-12-31 23:59:59")
     {        
         date_str = date_str.Trim();
-        System.DateTime dt;
-        string date_time = string.Empty;
 
         // Trim removes only outer spaces. A double space inside leaves an empty token in the time
         // slot, and parsing it throws.
         string[] time_temp = date_str.Split(' ');
 		int year = 0, month = 0, day = 0;
-		int hour = 0, minute = 0, secid = 0;
+		int hour = 0, minute = 0, second = 0;
 
         // 日付の生成
         string[] date_temp = time_temp[0].Split('-');
@@ -34,15 +32,12 @@ public class MyUtil : MonoBehaviour
         month = int.Parse(date_temp[1]);
         day = int.Parse(date_temp[2]);
 
-        string[] second_temp = time_temp[1].Split(':');
-        hour = int.Parse(second_temp[0]);
-        minute = int.Parse(second_temp[1]);
-        secid = int.Parse(second_temp[2]);
+        string[] time_parts = time_temp[1].Split(':');
+        hour = int.Parse(time_parts[0]);
+        minute = int.Parse(time_parts[1]);
+        second = int.Parse(time_parts[2]);
 
-		date_time = date_str;
-		dt = new System.DateTime(year, month, day, hour, minute, secid);
-
-		return dt;
+		return new System.DateTime(year, month, day, hour, minute, second);
     }
 
     /// <summary>
@@ -67,7 +62,7 @@ public class MyUtil : MonoBehaviour
             UnityEngine.Debug.Log("DeviceID type1: " + deviceId);
         }
         // 失敗すればここに来る
-        catch (Exception e)
+        catch (Exception)
         {
             UnityEngine.Debug.Log("DeviceID type1: null");
         }

@@ -113,7 +113,7 @@ public class PanelAutoFade: Singleton<PanelAutoFade>
         // A null or empty name does nothing.
         if (strObjectName == null ||strObjectName == string.Empty) return;
 
-        Color e_color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
+        Color clearColor = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 
         // Process   Set Black To Clear To FadeOut
 
@@ -123,7 +123,7 @@ public class PanelAutoFade: Singleton<PanelAutoFade>
         {
             if (c is Graphic)
             {
-                (c as Graphic).CrossFadeColor(e_color, 0.0f, false, true);
+                (c as Graphic).CrossFadeColor(clearColor, 0.0f, false, true);
                 Debug.Log("PanelAutoFade BLACK");
             }
         }

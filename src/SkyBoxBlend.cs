@@ -37,34 +37,34 @@ public class SkyBoxBlend : Singleton<SkyBoxBlend>
             // from there.
             if (m_eTargetSkyType != m_eSkyType)
             {
-                f = SkyBoxMat.GetFloat(BLEND_STRING);
+                blend = SkyBoxMat.GetFloat(BLEND_STRING);
 
                 if (m_eTargetSkyType == E_SKY.E_NIGHT) // sunset
                 {
-                    f += Time.deltaTime * BlendSpeed;
-                    if (f > 1.0f)
+                    blend += Time.deltaTime * BlendSpeed;
+                    if (blend > 1.0f)
                     {
-                        f = 1.0f;
-                        SkyBoxMat.SetFloat(BLEND_STRING, f);
+                        blend = 1.0f;
+                        SkyBoxMat.SetFloat(BLEND_STRING, blend);
                         m_eSkyType = E_SKY.E_NIGHT;
                         m_Blending = false;
                         yield break;
                     }
-                    SkyBoxMat.SetFloat(BLEND_STRING, f);
+                    SkyBoxMat.SetFloat(BLEND_STRING, blend);
                     yield return null;
                 }
                 else if (m_eTargetSkyType == E_SKY.E_DAY) //sunrise
                 {
-                    f -= Time.deltaTime * BlendSpeed;
-                    if (f < 0.0f)
+                    blend -= Time.deltaTime * BlendSpeed;
+                    if (blend < 0.0f)
                     {
-                        f = 0.0f;
-                        SkyBoxMat.SetFloat(BLEND_STRING, f);
+                        blend = 0.0f;
+                        SkyBoxMat.SetFloat(BLEND_STRING, blend);
                         m_eSkyType = E_SKY.E_DAY;
                         m_Blending = false;
                         yield break;
                     }
-                    SkyBoxMat.SetFloat(BLEND_STRING, f);
+                    SkyBoxMat.SetFloat(BLEND_STRING, blend);
                     yield return null;
                 }
                 else
@@ -78,20 +78,20 @@ public class SkyBoxBlend : Singleton<SkyBoxBlend>
                 // ends in the same frame.
                 if (m_eTargetSkyType == E_SKY.E_NIGHT)
                 {
-                    f = SkyBoxMat.GetFloat(BLEND_STRING);
-                    if (f != 1.0f)
+                    blend = SkyBoxMat.GetFloat(BLEND_STRING);
+                    if (blend != 1.0f)
                     {
-                        f = 1.0f;
-                        SkyBoxMat.SetFloat(BLEND_STRING, f);
+                        blend = 1.0f;
+                        SkyBoxMat.SetFloat(BLEND_STRING, blend);
                     }
                 }
                 else if (m_eTargetSkyType == E_SKY.E_DAY)
                 {
-                    f = SkyBoxMat.GetFloat(BLEND_STRING);
-                    if (f != 0.0f)
+                    blend = SkyBoxMat.GetFloat(BLEND_STRING);
+                    if (blend != 0.0f)
                     {
-                        f = 0.0f;
-                        SkyBoxMat.SetFloat(BLEND_STRING, f);
+                        blend = 0.0f;
+                        SkyBoxMat.SetFloat(BLEND_STRING, blend);
                     }
                 }
                 m_Blending = false;
@@ -100,7 +100,7 @@ public class SkyBoxBlend : Singleton<SkyBoxBlend>
         }
     }
 
-    float f;
+    float blend;
 
     /// <summary>
     /// While a blend runs, the target is reported rather than the current sky.

@@ -29,20 +29,20 @@ public class UserInfo : Singleton<UserInfo>
 
 	public void ClearInfo()
 	{	
-		JSONClass I = new JSONClass();
-		JsonDataFileSave(I);
+		JSONClass json = new JSONClass();
+		JsonDataFileSave(json);
 		
 		Reset();
 	}
 	
 	public void WriteInfo()
 	{
-		JSONClass I = new JSONClass();
+		JSONClass json = new JSONClass();
 		
-		I.Add("UserID" 		, new JSONData(m_UserID));
-		I.Add("UserPW" 		, new JSONData(m_UserPwd));
+		json.Add("UserID" 		, new JSONData(m_UserID));
+		json.Add("UserPW" 		, new JSONData(m_UserPwd));
 	
-		JsonDataFileSave(I);
+		JsonDataFileSave(json);
 		
 	}
 	
@@ -55,9 +55,9 @@ public class UserInfo : Singleton<UserInfo>
         m_UserPwd		= rootNode["UserPW" 	].Value;
 	}
 	
-	void JsonDataFileSave(JSONClass I)
+	void JsonDataFileSave(JSONClass json)
 	{
-		if(I == null)
+		if(json == null)
 		{
 			return;	
 		}
@@ -74,7 +74,7 @@ public class UserInfo : Singleton<UserInfo>
         	pathname = Application.dataPath + "/" + dirpath + "/" + filename;	
         }
         
-		FileManager.WriteStringToFile(I.ToString(), pathname, true);
+		FileManager.WriteStringToFile(json.ToString(), pathname, true);
 	}
 	
 	string JsonDataFileLoad()

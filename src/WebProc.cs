@@ -83,9 +83,9 @@ public class WebProc : MonoSingleton<WebProc>
             URL_SERVER_INFO = BundleManager.instance.bundleUrl;
         else
         {
-            string getBundleUrl = PlayerPrefs.GetString("bundleUrl");
-            if (getBundleUrl.Length > 0)
-                URL_SERVER_INFO = getBundleUrl;
+            string savedBundleUrl = PlayerPrefs.GetString("bundleUrl");
+            if (savedBundleUrl.Length > 0)
+                URL_SERVER_INFO = savedBundleUrl;
         }
     }
 
@@ -95,8 +95,7 @@ public class WebProc : MonoSingleton<WebProc>
 
         if (!m_OneInit)
         {
-            UserInfo userinfo = UserInfo.Instance;
-            userinfo.Reset();
+            UserInfo.Instance.Reset();
 
             
             m_OneInit = true;
@@ -305,23 +304,23 @@ public class WebProc : MonoSingleton<WebProc>
     void RecvMemberJoinMsg(JSONNode N)
     {
 
-        int key = -1;
+        int result = -1;
 
-        if (!int.TryParse((string)N["nResult"], out key))
+        if (!int.TryParse((string)N["nResult"], out result))
         {
-            key = -1;
-            GD.DLog("N No Key: " + key);
+            result = -1;
+            GD.DLog("N No Key: " + result);
             return;
         }
         else
         {
-            GD.DLog("N: " + key);
+            GD.DLog("N: " + result);
         }
 
-        if (key == 0)
+        if (result == 0)
         {
         }
-        else if (key == 1)
+        else if (result == 1)
         {
         }
     }
