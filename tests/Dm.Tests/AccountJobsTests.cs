@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Dm.Tests
 {
-    // Jobs 1-10: boot, connect, logins, avatar, spot, connection watch, polling, log out.
+    // Boot, connect, logins, avatar, spot, connection watch, polling, log out.
     public class AccountJobsTests
     {
         static DmRefs Refs { get { return DmRefs.ins_; } }

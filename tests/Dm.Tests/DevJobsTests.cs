@@ -5,7 +5,7 @@ using State = AlphaNode.E_AI_STATE;
 
 namespace Dm.Tests
 {
-    // Jobs 33-35: the developer screen, the dev spins and the load-test bots.
+    // The developer screen, the dev spins and the load-test bots.
     public class DevJobsTests
     {
         static DmRefs Refs { get { return DmRefs.ins_; } }

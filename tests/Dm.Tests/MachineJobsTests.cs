@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Dm.Tests
 {
-    // Jobs 24-32: playing a machine.
+    // Playing a machine.
     public class MachineJobsTests
     {
         static DmRefs Refs { get { return DmRefs.ins_; } }
