@@ -306,7 +306,7 @@ public class WebProc : MonoSingleton<WebProc>
 
         int result = -1;
 
-        if (!int.TryParse((string)N["nResult"], out result))
+        if (!int.TryParse(N["nResult"], out result))
         {
             result = -1;
             GD.DLog("N No Key: " + result);
