@@ -174,8 +174,9 @@ namespace Dm.Tests
             game.Do("key S");
             Assert.Null(alpha.FindAlphaNode(1));
             game.Run(0.5f);
-            alpha.m_AILogoutMin = 1;
-            alpha.m_AILogoutMax = 2;
+            // The span ends at the machine, after its MACHINE_IN reply: a reply still under way would seat the bot again.
+            alpha.m_AILogoutMin = 3;
+            alpha.m_AILogoutMax = 4;
             game.Do("key A");
             bot = alpha.FindAlphaNode(1);
             Assert.NotSame(bots[0], bot);
